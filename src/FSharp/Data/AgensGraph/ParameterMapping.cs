@@ -1,0 +1,31 @@
+using System;
+
+namespace FSharp.Data.AgensGraph
+{
+    internal static class ParameterMapping
+    {
+        internal sealed class ValueParameter : Parameter
+        {
+            private readonly string name;
+            private readonly object value;
+
+            public ValueParameter(string name, object value)
+            {
+                this.name = name;
+                this.value = value;
+            }
+
+            public override string Name => name;
+
+            public override object UntypedValue => value;
+
+            public override string DbTypeName => "";
+
+            /// <summary>
+            /// GetType throws NullReferenceException when the value is null; gardarene nulls take
+            /// NullParameter, which reports DBNull instead.
+            /// </summary>
+            public override Type Type => value.GetType();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+namespace FSharp.Data.AgensGraph
+{
+    using System;
+    using Microsoft.FSharp.Core;
+
+
+    /// <summary>
+    /// Typed vertex collection whose create calls hand this instance, the properties and the
+    /// optional arguments to helper bodies.
+    /// </summary>
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    internal class TypedVertexCollection<V> : VertexCollection<Vertex<V>>, TypedVertices<V>
+    {
+        internal Graph graph;
+        internal VertexConfiguration configuration;
+
+        System.Threading.Tasks.Task<Vertex<V>> TypedVertices<V>.CreateAsync(V properties, [OptionalArgument] FSharpOption<Connection> connection, [OptionalArgument] FSharpOption<System.Threading.CancellationToken> cancellationToken)
+        {
+            // The task version starts work as soon as it is called.
+            return FSharp.Control.Tasks.TaskBuilder.run<Vertex<V>>(new AgensGraphHelpers.VertexCreateTaskBody<V>(this, properties, connection, cancellationToken));
+        }
+
+        Microsoft.FSharp.Control.FSharpAsync<Vertex<V>> TypedVertices<V>.AsyncCreate(V properties, [OptionalArgument] FSharpOption<Connection> connection)
+        {
+            // Delay defers all work until the returned async is started, and reruns it on each
+            // start.
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Vertex<V>>(new AgensGraphHelpers.VertexAsyncCreateBody<V>(this, properties, connection));
+        }
+    }
+}
