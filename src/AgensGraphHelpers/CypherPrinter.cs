@@ -2199,7 +2199,7 @@ namespace AgensGraphHelpers
             {
                 // When no options are given, pretty printing defaults to on. That means the
                 // separator is '\n' and not ' '.
-                var options1 = Operators.DefaultArg(options, new PrintOptions(true, new SelectValueFormatter()));
+                var options1 = Microsoft.FSharp.Core.Operators.DefaultArg(options, new PrintOptions(true, new SelectValueFormatter()));
                 var sep = options1.PrettyPrint ? '\n' : ' ';
                 var distinct = node._distinct ? stringBuilder.Yield(" DISTINCT ") : stringBuilder.Zero();
                 // The options passed on down stay as given and may be absent. Only the separator

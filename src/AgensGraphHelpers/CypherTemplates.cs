@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using FSharp.Control.Tasks;
 using FSharp.Data.AgensGraph;
-using FSharp.Data.AgensGraph.ConfigurationHelpers;
+using static FSharp.Data.AgensGraph.ConfigurationHelpers;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;

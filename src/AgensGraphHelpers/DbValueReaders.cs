@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using FSharp.Data.AgensGraph;
 using FSharp.Data.AgensGraph.Json;
-using FSharp.Data.AgensGraph.TypeHandling;
+using static FSharp.Data.AgensGraph.TypeHandling;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
@@ -895,14 +895,14 @@ namespace AgensGraphHelpers {
       }
     }
 
-    internal sealed class ShapeArityGetter : FSharpFunc<TypeShape.IShapeConstructor, int> {
+    internal sealed class ShapeArityGetter : FSharpFunc<IShapeConstructor, int> {
       internal ShapeArityGetter() { }
-      public override int Invoke(TypeShape.IShapeConstructor shape) { return shape.Arity; }
+      public override int Invoke(IShapeConstructor shape) { return shape.Arity; }
     }
 
-    internal sealed class ShapeIsPublicGetter : FSharpFunc<TypeShape.IShapeConstructor, bool> {
+    internal sealed class ShapeIsPublicGetter : FSharpFunc<IShapeConstructor, bool> {
       internal ShapeIsPublicGetter() { }
-      public override bool Invoke(TypeShape.IShapeConstructor shape) { return shape.IsPublic; }
+      public override bool Invoke(IShapeConstructor shape) { return shape.IsPublic; }
     }
 
     /// <summary>
@@ -1261,7 +1261,7 @@ namespace AgensGraphHelpers {
         if (pc == 0) {
           // Produces ordinals 0 to actualFieldCount - 1. For example, 3 gives 0, 1, 2. A count of
           // 0 gives an empty range, and the sequence yields nothing.
-          @enum = Operators.OperatorIntrinsics.RangeInt32(0, 1, actualFieldCount - 1).GetEnumerator();
+          @enum = Microsoft.FSharp.Core.Operators.OperatorIntrinsics.RangeInt32(0, 1, actualFieldCount - 1).GetEnumerator();
           pc = 1;
         }
         if (iterating && @enum.MoveNext()) {

@@ -972,11 +972,11 @@ namespace AgensGraphHelpers
 
                 // No token given means CancellationToken.None, and createIfNotExists defaults to
                 // false, so by default setup never creates the schema.
-                CancellationToken ct = Operators.DefaultArg<CancellationToken>(this.cancellationToken, CancellationToken.None);
+                CancellationToken ct = Microsoft.FSharp.Core.Operators.DefaultArg<CancellationToken>(this.cancellationToken, CancellationToken.None);
                 // CreateEventStoreStep runs only if the setup task completes. A fault or
                 // cancellation there ends the whole task before a store is built or cached.
                 return TaskBuilder.bindTask<Unit, EventStore>(
-                    this.@this.initEventSchemaAsync(this.name, Operators.DefaultArg<bool>(this.createIfNotExists, false), ct),
+                    this.@this.initEventSchemaAsync(this.name, Microsoft.FSharp.Core.Operators.DefaultArg<bool>(this.createIfNotExists, false), ct),
                     new CreateEventStoreStep(this.@this, this.name));
             }
         }
@@ -1057,7 +1057,7 @@ namespace AgensGraphHelpers
             {
                 // AwaitTask turns the setup task into an async. A fault in setup surfaces here,
                 // and the binder that builds and caches the store is then skipped.
-                FSharpAsync<Unit> computation = FSharpAsync.AwaitTask<Unit>(this.@this.initEventSchemaAsync(this.name, Operators.DefaultArg<bool>(this.createIfNotExists, false), ct));
+                FSharpAsync<Unit> computation = FSharpAsync.AwaitTask<Unit>(this.@this.initEventSchemaAsync(this.name, Microsoft.FSharp.Core.Operators.DefaultArg<bool>(this.createIfNotExists, false), ct));
                 FSharpFunc<Unit, FSharpAsync<EventStore>> binder = new CreateEventStoreAsyncDelay(this.@this, this.name);
                 return AsyncPrimitives.MakeAsync<EventStore>(new BindEventStoreAsync(computation, binder));
             }

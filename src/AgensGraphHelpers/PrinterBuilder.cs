@@ -315,7 +315,7 @@ namespace AgensGraphHelpers
                 }
 
                 // Counting stays off unless it was asked for; maxRows is passed on as given.
-                bool countEnabled = Operators.DefaultArg<bool>(enableCount, false);
+                bool countEnabled = Microsoft.FSharp.Core.Operators.DefaultArg<bool>(enableCount, false);
                 var sourcePrinter = new TablePrinter(columns, forColumns.Format, countEnabled, maxRows, forColumns.Printer);
                 // TryGetValue above guarantees the key is absent, since Add throws on a duplicate.
                 // The table holds sources weakly, so an entry goes away with its source.

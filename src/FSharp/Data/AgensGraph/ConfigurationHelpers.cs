@@ -20,7 +20,7 @@ namespace FSharp.Data.AgensGraph
             EdgeDirection dir;
             // Unbound lets the match follow edges either way; otherwise the direction runs from
             // start vertex to end vertex.
-            if (Operators.DefaultArg(bidirectional, false))
+            if (Microsoft.FSharp.Core.Operators.DefaultArg(bidirectional, false))
             {
                 dir = EdgeDirection.Unbound;
             }

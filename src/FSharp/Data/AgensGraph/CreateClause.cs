@@ -24,7 +24,7 @@ namespace FSharp.Data.AgensGraph
         }
         public override string ToString()
         {
-          return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<CreateClause,string>,Unit,string,string,CreateClause>("%+A")).Invoke(this);
+          return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<CreateClause,string>,Unit,string,string,CreateClause>("%+A")).Invoke(this);
         }
 
         public int GetHashCode(IEqualityComparer comp)

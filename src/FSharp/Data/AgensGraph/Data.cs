@@ -9,7 +9,7 @@ using System.Dynamic;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using FSharp.Control.Tasks;
-using static Npgsql.NpgsqlTypes.NpgsqlDbType;
+using static NpgsqlTypes.NpgsqlDbType;
 using System.Text;
 using Microsoft.FSharp.Quotations;
 

@@ -33,7 +33,7 @@ namespace FSharp.Data.AgensGraph
         }
         public override string ToString()
         {
-          return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<DeleteClause,string>,Unit,string,string,DeleteClause>("%+A")).Invoke(this);
+          return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<DeleteClause,string>,Unit,string,string,DeleteClause>("%+A")).Invoke(this);
         }
 
         public int GetHashCode(IEqualityComparer comp)

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using AgensGraphHelpers;
-using Json;
+using FSharp.Data.AgensGraph.Json;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
@@ -110,8 +110,8 @@ namespace FSharp.Data.AgensGraph
         {
             var p = ListModule.OfArray(new Parameter[] {
                 new Parameter<string>("stream", streamName, null),
-                new Parameter<long>("position", Operators.DefaultArg(position, 0L), null),
-                new Parameter<long>("size", Operators.DefaultArg(size, 10000L), null)
+                new Parameter<long>("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
+                new Parameter<long>("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10000L), null)
             });
 
             return ConnectionExtensions.WithConnection<IEnumerable<Event>>(new EventStoreClosures.StreamEventsReader(this, p), store, connection);
@@ -123,8 +123,8 @@ namespace FSharp.Data.AgensGraph
             // that parameter name.
             var p = ListModule.OfArray(new Parameter[] {
                 new Parameter<string>("stream", category, null),
-                new Parameter<long>("position", Operators.DefaultArg(position, 0L), null),
-                new Parameter<long>("size", Operators.DefaultArg(size, 10000L), null)
+                new Parameter<long>("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
+                new Parameter<long>("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10000L), null)
             });
 
             return ConnectionExtensions.WithConnection<IEnumerable<Event>>(new EventStoreClosures.CategoryEventsReader(this, p), store, connection);
@@ -143,8 +143,8 @@ namespace FSharp.Data.AgensGraph
         {
             var p = ListModule.OfArray(new Parameter[] {
                 new Parameter<string>("stream", streamName, null),
-                new Parameter<long>("position", Operators.DefaultArg(position, 0L), null),
-                new Parameter<long>("size", Operators.DefaultArg(size, 10000L), null)
+                new Parameter<long>("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
+                new Parameter<long>("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10000L), null)
             });
 
             return ConnectionExtensions.WithConnectionAsync<IEnumerable<Event>>(new EventStoreClosures.StreamEventsAsync(this, p), store, connection);
@@ -154,8 +154,8 @@ namespace FSharp.Data.AgensGraph
         {
             var p = ListModule.OfArray(new Parameter[] {
                 new Parameter<string>("stream", streamName, null),
-                new Parameter<long>("position", Operators.DefaultArg(position, 0L), null),
-                new Parameter<long>("size", Operators.DefaultArg(size, 10000L), null)
+                new Parameter<long>("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
+                new Parameter<long>("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10000L), null)
             });
 
             return ConnectionExtensions.WithConnectionAsync<IEnumerable<Event>>(new EventStoreClosures.CategoryEventsAsync(this, p), store, connection);
@@ -174,8 +174,8 @@ namespace FSharp.Data.AgensGraph
         {
             var p = ListModule.OfArray(new Parameter[] {
                 new Parameter<string>("stream", streamName, null),
-                new Parameter<long>("position", Operators.DefaultArg(position, 0L), null),
-                new Parameter<long>("size", Operators.DefaultArg(size, 10000L), null)
+                new Parameter<long>("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
+                new Parameter<long>("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10000L), null)
             });
 
             // The token goes both to opening the connection and to the read itself. A missing
@@ -187,8 +187,8 @@ namespace FSharp.Data.AgensGraph
         {
             var p = ListModule.OfArray(new Parameter[] {
                 new Parameter<string>("stream", streamName, null),
-                new Parameter<long>("position", Operators.DefaultArg(position, 0L), null),
-                new Parameter<long>("size", Operators.DefaultArg(size, 10000L), null)
+                new Parameter<long>("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
+                new Parameter<long>("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10000L), null)
             });
 
             return ConnectionExtensions.WithConnectionTask<IEnumerable<Event>>(new EventStoreClosures.CategoryEventsTask(this, cancellationToken, p), store, connection, cancellationToken);
@@ -231,7 +231,7 @@ namespace FSharp.Data.AgensGraph
         internal FSharpList<Parameter> createAppendParameters<T>(string streamName, T data, string eventType, FSharpOption<JsonValue> metadata, FSharpOption<long> expectedVersion)
         {
             // Missing metadata is sent as an empty JSON record, not as null.
-            var metadataValue = Operators.DefaultArg(metadata, JsonValueModule.EmptyRecord);
+            var metadataValue = Microsoft.FSharp.Core.Operators.DefaultArg(metadata, JsonValueModule.EmptyRecord);
 
             // Only the data parameter carries the Some(true) flag. The expected version is passed
             // as an option, so None is forwarded as is.
@@ -262,7 +262,7 @@ namespace FSharp.Data.AgensGraph
             if (connection == null)
             {
                 // A missing token becomes CancellationToken.None before it is passed on as Some.
-                var token = Operators.DefaultArg(ct, CancellationToken.None);
+                var token = Microsoft.FSharp.Core.Operators.DefaultArg(ct, CancellationToken.None);
                 return store.OpenConnectionAsync(FSharpOption<CancellationToken>.Some(token));
             }
             // The caller's connection comes back as an already completed task, with no await and

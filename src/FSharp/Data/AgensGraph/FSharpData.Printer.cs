@@ -31,7 +31,7 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal static string format(IEnumerable<int> columnLengths, FSharpOption<string> delimiter)
         {
-            string delim = Operators.DefaultArg(delimiter, "");
+            string delim = Microsoft.FSharp.Core.Operators.DefaultArg(delimiter, "");
             // Reduce throws on an empty sequence, so at least one column is required.
             string columnsFormat = Microsoft.FSharp.Collections.SeqModule.Reduce<string>(new StringConcatenator(), Microsoft.FSharp.Collections.SeqModule.MapIndexed<int, string>(new ColumnDividerFactory(delim), columnLengths));
             // Adds the closing delimiter after a space. Trim then drops leading and trailing

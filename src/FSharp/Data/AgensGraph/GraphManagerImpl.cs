@@ -33,7 +33,7 @@ namespace FSharp.Data.AgensGraph
 
             // A missing flag means false: the graph is not created unless asked here or by the
             // graph's registration.
-            var create = Operators.DefaultArg(createIfNotExists, false);
+            var create = Microsoft.FSharp.Core.Operators.DefaultArg(createIfNotExists, false);
             var graph = loadGraph(name, create);
             // The result of TryAdd is ignored. If another caller stored first, this caller still
             // gets its own loaded graph, not the cached one.

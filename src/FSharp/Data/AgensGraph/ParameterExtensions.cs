@@ -1,4 +1,4 @@
-using Json;
+using FSharp.Data.AgensGraph.Json;
 using Microsoft.FSharp.Core;
 using Npgsql;
 using System;
@@ -72,7 +72,7 @@ namespace FSharp.Data.AgensGraph
             // value
             FSharpOption<SurrogateParameterValue> vOpt;
 
-            var fsOpt = Shape.AsFSharpOption(shape);
+            var fsOpt = TypeShape.Shape.AsFSharpOption(shape);
             // Option parameters are unwrapped through the visitor, so Some x becomes Some of x's
             // surrogate and None stays None. Any other type is always wrapped in Some.
             if (fsOpt != null)

@@ -54,7 +54,7 @@ namespace FSharp.Data.AgensGraph
           Tuple<string, object>[] array = items;
           int num = i;
           Tuple<string, JsonValue> tuple = rec[i];
-          array[num] = AgensGraphHelpers.Converters.DbValueReaders.MakeObjectPair(tuple.Item1, tuple.Item2);
+          array[num] = AgensGraphHelpers.DbValueReaders.MakeObjectPair(tuple.Item1, tuple.Item2);
           i++;
         }
         return @this3.makePoco(config4, items);
@@ -64,20 +64,20 @@ namespace FSharp.Data.AgensGraph
     public override JsonValue ToJson(T value, TypeConverterConfiguration config) {
       // Choose keeps only the fields whose pairer result is Some, so the record can have fewer
       // properties than fieldConverters.
-      return JsonValue.NewRecord(ArrayModule.Choose<Tuple<PropertyInfo, TypeConverter>, Tuple<string, JsonValue>>((FSharpFunc<Tuple<PropertyInfo, TypeConverter>, FSharpOption<Tuple<string, JsonValue>>>) new AgensGraphHelpers.Converters.DbValueReaders.PropertyJsonPairer<T>(value, config), fieldConverters));
+      return JsonValue.NewRecord(ArrayModule.Choose<Tuple<PropertyInfo, TypeConverter>, Tuple<string, JsonValue>>((FSharpFunc<Tuple<PropertyInfo, TypeConverter>, FSharpOption<Tuple<string, JsonValue>>>) new AgensGraphHelpers.DbValueReaders.PropertyJsonPairer<T>(value, config), fieldConverters));
     }
     public override object ToDbValue(T value, TypeConverterConfiguration config) {
       // The gardarene value of a POCO is its JSON record form.
       return ((TypeConverter<T>)this).ToJson(value, config);
     }
     internal static PocoConverter<Poco> Create<Poco>(IShapePoco shape, TypeManager manager) {
-      AgensGraphHelpers.Converters.DbValueReaders.ShapeArityGetter arityGetter;
+      AgensGraphHelpers.DbValueReaders.ShapeArityGetter arityGetter;
       FSharpOption<IShapeConstructor> constructor;
       IShapeConstructor o;
-      arityGetter = new AgensGraphHelpers.Converters.DbValueReaders.ShapeArityGetter();
+      arityGetter = new AgensGraphHelpers.DbValueReaders.ShapeArityGetter();
       // Only public constructors are considered, ordered by the ShapeArityGetter value, lowest
       // first. SortBy is stable, so ties keep shape order. TryHead takes the first.
-      constructor = SeqModule.TryHead<IShapeConstructor>(SeqModule.SortBy<IShapeConstructor, int>((FSharpFunc<IShapeConstructor, int>) arityGetter, SeqModule.Filter<IShapeConstructor>((FSharpFunc<IShapeConstructor, bool>) new AgensGraphHelpers.Converters.DbValueReaders.ShapeIsPublicGetter(), (IEnumerable<IShapeConstructor>) shape.Constructors)));
+      constructor = SeqModule.TryHead<IShapeConstructor>(SeqModule.SortBy<IShapeConstructor, int>((FSharpFunc<IShapeConstructor, int>) arityGetter, SeqModule.Filter<IShapeConstructor>((FSharpFunc<IShapeConstructor, bool>) new AgensGraphHelpers.DbValueReaders.ShapeIsPublicGetter(), (IEnumerable<IShapeConstructor>) shape.Constructors)));
       if ((object)constructor == null)
       {
         throw new TypeConverterException(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>((PrintfFormat<FSharpFunc<string, string>, Unit, string, string>) new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Could not find an appropriate constructor for type '%s'")).Invoke(typeof(T).Name));
@@ -88,11 +88,11 @@ namespace FSharp.Data.AgensGraph
     internal FSharpOption<Tuple<string, object>> tryResolverParameter(string target, Tuple<string, object>[] recordFields) {
       // Returns the first record field that TagNameMatcher accepts for target, or None when no
       // field matches.
-      return SeqModule.TryFind<Tuple<string, object>>((FSharpFunc<Tuple<string, object>, bool>) new AgensGraphHelpers.Converters.DbValueReaders.TagNameMatcher(target), (IEnumerable<Tuple<string, object>>) recordFields);
+      return SeqModule.TryFind<Tuple<string, object>>((FSharpFunc<Tuple<string, object>, bool>) new AgensGraphHelpers.DbValueReaders.TagNameMatcher(target), (IEnumerable<Tuple<string, object>>) recordFields);
     }
     internal bool ctorParamExists(string name) {
       // True when any constructor parameter is accepted by ParameterNameMatcher for name.
-      return SeqModule.Exists<Tuple<ParameterInfo, TypeConverter>>((FSharpFunc<Tuple<ParameterInfo, TypeConverter>, bool>) new AgensGraphHelpers.Converters.DbValueReaders.ParameterNameMatcher(name), (IEnumerable<Tuple<ParameterInfo, TypeConverter>>) ctorConverters);
+      return SeqModule.Exists<Tuple<ParameterInfo, TypeConverter>>((FSharpFunc<Tuple<ParameterInfo, TypeConverter>, bool>) new AgensGraphHelpers.DbValueReaders.ParameterNameMatcher(name), (IEnumerable<Tuple<ParameterInfo, TypeConverter>>) ctorConverters);
     }
   }
 }

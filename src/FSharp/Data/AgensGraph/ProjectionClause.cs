@@ -58,12 +58,12 @@ namespace FSharp.Data.AgensGraph
         [SpecialName, DebuggerNonUserCode()]
         internal object __DebugDisplay()
         {
-            return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<ProjectionClause,string>,Unit,string,string>("%+0.8A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<ProjectionClause,string>,Unit,string,string>("%+0.8A")).Invoke(this);
         }
 
         public override string ToString()
         {
-          return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<ProjectionClause,string>,Unit,string,string,ProjectionClause>("%+A")).Invoke(this);
+          return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<ProjectionClause,string>,Unit,string,string,ProjectionClause>("%+A")).Invoke(this);
         }
 
         /// <summary>

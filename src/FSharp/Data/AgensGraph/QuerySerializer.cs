@@ -21,8 +21,8 @@ namespace FSharp.Data.AgensGraph
                     gc.query,
                     Microsoft.FSharp.Collections.SeqModule.ToList(
                         Microsoft.FSharp.Collections.SeqModule.Map<Parameter, SurrogateParameter>(
-                            new global::AgensGraphHelpers.Converters.SurrogateConverters.ParameterToSurrogateConverter(),
-                            gc.axa
+                            FSharpFunc<Parameter, SurrogateParameter>.FromConverter(ParameterExtensions.toSurrogateParameter),
+                            gc.Parameters
                         )
                     ),
                     typeof(T)

@@ -101,7 +101,7 @@ namespace FSharp.Data.AgensGraph
       expr = new PatternExpr(FSharpList<PatternElement>.Cons(element, FSharpList<PatternElement>.Empty));
       // Left as None so DefaultArg gives false and the clause is a plain, non-optional MATCH.
       FSharpOption<bool> optional = null;
-      return new MatchClause(Operators.DefaultArg<bool>(optional, false), expr);
+      return new MatchClause(Microsoft.FSharp.Core.Operators.DefaultArg<bool>(optional, false), expr);
     }
     /// <summary>
     /// Any EdgeRange other than Exact is cast to Range, so a further subclass would throw
@@ -143,7 +143,7 @@ namespace FSharp.Data.AgensGraph
       var element = PatternElement.NewPatternChain(head, PatternElement.NewPatternChain(mid, last));
       expr = new PatternExpr(FSharpList<PatternElement>.Cons(element, FSharpList<PatternElement>.Empty));
       FSharpOption<bool> optional = null;
-      return new MatchClause(Operators.DefaultArg<bool>(optional, false), expr);
+      return new MatchClause(Microsoft.FSharp.Core.Operators.DefaultArg<bool>(optional, false), expr);
     }
     /// <summary>
     /// Any source that is neither an edge nor a variable-length edge is cast to VertexSource, so an

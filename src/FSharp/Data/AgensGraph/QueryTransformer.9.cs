@@ -48,7 +48,7 @@ namespace FSharp.Data.AgensGraph
                     Tuple<FSharpList<OrderByItem>, FSharpList<ReturnItem>> collected = CollectOrderByAndReturnItems(aliasMap, FSharpList<OrderByItem>.Empty, FSharpList<ReturnItem>.Empty, orderByItems);
                     FSharpList<OrderByItem> collectedOrderBy = collected.Item1;
                     FSharpList<ReturnItem> extraReturnItems = collected.Item2;
-                    Tuple<FSharpList<OrderByItem>, FSharpList<ReturnItem>> distinctResult = new Tuple<FSharpList<OrderByItem>, FSharpList<ReturnItem>>(collectedOrderBy, Operators.op_Append(returnItems, extraReturnItems));
+                    Tuple<FSharpList<OrderByItem>, FSharpList<ReturnItem>> distinctResult = new Tuple<FSharpList<OrderByItem>, FSharpList<ReturnItem>>(collectedOrderBy, Microsoft.FSharp.Core.Operators.op_Append(returnItems, extraReturnItems));
                     result = distinctResult;
                 }
                 else
@@ -612,7 +612,7 @@ namespace FSharp.Data.AgensGraph
                 {
                     Projection projection = projectionOption.Value;
                     FSharpList<ReturnItem> strippedItems = ListModule.Map(new AliasStripper(), items);
-                    FSharpList<ReturnItem> allItems = Operators.op_Append(projection.avc, strippedItems);
+                    FSharpList<ReturnItem> allItems = Microsoft.FSharp.Core.Operators.op_Append(projection.avc, strippedItems);
                     Projection extended = new Projection(projection.avb, allItems, projection.avd, projection.ave, projection.avf);
                     return ProjectionClause.NewReturnClause(extended);
                 }

@@ -39,9 +39,9 @@ namespace FSharp.Data.AgensGraph
         FSharpList<Parameter>.Cons(
           connection.CreateParameter("stream", streamName, null),
           FSharpList<Parameter>.Cons(
-            connection.CreateParameter("position", Operators.DefaultArg(position, 0L), null),
+            connection.CreateParameter("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
             FSharpList<Parameter>.Cons(
-              connection.CreateParameter("size", Operators.DefaultArg(size, 10_000L), null),
+              connection.CreateParameter("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10_000L), null),
               FSharpList<Parameter>.Empty
             )
           )
@@ -58,9 +58,9 @@ namespace FSharp.Data.AgensGraph
         FSharpList<Parameter>.Cons(
           connection.CreateParameter("stream", category, null),
           FSharpList<Parameter>.Cons(
-            connection.CreateParameter("position", Operators.DefaultArg(position, 0L), null),
+            connection.CreateParameter("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
             FSharpList<Parameter>.Cons(
-              connection.CreateParameter("size", Operators.DefaultArg(size, 10_000L), null),
+              connection.CreateParameter("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10_000L), null),
               FSharpList<Parameter>.Empty
             )
           )
@@ -94,9 +94,9 @@ namespace FSharp.Data.AgensGraph
         FSharpList<Parameter>.Cons(
           connection.CreateParameter("stream", streamName, null),
           FSharpList<Parameter>.Cons(
-            connection.CreateParameter("position", Operators.DefaultArg(position, 0L), null),
+            connection.CreateParameter("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
             FSharpList<Parameter>.Cons(
-              connection.CreateParameter("size", Operators.DefaultArg(size, 10_000L), null),
+              connection.CreateParameter("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10_000L), null),
               FSharpList<Parameter>.Empty
             )
           )
@@ -117,9 +117,9 @@ namespace FSharp.Data.AgensGraph
         FSharpList<Parameter>.Cons(
           connection.CreateParameter("stream", streamName, null),
           FSharpList<Parameter>.Cons(
-            connection.CreateParameter("position", Operators.DefaultArg(position, 0L), null),
+            connection.CreateParameter("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
             FSharpList<Parameter>.Cons(
-              connection.CreateParameter("size", Operators.DefaultArg(size, 10_000L), null),
+              connection.CreateParameter("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10_000L), null),
               FSharpList<Parameter>.Empty
             )
           )
@@ -156,9 +156,9 @@ namespace FSharp.Data.AgensGraph
       FSharpList<Parameter>.Cons(
         connection.CreateParameter("stream", streamName, null),
         FSharpList<Parameter>.Cons(
-          connection.CreateParameter("position", Operators.DefaultArg(position, 0L), null),
+          connection.CreateParameter("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
           FSharpList<Parameter>.Cons(
-            connection.CreateParameter("size", Operators.DefaultArg(size, 10_000L), null),
+            connection.CreateParameter("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10_000L), null),
             FSharpList<Parameter>.Empty
           )
         )
@@ -176,9 +176,9 @@ namespace FSharp.Data.AgensGraph
       FSharpList<Parameter>.Cons(
         connection.CreateParameter("stream", streamName, null),
         FSharpList<Parameter>.Cons(
-          connection.CreateParameter("position", Operators.DefaultArg(position, 0L), null),
+          connection.CreateParameter("position", Microsoft.FSharp.Core.Operators.DefaultArg(position, 0L), null),
           FSharpList<Parameter>.Cons(
-            connection.CreateParameter("size", Operators.DefaultArg(size, 10_000L), null),
+            connection.CreateParameter("size", Microsoft.FSharp.Core.Operators.DefaultArg(size, 10_000L), null),
             FSharpList<Parameter>.Empty
           )
         )
@@ -293,7 +293,7 @@ namespace FSharp.Data.AgensGraph
     {
       // Missing metadata becomes an empty JSON record rather than null, so the query always
       // receives a metadata value.
-      Json.JsonValue realMeta = Operators.DefaultArg(metadata, Json.JsonValueModule.EmptyRecord);
+      Json.JsonValue realMeta = Microsoft.FSharp.Core.Operators.DefaultArg(metadata, Json.JsonValueModule.EmptyRecord);
 
       // The names stream, type, data, metadata and version must match the placeholders in
       // writeEventQuery. Data goes through CreateDataParameter, while the other values use

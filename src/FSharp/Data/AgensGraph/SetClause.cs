@@ -29,7 +29,7 @@ namespace FSharp.Data.AgensGraph
         }
         public override string ToString()
         {
-          return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<SetClause,string>,Unit,string,string,SetClause>("%+A")).Invoke(this);
+          return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<SetClause,string>,Unit,string,string,SetClause>("%+A")).Invoke(this);
         }
 
         public int GetHashCode(IEqualityComparer comp)

@@ -11,9 +11,9 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
 using Npgsql;
 using NpgsqlTypes;
-using Json;
-using DbValuePatterns;
-using TypeHandling;
+using FSharp.Data.AgensGraph.Json;
+using static FSharp.Data.AgensGraph.DbValuePatterns;
+using static FSharp.Data.AgensGraph.TypeHandling;
 
 namespace FSharp.Data.AgensGraph
 {

@@ -17,7 +17,7 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal static TypeConverter mkTypeConverterAux<T>(TypeManager manager)
         {
-            TypeShapeBase shape = new TypeShapeInfo2<T>();
+            TypeShapeBase shape = shapeof<T>();
             // Exact type matches come first so these library types get their own converters before
             // any shape check below could claim them.
             if (typeof(T) == typeof(GraphId)) return new GraphIdConverter();

@@ -17,12 +17,12 @@ namespace FSharp.Data.AgensGraph
 
         System.Threading.Tasks.Task<Edge<VS, E, VE>> TypedEdges<VS, E, VE>.CreateAsync(E properties, VS startVertex, VE endVertex, [OptionalArgument] FSharpOption<Connection> connection, [OptionalArgument] FSharpOption<System.Threading.CancellationToken> cancellationToken)
         {
-            return FSharp.Control.Tasks.TaskBuilder.run<Edge<VS, E, VE>>(new AgensGraphHelpers.EdgeCreateTaskBody<VS, E, VE>(this, properties, startVertex, endVertex, cancellationToken));
+            return FSharp.Control.Tasks.TaskBuilder.run<Edge<VS, E, VE>>(new AgensGraphHelpers.CypherTemplates.EdgeCreateTaskBody<VS, E, VE>(this, properties, startVertex, endVertex, cancellationToken));
         }
 
         Microsoft.FSharp.Control.FSharpAsync<Edge<VS, E, VE>> TypedEdges<VS, E, VE>.AsyncCreate(E properties, VS startVertex, VE endVertex, [OptionalArgument] FSharpOption<Connection> connection)
         {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Edge<VS, E, VE>>(new AgensGraphHelpers.EdgeAsyncCreateBody<VS, E, VE>(this, properties, startVertex, endVertex, connection));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Edge<VS, E, VE>>(new AgensGraphHelpers.CypherTemplates.EdgeAsyncCreateBody<VS, E, VE>(this, properties, startVertex, endVertex, connection));
         }
 
         /// <summary>

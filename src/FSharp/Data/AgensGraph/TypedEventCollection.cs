@@ -16,13 +16,13 @@ namespace FSharp.Data.AgensGraph
         Microsoft.FSharp.Control.FSharpAsync<long> TypedEvents<T>.AsyncAppend(string streamName, T data, [OptionalArgument] FSharpOption<JsonValue> metadata, [OptionalArgument] FSharpOption<long> expectedVersion)
         {
             // Nothing is sent until the async is started, and each start runs the append again.
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<long>(new AgensGraphHelpers.EventAsyncAppendBody<T>(this, streamName, data, expectedVersion));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<long>(new AgensGraphHelpers.CypherTemplates.EventAsyncAppendBody<T>(this, streamName, data, expectedVersion));
         }
 
         System.Threading.Tasks.Task<long> TypedEvents<T>.AppendAsync(string streamName, T data, [OptionalArgument] FSharpOption<JsonValue> metadata, [OptionalArgument] FSharpOption<long> expectedVersion, [OptionalArgument] FSharpOption<System.Threading.CancellationToken> cancellationToken)
         {
             // This version starts the append on call and takes the cancellation token.
-            return FSharp.Control.Tasks.TaskBuilder.run<long>(new AgensGraphHelpers.EventAppendTaskBody<T>(this, streamName, data, expectedVersion, cancellationToken));
+            return FSharp.Control.Tasks.TaskBuilder.run<long>(new AgensGraphHelpers.CypherTemplates.EventAppendTaskBody<T>(this, streamName, data, expectedVersion, cancellationToken));
         }
 
         internal EventStore store;

@@ -18,14 +18,14 @@ namespace FSharp.Data.AgensGraph
         System.Threading.Tasks.Task<Vertex<V>> TypedVertices<V>.CreateAsync(V properties, [OptionalArgument] FSharpOption<Connection> connection, [OptionalArgument] FSharpOption<System.Threading.CancellationToken> cancellationToken)
         {
             // The task version starts work as soon as it is called.
-            return FSharp.Control.Tasks.TaskBuilder.run<Vertex<V>>(new AgensGraphHelpers.VertexCreateTaskBody<V>(this, properties, connection, cancellationToken));
+            return FSharp.Control.Tasks.TaskBuilder.run<Vertex<V>>(new AgensGraphHelpers.CypherTemplates.VertexCreateTaskBody<V>(this, properties, connection, cancellationToken));
         }
 
         Microsoft.FSharp.Control.FSharpAsync<Vertex<V>> TypedVertices<V>.AsyncCreate(V properties, [OptionalArgument] FSharpOption<Connection> connection)
         {
             // Delay defers all work until the returned async is started, and reruns it on each
             // start.
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Vertex<V>>(new AgensGraphHelpers.VertexAsyncCreateBody<V>(this, properties, connection));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Vertex<V>>(new AgensGraphHelpers.CypherTemplates.VertexAsyncCreateBody<V>(this, properties, connection));
         }
     }
 }

@@ -25,7 +25,7 @@ namespace FSharp.Data.AgensGraph
 		/// </summary>
 		internal static UnionCaseSchema<T> Create<T0>(UnionCaseInfo caseInfo, TypeManager manager) {
 			FieldMetadata[] fields;
-			fields = SeqModule.ToArray<FieldMetadata>((IEnumerable<FieldMetadata>) new AgensGraphHelpers.Converters.DbValueReaders.FieldMetadataSequence(caseInfo, manager, null, 0, null));
+			fields = SeqModule.ToArray<FieldMetadata>((IEnumerable<FieldMetadata>) new AgensGraphHelpers.DbValueReaders.FieldMetadataSequence(caseInfo, manager, null, 0, null));
 			return new UnionCaseSchema<T>(caseInfo, fields);
 		}
 
@@ -49,7 +49,7 @@ namespace FSharp.Data.AgensGraph
 			index = 0;
 			while (index < array3.Length)
 			{
-				array3[index] = AgensGraphHelpers.Converters.DbValueReaders.ReadFieldValue(config, array, array2[index]);
+				array3[index] = AgensGraphHelpers.DbValueReaders.ReadFieldValue(config, array, array2[index]);
 				index++;
 			}
 			return array3;
