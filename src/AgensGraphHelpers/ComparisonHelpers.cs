@@ -248,8 +248,8 @@ namespace AgensGraphHelpers
         internal static int CompareSeqConfiguration(global::FSharp.Data.AgensGraph.SeqConfiguration this_, global::FSharp.Data.AgensGraph.SeqConfiguration obj, global::Microsoft.FSharp.Core.Unit unitVar)
         {
             global::System.Collections.IComparer comp = (global::System.Collections.IComparer)global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-            global::Microsoft.FSharp.Core.FSharpOption<long> x = this_.aup;
-            global::Microsoft.FSharp.Core.FSharpOption<long> y = obj.aup;
+            global::Microsoft.FSharp.Core.FSharpOption<long> x = this_.minValue;
+            global::Microsoft.FSharp.Core.FSharpOption<long> y = obj.minValue;
             int c = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp, x, y);
             if (c < 0)
             {
@@ -264,8 +264,8 @@ namespace AgensGraphHelpers
                 else
                 {
                     global::System.Collections.IComparer comp_1 = (global::System.Collections.IComparer)global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-                    global::Microsoft.FSharp.Core.FSharpOption<long> x_1 = this_.auq;
-                    global::Microsoft.FSharp.Core.FSharpOption<long> y_1 = obj.auq;
+                    global::Microsoft.FSharp.Core.FSharpOption<long> x_1 = this_.maxValue;
+                    global::Microsoft.FSharp.Core.FSharpOption<long> y_1 = obj.maxValue;
                     int c_1 = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp_1, x_1, y_1);
                     if (c_1 < 0)
                     {
@@ -280,8 +280,8 @@ namespace AgensGraphHelpers
                         else
                         {
                             global::System.Collections.IComparer comp_2 = (global::System.Collections.IComparer)global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-                            global::Microsoft.FSharp.Core.FSharpOption<bool> x_2 = this_.aur;
-                            global::Microsoft.FSharp.Core.FSharpOption<bool> y_2 = obj.aur;
+                            global::Microsoft.FSharp.Core.FSharpOption<bool> x_2 = this_.cycleFlag;
+                            global::Microsoft.FSharp.Core.FSharpOption<bool> y_2 = obj.cycleFlag;
                             int c_2 = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp_2, x_2, y_2);
                             if (c_2 < 0)
                             {
@@ -296,8 +296,8 @@ namespace AgensGraphHelpers
                                 else
                                 {
                                     global::System.Collections.IComparer comp_3 = (global::System.Collections.IComparer)global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-                                    global::Microsoft.FSharp.Core.FSharpOption<uint> x_3 = this_.aus;
-                                    global::Microsoft.FSharp.Core.FSharpOption<uint> y_3 = obj.aus;
+                                    global::Microsoft.FSharp.Core.FSharpOption<uint> x_3 = this_.cacheSize;
+                                    global::Microsoft.FSharp.Core.FSharpOption<uint> y_3 = obj.cacheSize;
                                     int c_3 = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<uint>>(comp_3, x_3, y_3);
                                     if (c_3 < 0)
                                     {
@@ -312,8 +312,8 @@ namespace AgensGraphHelpers
                                         else
                                         {
                                             global::System.Collections.IComparer comp_4 = (global::System.Collections.IComparer)global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-                                            global::Microsoft.FSharp.Core.FSharpOption<int> x_4 = this_.aut;
-                                            global::Microsoft.FSharp.Core.FSharpOption<int> y_4 = obj.aut;
+                                            global::Microsoft.FSharp.Core.FSharpOption<int> x_4 = this_.incrementStep;
+                                            global::Microsoft.FSharp.Core.FSharpOption<int> y_4 = obj.incrementStep;
                                             return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<int>>(comp_4, x_4, y_4);
                                         }
                                     }
@@ -330,8 +330,8 @@ namespace AgensGraphHelpers
         /// </summary>
         internal static int CompareSeqConfigurationWithComparer(global::System.Collections.IComparer comp, global::FSharp.Data.AgensGraph.SeqConfiguration this_, global::FSharp.Data.AgensGraph.SeqConfiguration objTemp, global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            global::Microsoft.FSharp.Core.FSharpOption<long> x = this_.aup;
-            global::Microsoft.FSharp.Core.FSharpOption<long> y = objTemp.aup;
+            global::Microsoft.FSharp.Core.FSharpOption<long> x = this_.minValue;
+            global::Microsoft.FSharp.Core.FSharpOption<long> y = objTemp.minValue;
             int c = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp, x, y);
             if (c < 0)
             {
@@ -345,8 +345,8 @@ namespace AgensGraphHelpers
                 }
                 else
                 {
-                    global::Microsoft.FSharp.Core.FSharpOption<long> x_1 = this_.auq;
-                    global::Microsoft.FSharp.Core.FSharpOption<long> y_1 = objTemp.auq;
+                    global::Microsoft.FSharp.Core.FSharpOption<long> x_1 = this_.maxValue;
+                    global::Microsoft.FSharp.Core.FSharpOption<long> y_1 = objTemp.maxValue;
                     int c_1 = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp, x_1, y_1);
                     if (c_1 < 0)
                     {
@@ -360,8 +360,8 @@ namespace AgensGraphHelpers
                         }
                         else
                         {
-                            global::Microsoft.FSharp.Core.FSharpOption<bool> x_2 = this_.aur;
-                            global::Microsoft.FSharp.Core.FSharpOption<bool> y_2 = objTemp.aur;
+                            global::Microsoft.FSharp.Core.FSharpOption<bool> x_2 = this_.cycleFlag;
+                            global::Microsoft.FSharp.Core.FSharpOption<bool> y_2 = objTemp.cycleFlag;
                             int c_2 = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, x_2, y_2);
                             if (c_2 < 0)
                             {
@@ -375,8 +375,8 @@ namespace AgensGraphHelpers
                                 }
                                 else
                                 {
-                                    global::Microsoft.FSharp.Core.FSharpOption<uint> x_3 = this_.aus;
-                                    global::Microsoft.FSharp.Core.FSharpOption<uint> y_3 = objTemp.aus;
+                                    global::Microsoft.FSharp.Core.FSharpOption<uint> x_3 = this_.cacheSize;
+                                    global::Microsoft.FSharp.Core.FSharpOption<uint> y_3 = objTemp.cacheSize;
                                     int c_3 = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<uint>>(comp, x_3, y_3);
                                     if (c_3 < 0)
                                     {
@@ -390,8 +390,8 @@ namespace AgensGraphHelpers
                                         }
                                         else
                                         {
-                                            global::Microsoft.FSharp.Core.FSharpOption<int> x_4 = this_.aut;
-                                            global::Microsoft.FSharp.Core.FSharpOption<int> y_4 = objTemp.aut;
+                                            global::Microsoft.FSharp.Core.FSharpOption<int> x_4 = this_.incrementStep;
+                                            global::Microsoft.FSharp.Core.FSharpOption<int> y_4 = objTemp.incrementStep;
                                             return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<int>>(comp, x_4, y_4);
                                         }
                                     }
@@ -410,21 +410,21 @@ namespace AgensGraphHelpers
         internal static int HashSeqConfiguration(global::System.Collections.IEqualityComparer comp, global::FSharp.Data.AgensGraph.SeqConfiguration this_, global::Microsoft.FSharp.Core.Unit unitVar)
         {
             int num = 0;
-            global::Microsoft.FSharp.Core.FSharpOption<int> x = this_.aut;
+            global::Microsoft.FSharp.Core.FSharpOption<int> x = this_.incrementStep;
             num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<int>>(comp, x) + ((num << 6) + (num >> 2)));
-            global::Microsoft.FSharp.Core.FSharpOption<uint> x_1 = this_.aus;
+            global::Microsoft.FSharp.Core.FSharpOption<uint> x_1 = this_.cacheSize;
             num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<uint>>(comp, x_1) + ((num << 6) + (num >> 2)));
-            global::Microsoft.FSharp.Core.FSharpOption<bool> x_2 = this_.aur;
+            global::Microsoft.FSharp.Core.FSharpOption<bool> x_2 = this_.cycleFlag;
             num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, x_2) + ((num << 6) + (num >> 2)));
-            global::Microsoft.FSharp.Core.FSharpOption<long> x_3 = this_.auq;
+            global::Microsoft.FSharp.Core.FSharpOption<long> x_3 = this_.maxValue;
             num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp, x_3) + ((num << 6) + (num >> 2)));
-            global::Microsoft.FSharp.Core.FSharpOption<long> x_4 = this_.aup;
+            global::Microsoft.FSharp.Core.FSharpOption<long> x_4 = this_.minValue;
             num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp, x_4) + ((num << 6) + (num >> 2)));
-            global::Microsoft.FSharp.Core.FSharpOption<bool> x_5 = this_.auo;
+            global::Microsoft.FSharp.Core.FSharpOption<bool> x_5 = this_.createIfNotExistsFlag;
             num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, x_5) + ((num << 6) + (num >> 2)));
-            global::Microsoft.FSharp.Core.FSharpOption<bool> x_6 = this_.aun;
+            global::Microsoft.FSharp.Core.FSharpOption<bool> x_6 = this_.tempFlag;
             num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, x_6) + ((num << 6) + (num >> 2)));
-            string y = this_.aum;
+            string y = this_.nameValue;
             int num2;
             if (y != null)
             {
@@ -444,23 +444,23 @@ namespace AgensGraphHelpers
         /// </summary>
         internal static bool EqualSeqConfiguration(global::FSharp.Data.AgensGraph.SeqConfiguration this_, global::FSharp.Data.AgensGraph.SeqConfiguration that, global::System.Collections.IEqualityComparer comp, global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            if (string.Equals(this_.aum, that.aum))
+            if (string.Equals(this_.nameValue, that.nameValue))
             {
-                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, this_.aun, that.aun))
+                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, this_.tempFlag, that.tempFlag))
                 {
-                    if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, this_.auo, that.auo))
+                    if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, this_.createIfNotExistsFlag, that.createIfNotExistsFlag))
                     {
-                        if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp, this_.aup, that.aup))
+                        if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp, this_.minValue, that.minValue))
                         {
-                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp, this_.auq, that.auq))
+                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<long>>(comp, this_.maxValue, that.maxValue))
                             {
-                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, this_.aur, that.aur))
+                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, this_.cycleFlag, that.cycleFlag))
                                 {
-                                    if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<uint>>(comp, this_.aus, that.aus))
+                                    if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<uint>>(comp, this_.cacheSize, that.cacheSize))
                                     {
                                         // The last field decides the result once every earlier
                                         // field matches.
-                                        return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<int>>(comp, this_.aut, that.aut);
+                                        return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<int>>(comp, this_.incrementStep, that.incrementStep);
                                     }
                                     else
                                     {

@@ -18,6 +18,8 @@ namespace AgensGraphHelpers
         internal static readonly FSharpFunc<string, string> CreateEdgeTemplate;
         internal static readonly FSharpFunc<string, string> VertexNameResolver;
         internal static readonly FSharpFunc<string, string> CreateVertexTemplate;
+        internal static readonly FSharpFunc<string, string> MatchEdgeTemplate;
+        internal static readonly FSharpFunc<string, string> MatchVertexTemplate;
 
         static CypherTemplates()
         {
@@ -33,6 +35,11 @@ namespace AgensGraphHelpers
             CreateVertexTemplate = FSharpFunc<string, string>.FromConverter(label =>
                 "\nCREATE (a:" + label + " @properties) \nRETURN a;\n");
             VertexNameResolver = new VertexQueryFormatter();
+            // Every edge or vertex of a label, the label spliced in as in the create templates.
+            MatchEdgeTemplate = FSharpFunc<string, string>.FromConverter(label =>
+                "\nMATCH ()-[e:" + label + "]->() \nRETURN e;\n");
+            MatchVertexTemplate = FSharpFunc<string, string>.FromConverter(label =>
+                "\nMATCH (a:" + label + ") \nRETURN a;\n");
         }
 
         /// <summary>
@@ -42,6 +49,12 @@ namespace AgensGraphHelpers
         {
             public EdgeCollection<T> @this;
             public EdgeRange range;
+
+            internal VariableLengthEdgeView(EdgeCollection<T> @this, EdgeRange range)
+            {
+                this.@this = @this;
+                this.range = range;
+            }
 
             /// <summary>
             /// Each property reads through to the wrapped collection's configuration on every
@@ -128,6 +141,14 @@ namespace AgensGraphHelpers
             public FSharpOption<Connection> connection;
             public FSharpOption<CancellationToken> cancellationToken;
 
+            internal VertexCreateTaskBody(TypedVertexCollection<V> @this, V properties, FSharpOption<Connection> connection, FSharpOption<CancellationToken> cancellationToken)
+            {
+                this.@this = @this;
+                this.properties = properties;
+                this.connection = connection;
+                this.cancellationToken = cancellationToken;
+            }
+
             public override TaskBuilder.Step<Vertex<V>> Invoke(Unit unitVar)
             {
                 // The command is built inside Invoke, so nothing touches the gardarene until the
@@ -196,6 +217,13 @@ namespace AgensGraphHelpers
             public V properties;
             public FSharpOption<Connection> connection;
 
+            internal VertexAsyncCreateBody(TypedVertexCollection<V> @this, V properties, FSharpOption<Connection> connection)
+            {
+                this.@this = @this;
+                this.properties = properties;
+                this.connection = connection;
+            }
+
             /// <summary>
             /// Building a new command on each invocation means rerunning the same async issues
             /// another create.
@@ -233,12 +261,23 @@ namespace AgensGraphHelpers
             public E properties;
             public VS startVertex;
             public VE endVertex;
+            public FSharpOption<Connection> connection;
             public FSharpOption<CancellationToken> cancellationToken;
+
+            internal EdgeCreateTaskBody(TypedEdgeCollection<VS, E, VE> @this, E properties, VS startVertex, VE endVertex, FSharpOption<Connection> connection, FSharpOption<CancellationToken> cancellationToken)
+            {
+                this.@this = @this;
+                this.properties = properties;
+                this.startVertex = startVertex;
+                this.endVertex = endVertex;
+                this.connection = connection;
+                this.cancellationToken = cancellationToken;
+            }
 
             public override TaskBuilder.Step<Edge<VS, E, VE>> Invoke(Unit unitVar)
             {
                 var command = @this.getCreateCommand(properties, startVertex, endVertex);
-                return TaskBuilder.bindTask(command.ExecuteAsync<Edge<VS, E, VE>>(FSharpOption<Connection>.None, cancellationToken), new FirstEdgeStep<VS, E, VE>());
+                return TaskBuilder.bindTask(command.ExecuteAsync<Edge<VS, E, VE>>(connection, cancellationToken), new FirstEdgeStep<VS, E, VE>());
             }
         }
 
@@ -304,6 +343,15 @@ namespace AgensGraphHelpers
             public VE endVertex;
             public FSharpOption<Connection> connection;
 
+            internal EdgeAsyncCreateBody(TypedEdgeCollection<VS, E, VE> @this, E properties, VS startVertex, VE endVertex, FSharpOption<Connection> connection)
+            {
+                this.@this = @this;
+                this.properties = properties;
+                this.startVertex = startVertex;
+                this.endVertex = endVertex;
+                this.connection = connection;
+            }
+
             public override FSharpAsync<Edge<VS, E, VE>> Invoke(Unit unitVar)
             {
                 // The start and end vertices supply the ids for @startId and @endId in the edge
@@ -321,6 +369,11 @@ namespace AgensGraphHelpers
         internal sealed class QueryConfigurationView<T> : QueryConfiguration
         {
             public Query<T> QuerySource;
+
+            internal QueryConfigurationView(Query<T> QuerySource)
+            {
+                this.QuerySource = QuerySource;
+            }
 
             /// <summary>
             /// Both members read the current fields of QuerySource on every access rather than
@@ -341,11 +394,16 @@ namespace AgensGraphHelpers
         {
             public EventCollection<T> @this;
 
+            internal ExecuteEventsQuery(EventCollection<T> @this)
+            {
+                this.@this = @this;
+            }
+
             public override IEnumerable<T> Invoke(Connection c)
             {
                 // The query runs with no parameters, so queryText must be complete as stored. The
                 // returned Rows<T> is handed back directly as the event sequence.
-                return c.Execute<Rows<T>>(@this.queryText, FSharpList<Parameter>.Empty, FSharpOption<TypeConverterConfiguration>.Some(@this.store.ConverterConfiguration));
+                return c.Execute<Rows<T>>(@this.queryText, @this.queryParameters, FSharpOption<TypeConverterConfiguration>.Some(@this.store.ConverterConfiguration));
             }
         }
 
@@ -412,7 +470,7 @@ namespace AgensGraphHelpers
                 var typeConverterConfiguration = Events.store.ConverterConfiguration;
                 // This uses the store's converter configuration, the same one as the synchronous
                 // path, so all three read paths map rows to events identically.
-                var rows = Connection.AsyncExecute<Rows<T>>(Events.queryText, FSharpList<Parameter>.Empty, FSharpOption<TypeConverterConfiguration>.Some(typeConverterConfiguration));
+                var rows = Connection.AsyncExecute<Rows<T>>(Events.queryText, Events.queryParameters, FSharpOption<TypeConverterConfiguration>.Some(typeConverterConfiguration));
                 var binder = new RowsToEvents<T>();
                 return AsyncPrimitives.MakeAsync(new BindEventsAsync<T>(rows, binder));
             }
@@ -465,7 +523,7 @@ namespace AgensGraphHelpers
                 var typeConverterConfiguration = Events.store.ConverterConfiguration;
                 // No cancellation token is passed, so this read cannot be cancelled through the
                 // connection call.
-                var rows = Connection.ExecuteAsync<Rows<T>>(Events.queryText, FSharpList<Parameter>.Empty, FSharpOption<TypeConverterConfiguration>.Some(typeConverterConfiguration), FSharpOption<CancellationToken>.None);
+                var rows = Connection.ExecuteAsync<Rows<T>>(Events.queryText, Events.queryParameters, FSharpOption<TypeConverterConfiguration>.Some(typeConverterConfiguration), FSharpOption<CancellationToken>.None);
                 return TaskBuilder.bindTask(rows, new RowsToStep<T>());
             }
         }
@@ -492,13 +550,23 @@ namespace AgensGraphHelpers
             public TypedEventCollection<T> @this;
             public string streamName;
             public T data;
+            public FSharpOption<FSharp.Data.AgensGraph.Json.JsonValue> metadata;
             public FSharpOption<long> expectedVersion;
+
+            internal EventAsyncAppendBody(TypedEventCollection<T> @this, string streamName, T data, FSharpOption<FSharp.Data.AgensGraph.Json.JsonValue> metadata, FSharpOption<long> expectedVersion)
+            {
+                this.@this = @this;
+                this.streamName = streamName;
+                this.data = data;
+                this.metadata = metadata;
+                this.expectedVersion = expectedVersion;
+            }
 
             public override FSharpAsync<long> Invoke(Unit unitVar)
             {
                 // The collection's configured name is passed alongside the stream name and data.
                 // The append starts only when the returned async is run.
-                return @this.store.AsyncAppend<T>(streamName, data, @this.configuration.Name, null, expectedVersion, null);
+                return @this.store.AsyncAppend<T>(streamName, data, @this.configuration.Name, metadata, expectedVersion, null);
             }
         }
 
@@ -507,14 +575,25 @@ namespace AgensGraphHelpers
             public TypedEventCollection<T> @this;
             public string streamName;
             public T data;
+            public FSharpOption<FSharp.Data.AgensGraph.Json.JsonValue> metadata;
             public FSharpOption<long> expectedVersion;
             public FSharpOption<CancellationToken> cancellationToken;
+
+            internal EventAppendTaskBody(TypedEventCollection<T> @this, string streamName, T data, FSharpOption<FSharp.Data.AgensGraph.Json.JsonValue> metadata, FSharpOption<long> expectedVersion, FSharpOption<CancellationToken> cancellationToken)
+            {
+                this.@this = @this;
+                this.streamName = streamName;
+                this.data = data;
+                this.metadata = metadata;
+                this.expectedVersion = expectedVersion;
+                this.cancellationToken = cancellationToken;
+            }
 
             public override TaskBuilder.Step<long> Invoke(Unit unitVar)
             {
                 // NewReturnFrom awaits the task from AppendAsync and yields its result as this
                 // step's value. The append is issued as soon as the step is invoked.
-                return TaskBuilder.Step<long>.NewReturnFrom(@this.store.AppendAsync<T>(streamName, data, @this.configuration.Name, null, expectedVersion, null, cancellationToken));
+                return TaskBuilder.Step<long>.NewReturnFrom(@this.store.AppendAsync<T>(streamName, data, @this.configuration.Name, metadata, expectedVersion, null, cancellationToken));
             }
         }
     }

@@ -77,7 +77,7 @@ namespace AgensGraphHelpers
             /// Both vertex factories make the same call with a null argument, so either one yields
             /// an equivalent configuration on each invocation.
             /// </summary>
-            public override FSharp.Data.AgensGraph.VertexConfiguration Invoke(Unit unitVar0) => FSharp.Data.AgensGraph.VertexBuilderExtensions.boo(null);
+            public override FSharp.Data.AgensGraph.VertexConfiguration Invoke(Unit unitVar0) => FSharp.Data.AgensGraph.VertexBuilderExtensions.startVertex(null);
         }
 
         [Serializable]
@@ -88,7 +88,7 @@ namespace AgensGraphHelpers
             {
             }
 
-            public override FSharp.Data.AgensGraph.VertexConfiguration Invoke(Unit unitVar0) => FSharp.Data.AgensGraph.VertexBuilderExtensions.boo(null);
+            public override FSharp.Data.AgensGraph.VertexConfiguration Invoke(Unit unitVar0) => FSharp.Data.AgensGraph.VertexBuilderExtensions.startVertex(null);
         }
 
         [Serializable]

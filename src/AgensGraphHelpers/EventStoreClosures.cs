@@ -938,6 +938,12 @@ namespace AgensGraphHelpers
             public EventStoreManagerImpl @this;
             public string name;
 
+            internal CreateEventStoreStep(EventStoreManagerImpl @this, string name)
+            {
+                this.@this = @this;
+                this.name = name;
+            }
+
             public override TaskBuilder.Step<EventStore> Invoke(Unit unitVar)
             {
                 // Configurations are looked up by the same name that keys the cache and the
@@ -961,6 +967,14 @@ namespace AgensGraphHelpers
             public string name;
             public FSharpOption<bool> createIfNotExists;
             public FSharpOption<CancellationToken> cancellationToken;
+
+            internal GetOrCreateEventStoreStep(EventStoreManagerImpl @this, string name, FSharpOption<bool> createIfNotExists, FSharpOption<CancellationToken> cancellationToken)
+            {
+                this.@this = @this;
+                this.name = name;
+                this.createIfNotExists = createIfNotExists;
+                this.cancellationToken = cancellationToken;
+            }
 
             public override TaskBuilder.Step<EventStore> Invoke(Unit unitVar)
             {
@@ -1016,6 +1030,12 @@ namespace AgensGraphHelpers
             public EventStoreManagerImpl @this;
             public string name;
 
+            internal CreateEventStoreAsyncDelay(EventStoreManagerImpl @this, string name)
+            {
+                this.@this = @this;
+                this.name = name;
+            }
+
             public override FSharpAsync<EventStore> Invoke(Unit unitVar)
             {
                 // Built after schema setup, as in the task path. Setup must succeed first.
@@ -1053,6 +1073,13 @@ namespace AgensGraphHelpers
             public string name;
             public FSharpOption<bool> createIfNotExists;
 
+            internal InitEventStoreAsync(EventStoreManagerImpl @this, string name, FSharpOption<bool> createIfNotExists)
+            {
+                this.@this = @this;
+                this.name = name;
+                this.createIfNotExists = createIfNotExists;
+            }
+
             public override FSharpAsync<EventStore> Invoke(CancellationToken ct)
             {
                 // AwaitTask turns the setup task into an async. A fault in setup surfaces here,
@@ -1087,6 +1114,13 @@ namespace AgensGraphHelpers
             public EventStoreManagerImpl @this;
             public string name;
             public FSharpOption<bool> createIfNotExists;
+
+            internal GetOrCreateEventStoreAsyncDelay(EventStoreManagerImpl @this, string name, FSharpOption<bool> createIfNotExists)
+            {
+                this.@this = @this;
+                this.name = name;
+                this.createIfNotExists = createIfNotExists;
+            }
 
             public override FSharpAsync<EventStore> Invoke(Unit unitVar)
             {
@@ -1189,6 +1223,14 @@ namespace AgensGraphHelpers
             public string schema;
             public bool createIfNotExists;
             public CancellationToken cancellationToken5;
+
+            internal EnsureEventSchemaStep(EventStoreManagerImpl @this, string schema, bool createIfNotExists, CancellationToken cancellationToken5)
+            {
+                this.@this = @this;
+                this.schema = schema;
+                this.createIfNotExists = createIfNotExists;
+                this.cancellationToken5 = cancellationToken5;
+            }
 
             public override TaskBuilder.Step<Unit> Invoke(Unit unitVar)
             {

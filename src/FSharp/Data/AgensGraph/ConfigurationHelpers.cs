@@ -48,7 +48,7 @@ namespace FSharp.Data.AgensGraph
                 len = EdgeLength.NewExact(exact._hops);
             }
             EdgeLength len2 = len;
-            PatternElement middle = PatternElement.NewEdgePattern(FSharpOption<LabelName>.Some(LabelName.NewLabelName(label.ats)), var, null, dir2, FSharpOption<EdgeLength>.Some(len2));
+            PatternElement middle = PatternElement.NewEdgePattern(FSharpOption<LabelName>.Some(LabelName.NewLabelName(label.name)), var, null, dir2, FSharpOption<EdgeLength>.Some(len2));
             // The chain nests to the right as left, then (middle, right), keeping the vertex,
             // edge, vertex order.
             return PatternElement.NewPatternChain(left, PatternElement.NewPatternChain(middle, right));
@@ -59,16 +59,16 @@ namespace FSharp.Data.AgensGraph
         /// same instance.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.Value)]
-        internal static FSharpFunc<string, string> edgeCreationQuery => AgensGraphHelpers.wf.bov;
+        internal static FSharpFunc<string, string> edgeCreationQuery => AgensGraphHelpers.CypherTemplates.CreateEdgeTemplate;
 
         [CompilationMapping(SourceConstructFlags.Value)]
-        internal static FSharpFunc<string, string> EdgeMatchQuery => AgensGraphHelpers.wf.bow;
+        internal static FSharpFunc<string, string> EdgeMatchQuery => AgensGraphHelpers.CypherTemplates.MatchEdgeTemplate;
 
         [CompilationMapping(SourceConstructFlags.Value)]
-        internal static FSharpFunc<string, string> vertexCreationQuery => AgensGraphHelpers.wf.box;
+        internal static FSharpFunc<string, string> vertexCreationQuery => AgensGraphHelpers.CypherTemplates.CreateVertexTemplate;
 
         [CompilationMapping(SourceConstructFlags.Value)]
-        internal static FSharpFunc<string, string> VertexMatchQuery => AgensGraphHelpers.wf.boy;
+        internal static FSharpFunc<string, string> VertexMatchQuery => AgensGraphHelpers.CypherTemplates.MatchVertexTemplate;
 
         [Serializable]
         internal sealed class EdgeQueryFormatter : FSharpFunc<string, string>
@@ -96,6 +96,24 @@ namespace FSharp.Data.AgensGraph
         }
 
         /// <summary>
+        /// The vertex pattern of a configuration's label, bound to var when one is given.
+        /// </summary>
+        internal static PatternElement boq(VertexConfiguration configuration, Graph graph, FSharpOption<AstNode> var)
+            => PatternElement.NewVertexPattern(FSharpOption<LabelName>.Some(LabelName.NewLabelName(graph.GetLabel(configuration.Name).name)), var, null);
+
+        /// <summary>
+        /// MATCH the pattern that the factory builds around a variable, and RETURN that variable.
+        /// </summary>
+        internal static Query makeQuery(FSharpFunc<Variable, PatternElement> patternFactory)
+        {
+            Variable var = Variable.NewVariable("n");
+            return new Query(Microsoft.FSharp.Collections.ListModule.OfArray(new Clause[] {
+                new MatchClause(false, patternFactory.Invoke(var)),
+                ProjectionClause.NewReturnClause(Node.Projection(Microsoft.FSharp.Collections.ListModule.Singleton(ReturnItem.NewReturnItem(var, null)), null, null, null, null))
+            }));
+        }
+
+        /// <summary>
         /// The factory delays building the pattern until makeQuery supplies a Variable, which lets
         /// each node be bound to its own name.
         /// </summary>
@@ -113,6 +131,15 @@ namespace FSharp.Data.AgensGraph
             {
                 this.graph = graph;
                 this.configuration = configuration;
+            }
+
+            public override PatternElement Invoke(Variable var)
+            {
+                GraphLabel label = graph.GetLabel(configuration.Name);
+                PatternElement edge = PatternElement.NewEdgePattern(FSharpOption<LabelName>.Some(LabelName.NewLabelName(label.name)), FSharpOption<AstNode>.Some(var), null,
+                    configuration.Bidirectional ? EdgeDirection.Unbound : EdgeDirection.Outbound, null);
+                return PatternElement.NewPatternChain(boq(configuration.StartVertexConfiguration, graph, null),
+                    PatternElement.NewPatternChain(edge, boq(configuration.EndVertexConfiguration, graph, null)));
             }
         }
 
@@ -136,6 +163,9 @@ namespace FSharp.Data.AgensGraph
                 this.configuration = configuration;
                 this.bidirectional = bidirectional;
             }
+
+            public override PatternElement Invoke(Variable var)
+                => BuildEdgePattern(configuration, graph, configuration.Range, FSharpOption<AstNode>.Some(var), FSharpOption<bool>.Some(bidirectional));
         }
 
         /// <summary>
@@ -157,6 +187,8 @@ namespace FSharp.Data.AgensGraph
                 this.graph = graph;
                 this.configuration = configuration;
             }
+
+            public override PatternElement Invoke(Variable var) => boq(configuration, graph, FSharpOption<AstNode>.Some(var));
         }
     }
 }

@@ -9,7 +9,7 @@ namespace FSharp.Data.AgensGraph
 {
     internal static partial class ConnectionUtils
     {
-        public static FSharpAsync<Connection> createConnectionAsync(this IStore store)
+        public static FSharpAsync<Connection> createConnectionAsync(this Store store)
         {
             // This cast throws InvalidCastException if the store is any IStore other than
             // StoreImpl.
@@ -24,7 +24,7 @@ namespace FSharp.Data.AgensGraph
                         builder.Return((Connection)new ConnectionImpl(c, store0.typeManager, store0, store0.bypassMode))))));
         }
 
-        public static async Task<Connection> createConnectionTaskAsync(this IStore store, FSharpOption<CancellationToken> cancellationToken)
+        public static async Task<Connection> createConnectionTaskAsync(this Store store, FSharpOption<CancellationToken> cancellationToken)
         {
             var store0 = (StoreImpl)store;
             // The store settings are read after the connection opens, so the new wrapper gets the

@@ -20,6 +20,13 @@ namespace FSharp.Data.AgensGraph
         internal EdgeConfiguration configuration;
         #endregion
 
+        internal EdgeCollection(Graph graph, EdgeConfiguration configuration)
+            : base(graph, ConfigurationHelpers.mkEdgeQueryNode(graph, configuration), Microsoft.FSharp.Collections.FSharpList<Parameter>.Empty)
+        {
+            this.graph = graph;
+            this.configuration = configuration;
+        }
+
         #region Methods
         public override string ToString()
             => PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, string>, global::Microsoft.FSharp.Core.Unit, string, string, string>(@"Edges[%s]")).Invoke(configuration.Name);

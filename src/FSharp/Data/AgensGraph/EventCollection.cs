@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 
@@ -19,7 +20,19 @@ namespace FSharp.Data.AgensGraph
         internal EventConfiguration configuration;
 
         internal string queryText;
+        internal FSharpList<Parameter> queryParameters;
         #endregion
+
+        /// <summary>
+        /// Reads every event of the configured type in the order they were appended.
+        /// </summary>
+        internal EventCollection(EventStore store, EventConfiguration configuration)
+        {
+            this.store = store;
+            this.configuration = configuration;
+            queryText = ((EventStoreImpl)store).typeEventsQuery;
+            queryParameters = ListModule.Singleton<Parameter>(new Parameter<string>("type", configuration.Name, null));
+        }
 
         #region Interface implementations
         EventStore SourceWithContext<EventStore, EventConfiguration>.Context { get { return store; } }

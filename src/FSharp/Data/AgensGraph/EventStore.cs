@@ -56,6 +56,29 @@ namespace FSharp.Data.AgensGraph
         internal string categoryEventsQuery;
         internal string lastEventQuery;
         internal string writeEventQuery;
+        internal string typeEventsQuery;
+
+        /// <summary>
+        /// The queries read and write the events table of the schema named like the store; each
+        /// row reads as one event.
+        /// </summary>
+        internal EventStoreImpl(string name, Store store, FSharpList<EventConfiguration> configurations)
+        {
+            this.name = name;
+            this.store = store;
+            configurationsByName = new ConcurrentDictionary<string, EventConfiguration>();
+            foreach (EventConfiguration configuration in configurations)
+            {
+                configurationsByName[configuration.Name] = configuration;
+            }
+            string schema = GraphImpl.quoteIdentifier(name);
+            string select = "SELECT (e.id::text, e.stream_name, e.type, e.position, e.global_position, e.data::text, e.metadata::text, e.time)::public.event AS event FROM " + schema + ".events e ";
+            streamEventsQuery = select + "WHERE e.stream_name = @stream AND e.position >= @position ORDER BY e.position LIMIT @size;";
+            categoryEventsQuery = select + "WHERE split_part(e.stream_name, '-', 1) = @stream AND e.global_position >= @position ORDER BY e.global_position LIMIT @size;";
+            lastEventQuery = select + "WHERE e.stream_name = @stream ORDER BY e.position DESC LIMIT 1;";
+            typeEventsQuery = select + "WHERE e.type = @type ORDER BY e.global_position;";
+            writeEventQuery = "SELECT " + schema + ".append_event(@stream, @type, @data, @metadata, @version);";
+        }
 
         Store DataContext.Store
         {

@@ -25,6 +25,27 @@ namespace FSharp.Data.AgensGraph
         internal ConcurrentDictionary<string, Source> collectionsByName;
         internal ConcurrentDictionary<ushort, Source> collectionsById;
 
+        /// <summary>
+        /// Binds every configuration registered for the graph, creating the labels that are
+        /// missing where a configuration asks for it.
+        /// </summary>
+        internal GraphImpl(string name, Store store, FSharpList<RootConfiguration> roots, IEnumerable<GraphLabel> labels)
+        {
+            this.name = name;
+            this.store = store;
+            this.labels = new ConcurrentBag<GraphLabel>(labels);
+            this.collectionsByName = new ConcurrentDictionary<string, Source>();
+            this.collectionsById = new ConcurrentDictionary<ushort, Source>();
+            this.typeConverterConfiguration = store.Configuration.ConverterConfiguration;
+            foreach (RootConfiguration root in roots)
+            {
+                if (root is EdgeConfiguration edge)
+                    this.createELabelRecursively(edge, this, null);
+                else
+                    this.createVLabelRecursively((VertexConfiguration)root, this, null);
+            }
+        }
+
         string DataContext.Name
         {
             get
@@ -310,7 +331,7 @@ namespace FSharp.Data.AgensGraph
             return collection;
         }
 
-        private static string quoteIdentifier(string identifier)
+        internal static string quoteIdentifier(string identifier)
         {
             // Doubles embedded double quotes and wraps the result in quotes, so a name cannot
             // close the quoted identifier early. For example, a"b becomes "a""b". A null name
@@ -343,9 +364,30 @@ namespace FSharp.Data.AgensGraph
                 // quietly. Any other failure is rethrown.
                 if (ex != null && string.Equals(ex.SqlState, "23505"))
                 {
+                    this.refreshLabels(connection);
                     return;
                 }
                 throw result.ErrorValue;
+            }
+            this.refreshLabels(connection);
+        }
+
+        /// <summary>
+        /// Reads the graph's label catalog again, so labels created since the graph was opened
+        /// are known.
+        /// </summary>
+        internal void refreshLabels(Connection connection)
+        {
+            using (var command = new NpgsqlCommand(Constants.GraphSchemaByNameQuery.Invoke(this.name), ((ConnectionImpl)connection).connection))
+            {
+                command.Parameters.AddWithValue("graphName", this.name);
+                using (var reader = command.ExecuteReader())
+                {
+                    foreach (GraphLabel label in OptionModule.DefaultValue(Enumerable.Empty<GraphLabel>(), ConnectionUtils.tryReadGraphSchema(reader)))
+                    {
+                        if (!this.labelExistsById(label.id)) this.labels.Add(label);
+                    }
+                }
             }
         }
 

@@ -24,6 +24,16 @@ namespace FSharp.Data.AgensGraph
         internal GraphCommandExecutor commandExecutor;
         #endregion
 
+        internal GraphCollection(Graph graph, Query query, IEnumerable<Parameter> parameters)
+        {
+            this.graph = graph;
+            this.query = query;
+            parameterList = parameters;
+            var text = new System.Text.StringBuilder();
+            ((AstNode)query).Print(text, null);
+            commandExecutor = new GraphCommandExecutor(graph, text.ToString(), parameters, null);
+        }
+
         #region Properties
         internal IEnumerable<Parameter> Parameters { get { return parameterList; } }
         internal Query Query { get { return query; } }

@@ -507,6 +507,19 @@ namespace FSharp.Data.AgensGraph
 
         internal FSharp.Data.AgensGraph.TypeConverterConfiguration config;
 
+        /// <summary>
+        /// Runs text on the graph: graph_path is set to the graph first, and the rows are read
+        /// with the given configuration, or the graph's.
+        /// </summary>
+        internal GraphCommandExecutor(FSharp.Data.AgensGraph.Graph graph, string text, IEnumerable<FSharp.Data.AgensGraph.Parameter> parameters, FSharpOption<FSharp.Data.AgensGraph.TypeConverterConfiguration> config)
+        {
+            this.graph = graph;
+            this.text = text;
+            this.parameters = parameters;
+            graphPathQuery = "set graph_path=" + GraphImpl.quoteIdentifier(graph.Name) + ";";
+            this.config = Microsoft.FSharp.Core.Operators.DefaultArg(config, graph.ConverterConfiguration);
+        }
+
         internal IEnumerable<T> Execute<T>([OptionalArgument] FSharpOption<FSharp.Data.AgensGraph.Connection> connection)
         {
             // When connection is None, the store of graph is used in its place; the given

@@ -17,6 +17,21 @@ namespace FSharp.Data.AgensGraph
         internal FSharpExpr expr; 
         #endregion
 
+        internal Query(Graph graph, Query query, System.Collections.Generic.IEnumerable<Parameter> parameters, FSharpExpr expr) : base(graph, query, parameters)
+        {
+            this.graph = graph;
+            this.query = query;
+            this.expr = expr;
+        }
+
+        Graph SourceWithContext<Graph, QueryConfiguration>.Context { get { return graph; } }
+        System.Collections.Generic.IEnumerable<T> Source<T>.Execute([Microsoft.FSharp.Core.OptionalArgument] Microsoft.FSharp.Core.FSharpOption<Connection> connection)
+            => Execute(connection);
+        Microsoft.FSharp.Control.FSharpAsync<System.Collections.Generic.IEnumerable<T>> Source<T>.AsyncExecute([Microsoft.FSharp.Core.OptionalArgument] Microsoft.FSharp.Core.FSharpOption<Connection> connection)
+            => AsyncExecute(connection);
+        System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<T>> Source<T>.ExecuteAsync([Microsoft.FSharp.Core.OptionalArgument] Microsoft.FSharp.Core.FSharpOption<Connection> connection, [Microsoft.FSharp.Core.OptionalArgument] Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken)
+            => ExecuteAsync(connection, cancellationToken);
+
         /// <summary>
         /// A new view over this query is built on every read.
         /// </summary>

@@ -10,6 +10,8 @@ namespace FSharp.Data.AgensGraph
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
     internal partial class SerializedQueryCollection<T> : GraphCollection<T>, Source<T>
     {
+        internal SerializedQueryCollection(Graph graph, Query query, System.Collections.Generic.IEnumerable<Parameter> parameters) : base(graph, query, parameters) { }
+
         #region Interface implementations
         /// <summary>
         /// Adds nothing of its own. All three members forward to GraphCollection, and ToString

@@ -15,9 +15,18 @@ namespace FSharp.Data.AgensGraph
         internal Graph graph;
         internal EdgeConfiguration configuration;
 
+        internal TypedEdgeCollection(Graph graph, EdgeConfiguration configuration) : base(graph, configuration)
+        {
+            this.graph = graph;
+            this.configuration = configuration;
+        }
+
+        Edge<VS, E, VE> TypedEdges<VS, E, VE>.Create(E properties, VS startVertex, VE endVertex, [OptionalArgument] FSharpOption<Connection> connection)
+            => SeqModule.Head(getCreateCommand(properties, startVertex, endVertex).Execute<Edge<VS, E, VE>>(connection));
+
         System.Threading.Tasks.Task<Edge<VS, E, VE>> TypedEdges<VS, E, VE>.CreateAsync(E properties, VS startVertex, VE endVertex, [OptionalArgument] FSharpOption<Connection> connection, [OptionalArgument] FSharpOption<System.Threading.CancellationToken> cancellationToken)
         {
-            return FSharp.Control.Tasks.TaskBuilder.run<Edge<VS, E, VE>>(new AgensGraphHelpers.CypherTemplates.EdgeCreateTaskBody<VS, E, VE>(this, properties, startVertex, endVertex, cancellationToken));
+            return FSharp.Control.Tasks.TaskBuilder.run<Edge<VS, E, VE>>(new AgensGraphHelpers.CypherTemplates.EdgeCreateTaskBody<VS, E, VE>(this, properties, startVertex, endVertex, connection, cancellationToken));
         }
 
         Microsoft.FSharp.Control.FSharpAsync<Edge<VS, E, VE>> TypedEdges<VS, E, VE>.AsyncCreate(E properties, VS startVertex, VE endVertex, [OptionalArgument] FSharpOption<Connection> connection)
@@ -35,7 +44,7 @@ namespace FSharp.Data.AgensGraph
             // The label is looked up from the configured edge name on every call, so the command
             // follows the graph's current label.
             var label = this.graph.GetLabel(this.configuration.Name);
-            var props = ConfigurationHelpers.edgeCreationQuery.Invoke(label.ats);
+            var props = ConfigurationHelpers.edgeCreationQuery.Invoke(label.name);
             // The parameter names must match the placeholders in the generated query; the start
             // and end ids come from the vertices' Id values.
             var paramList = ListModule.OfArray(new Parameter[3] { new Parameter<GraphId>("startId", startVertex.Id, null), new Parameter<GraphId>("endId", endVertex.Id, null), new Parameter<E>("properties", properties, FSharpOption<bool>.Some(true)) });

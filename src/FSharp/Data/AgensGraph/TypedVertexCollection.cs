@@ -15,6 +15,26 @@ namespace FSharp.Data.AgensGraph
         internal Graph graph;
         internal VertexConfiguration configuration;
 
+        internal TypedVertexCollection(Graph graph, VertexConfiguration configuration) : base(graph, configuration)
+        {
+            this.graph = graph;
+            this.configuration = configuration;
+        }
+
+        Vertex<V> TypedVertices<V>.Create(V properties, [OptionalArgument] FSharpOption<Connection> connection)
+            => Microsoft.FSharp.Collections.SeqModule.Head(getCreateCommand(properties).Execute<Vertex<V>>(connection));
+
+        /// <summary>
+        /// Builds the creation command without running it, as the edge collection does.
+        /// </summary>
+        internal GraphCommandExecutor getCreateCommand(V properties)
+        {
+            var label = this.graph.GetLabel(this.configuration.Name);
+            var text = ConfigurationHelpers.vertexCreationQuery.Invoke(label.name);
+            var parameters = Microsoft.FSharp.Collections.ListModule.OfArray(new Parameter[1] { new Parameter<V>("properties", properties, FSharpOption<bool>.Some(true)) });
+            return new GraphCommandExecutor(this.graph, text, parameters, null);
+        }
+
         System.Threading.Tasks.Task<Vertex<V>> TypedVertices<V>.CreateAsync(V properties, [OptionalArgument] FSharpOption<Connection> connection, [OptionalArgument] FSharpOption<System.Threading.CancellationToken> cancellationToken)
         {
             // The task version starts work as soon as it is called.

@@ -21,6 +21,13 @@ namespace FSharp.Data.AgensGraph
         internal VariableLengthEdgeConfiguration configuration;
     #endregion
 
+        internal VariableLengthEdgeCollection(Graph graph, VariableLengthEdgeConfiguration configuration)
+            : base(graph, ConfigurationHelpers.makeQuery(new ConfigurationHelpers.VariableLengthEdgeQueryNodeFactory(graph, configuration, configuration.Bidirectional)), FsCollections::FSharpList<Parameter>.Empty)
+        {
+            this.graph = graph;
+            this.configuration = configuration;
+        }
+
     #region Methods
         public override string ToString()
             => PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, string>, global::Microsoft.FSharp.Core.Unit, string, string, string>(@"VLEdges[%s]")).Invoke(configuration.Name);

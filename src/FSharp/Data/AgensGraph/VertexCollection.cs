@@ -19,6 +19,13 @@ namespace FSharp.Data.AgensGraph
         internal VertexConfiguration configuration;
     #endregion
 
+        internal VertexCollection(Graph graph, VertexConfiguration configuration)
+            : base(graph, ConfigurationHelpers.mkVertexQueryNode(graph, configuration), Microsoft.FSharp.Collections.FSharpList<Parameter>.Empty)
+        {
+            this.graph = graph;
+            this.configuration = configuration;
+        }
+
     #region Methods
         /// <summary>
         /// Prints the configured name without quotes, e.g. Vertices[Person], unlike the base
