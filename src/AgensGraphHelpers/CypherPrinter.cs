@@ -66,10 +66,10 @@ namespace AgensGraphHelpers
                 var direction = node.item2;
                 // The expression is written straight into the builder, so it has to be printed
                 // before the direction is yielded.
-                _ = node._expression.Print(builder, options);
+                ((AstNode)node._expression).Print(builder, options);
                 // With no direction nothing is appended and the gardarene default applies.
                 if (direction is null) { return stringBuilder.Zero(); }
-                return direction.Value.IsDESC ? stringBuilder.Yield(" DESC") : stringBuilder.Yield(" ASC");
+                return direction.Value.IsDescending ? stringBuilder.Yield(" DESC") : stringBuilder.Yield(" ASC");
             }
         }
 
@@ -91,7 +91,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = binding.Print(builder, options);
+                ((AstNode)binding).Print(builder, options);
                 return stringBuilder.Zero();
             }
         }
@@ -115,7 +115,7 @@ namespace AgensGraphHelpers
             public override SB Invoke(Unit unitVar)
             {
                 var alias = node._alias;
-                _ = node._expression.Print(builder, options);
+                ((AstNode)node._expression).Print(builder, options);
                 if (alias is null) { return stringBuilder.Zero(); }
                 return stringBuilder.Combine(stringBuilder.Yield(" as "), stringBuilder.Delay(new VariableBindingPrinter(builder, options, alias.Value)));
             }
@@ -291,7 +291,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                return stringBuilder.Yield(direction.IsForward ? "]->" : "]-");
+                return stringBuilder.Yield(direction.IsOutbound ? "]->" : "]-");
             }
         }
 
@@ -329,7 +329,7 @@ namespace AgensGraphHelpers
                 }
                 else if (range.Value is EdgeLength.Range bounds)
                 {
-                    length = stringBuilder.Combine(stringBuilder.Yield("*"), stringBuilder.Delay(new RangeBoundsPrinter(bounds._lower, bounds._upper)));
+                    length = stringBuilder.Combine(stringBuilder.Yield("*"), stringBuilder.Delay(new RangeBoundsPrinter(bounds._min, bounds._max)));
                 }
                 else
                 {
@@ -397,7 +397,7 @@ namespace AgensGraphHelpers
                 {
                     // An inverse edge opens with the arrow tail "<-[". Forward and undirected
                     // edges both open with "-[" and differ only in how they close.
-                    var open = edge.item4.IsInverse ? "<-[" : "-[";
+                    var open = edge.item4.IsInbound ? "<-[" : "-[";
                     return stringBuilder.Combine(stringBuilder.Yield(open),
                         stringBuilder.Delay(new EdgePatternPrinter(builder, options, edge.item3, edge.item5, edge.item1, edge.item4, edge.item2)));
                 }
@@ -405,8 +405,8 @@ namespace AgensGraphHelpers
                 // each edge already carries its own dashes, as in (a)-[r]->(b).
                 if (node is PatternElement.PatternChain chain)
                 {
-                    _ = chain.item1.Print(builder, options);
-                    _ = chain.item2.Print(builder, options);
+                    ((AstNode)chain.item1).Print(builder, options);
+                    ((AstNode)chain.item2).Print(builder, options);
                     return stringBuilder.Zero();
                 }
                 // Every element that is neither an edge nor a chain is assumed to be a vertex, and
@@ -479,7 +479,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node.Print(builder, options);
+                ((AstNode)node).Print(builder, options);
                 return stringBuilder.Yield(sep);
             }
         }
@@ -504,7 +504,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node.Print(builder, options);
+                ((AstNode)node).Print(builder, options);
                 return stringBuilder.Yield(sep);
             }
         }
@@ -683,7 +683,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._node.Print(builder, options);
+                ((AstNode)node._node).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield('.'), stringBuilder.Delay(new PropertyNamePrinter(node)));
             }
         }
@@ -725,7 +725,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._expr.Print(builder, options);
+                ((AstNode)node._expr).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield("::"), stringBuilder.Delay(new CastTypePrinter(node)));
             }
         }
@@ -797,7 +797,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._expr2.Print(builder, options);
+                ((AstNode)node.ValueNode).Print(builder, options);
                 return stringBuilder.Zero();
             }
         }
@@ -821,8 +821,8 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._expr1.Print(builder, options);
-                var op = node._op.IsUpdate ? " += " : node._op.IsDelete ? " -= " : " = ";
+                ((AstNode)node.AssigneeNode).Print(builder, options);
+                var op = node.OpKind.IsUpdate ? " += " : node.OpKind.IsDelete ? " -= " : " = ";
                 return stringBuilder.Combine(stringBuilder.Yield(op), stringBuilder.Delay(new AssignmentTargetPrinter(node, builder, options)));
             }
         }
@@ -846,7 +846,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = printSeperatedList<AstNode>(',', builder, options, node._fArgs);
+                _ = printSeperatedList<AstNode>(',', builder, options, node.ArgumentList);
                 return stringBuilder.Yield(')');
             }
         }
@@ -888,7 +888,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                return stringBuilder.Combine(stringBuilder.Yield(node._fName), stringBuilder.Delay(new FunctionArgumentsOpenPrinter(node, builder, options)));
+                return stringBuilder.Combine(stringBuilder.Yield(node.CalleeName), stringBuilder.Delay(new FunctionArgumentsOpenPrinter(node, builder, options)));
             }
         }
 
@@ -910,7 +910,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._expr2.Print(builder, options);
+                ((AstNode)node.RhsNode).Print(builder, options);
                 return stringBuilder.Yield(')');
             }
         }
@@ -953,7 +953,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var op = node._op;
+                var op = node.BinOp;
                 string text =
                     op.IsInExpr ? "IN"
                     : op.IsNotEqualExpr ? "<>"
@@ -998,7 +998,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._expr1.Print(builder, options);
+                ((AstNode)node.LhsNode).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield(' '), stringBuilder.Delay(new OperatorNamePrinter(node, builder, options)));
             }
         }
@@ -1059,7 +1059,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                bool postfix = node._op.IsIsNullExpr || node._op.IsIsNotNullExpr;
+                bool postfix = node.UnOp.IsIsNullExpr || node.UnOp.IsIsNotNullExpr;
                 if (!postfix) { return stringBuilder.Zero(); }
                 return stringBuilder.Combine(stringBuilder.Yield(' '), stringBuilder.Delay(new OperatorTextPrinter(@operator)));
             }
@@ -1085,7 +1085,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._expr.Print(builder, options);
+                ((AstNode)node.OperandNode).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield(')'), stringBuilder.Delay(new UnaryOperatorSpacePrinter(node, @operator)));
             }
         }
@@ -1130,7 +1130,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var op = node._op;
+                var op = node.UnOp;
                 string text =
                     op.IsNotExpr ? "NOT"
                     : op.IsNegExpr ? "-"
@@ -1181,7 +1181,7 @@ namespace AgensGraphHelpers
             public override SB Invoke(Unit unitVar)
             {
                 var printer = CreateEntryPrinter<AstNode>(builder, options);
-                _ = printSeperatedListf<Tuple<string, AstNode>>(printer, ',', builder, MapModule.ToList(node._map));
+                _ = printSeperatedListf<Tuple<string, AstNode>>(printer, ',', builder, MapModule.ToList(node.FieldMap));
                 return stringBuilder.Yield(" }");
             }
         }
@@ -1228,7 +1228,7 @@ namespace AgensGraphHelpers
                 var post = tupledArg.Item2;
                 _ = builder.Append(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
                     new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("'%s': ")).Invoke(label));
-                _ = post.Print(builder, options);
+                ((AstNode)post).Print(builder, options);
                 // F# represents unit as null, so this returns the only unit value.
                 return null;
             }
@@ -1252,7 +1252,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = printSeperatedList<AstNode>(',', builder, options, node._lst);
+                _ = printSeperatedList<AstNode>(',', builder, options, node.elementList);
                 return stringBuilder.Yield(']');
             }
         }
@@ -1294,7 +1294,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._alt.Print(builder, options);
+                ((AstNode)node.elseNode).Print(builder, options);
                 return stringBuilder.Yield(") END");
             }
         }
@@ -1314,7 +1314,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._cons.Print(builder, options);
+                ((AstNode)node.thenNode).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield(") ELSE ("), stringBuilder.Delay(new CaseElsePrinter(node, builder, options)));
             }
         }
@@ -1334,7 +1334,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._pred.Print(builder, options);
+                ((AstNode)node.guardNode).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield(") THEN ("), stringBuilder.Delay(new CaseThenPrinter(node, builder, options)));
             }
         }
@@ -1377,7 +1377,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._graph.Print(builder, options);
+                ((AstNode)node.pattern).Print(builder, options);
                 return stringBuilder.Zero();
             }
         }
@@ -1419,7 +1419,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var optional = node._optional ? stringBuilder.Yield("OPTIONAL ") : stringBuilder.Zero();
+                var optional = node.isOptional ? stringBuilder.Yield("OPTIONAL ") : stringBuilder.Zero();
                 return stringBuilder.Combine(optional, stringBuilder.Delay(new MatchClausePrinter(node, builder, options)));
             }
         }
@@ -1443,7 +1443,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._var.Print(builder, options);
+                ((AstNode)node.variable).Print(builder, options);
                 return stringBuilder.Zero();
             }
         }
@@ -1463,7 +1463,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._var.Print(builder, options);
+                ((AstNode)node.variable).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield(" WITH "), stringBuilder.Delay(new UnwindSourcePrinter(node, builder, options)));
             }
         }
@@ -1483,7 +1483,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._expr.Print(builder, options);
+                ((AstNode)node.expr).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield(" AS "), stringBuilder.Delay(new UnwindWithPrinter(node, builder, options)));
             }
         }
@@ -1525,7 +1525,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._graph.Print(builder, options);
+                ((AstNode)node.expression).Print(builder, options);
                 return stringBuilder.Zero();
             }
         }
@@ -1610,7 +1610,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var onMatch = node._onMatch;
+                var onMatch = node.onMatchSet;
                 if (onMatch.IsEmpty) { return stringBuilder.Zero(); }
                 return stringBuilder.Combine(stringBuilder.Yield(" ON MATCH SET "), stringBuilder.Delay(new MergeSetItemsPrinter(builder, options, onMatch)));
             }
@@ -1635,8 +1635,8 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._graph.Print(builder, options);
-                var onCreate = node._onCreate;
+                ((AstNode)node.pattern).Print(builder, options);
+                var onCreate = node.onCreateSet;
                 var createPart = onCreate.IsEmpty
                     ? stringBuilder.Zero()
                     : stringBuilder.Combine(stringBuilder.Yield(" ON CREATE SET "), stringBuilder.Delay(new CreateAssignmentsPrinter(builder, options, onCreate)));
@@ -1699,8 +1699,8 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = projection.Print(builder, options);
-                _ = node.Print(builder, options);
+                ((AstNode)projection).Print(builder, options);
+                ((AstNode)node).Print(builder, options);
                 return stringBuilder.Zero();
             }
         }
@@ -1720,7 +1720,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = projection.Print(builder, options);
+                ((AstNode)projection).Print(builder, options);
                 return stringBuilder.Zero();
             }
         }
@@ -1771,7 +1771,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._graph.Print(builder, options);
+                ((AstNode)node.pattern).Print(builder, options);
                 return stringBuilder.Zero();
             }
         }
@@ -1813,7 +1813,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = printSeperatedList<AssignmentStmt>(',', builder, options, node._setItems);
+                _ = printSeperatedList<AssignmentStmt>(',', builder, options, node.assignments);
                 return stringBuilder.Zero();
             }
         }
@@ -1852,7 +1852,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._nodeRef.Print(builder, options);
+                ((AstNode)node.node).Print(builder, options);
                 return stringBuilder.Zero();
             }
         }
@@ -1894,7 +1894,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var detach = node._detach ? stringBuilder.Yield("DETACH ") : stringBuilder.Zero();
+                var detach = node.detach ? stringBuilder.Yield("DETACH ") : stringBuilder.Zero();
                 return stringBuilder.Combine(detach, stringBuilder.Delay(new DeleteItemsPrinter(node, builder, options)));
             }
         }
@@ -1949,7 +1949,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node.Print(builder, options);
+                ((AstNode)node).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield(')'), stringBuilder.Delay(new SeparatorPrinter(sep)));
             }
         }
@@ -1996,7 +1996,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = printSeperatedList<OrderByItem>(',', builder, options, node._orderBy);
+                _ = printSeperatedList<OrderByItem>(',', builder, options, node.orderByItems);
                 return stringBuilder.Yield(sep);
             }
         }
@@ -2018,7 +2018,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node.Print(builder, options);
+                ((AstNode)node).Print(builder, options);
                 return stringBuilder.Yield(sep);
             }
         }
@@ -2040,7 +2040,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node.Print(builder, options);
+                ((AstNode)node).Print(builder, options);
                 return stringBuilder.Yield(sep);
             }
         }
@@ -2065,7 +2065,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var limit = node._limit;
+                var limit = node.limitExpr;
                 if (limit is null) { return stringBuilder.Zero(); }
                 return stringBuilder.Combine(stringBuilder.Yield("LIMIT "), stringBuilder.Delay(new LimitNodePrinter(builder, options, sep, limit.Value)));
             }
@@ -2091,7 +2091,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var skip = node._skip;
+                var skip = node.skipExpr;
                 var skipPart = skip is null
                     ? stringBuilder.Zero()
                     : stringBuilder.Combine(stringBuilder.Yield("SKIP "), stringBuilder.Delay(new SkipNodePrinter(builder, options, sep, skip.Value)));
@@ -2119,7 +2119,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var orderPart = node._orderBy.IsEmpty
+                var orderPart = node.orderByItems.IsEmpty
                     ? stringBuilder.Zero()
                     : stringBuilder.Combine(stringBuilder.Yield("ORDER BY "), stringBuilder.Delay(new SelectOrderByListPrinter(node, builder, options, sep)));
                 return stringBuilder.Combine(orderPart, stringBuilder.Delay(new SelectSkipLimitPrinter(node, builder, options, sep)));
@@ -2146,7 +2146,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var from = node._from;
+                var from = node.fromExpr;
                 var fromPart = from is null
                     ? stringBuilder.Zero()
                     : stringBuilder.Combine(stringBuilder.Yield("FROM "), stringBuilder.Delay(new SubQueryOpenPrinter(builder, options, sep, from.Value)));
@@ -2174,7 +2174,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = printSeperatedList<ReturnItem>(',', builder, options, node._projections);
+                _ = printSeperatedList<ReturnItem>(',', builder, options, node.returnItemList);
                 return stringBuilder.Combine(stringBuilder.Yield(sep), stringBuilder.Delay(new SelectFromPrinter(node, builder, options, sep)));
             }
         }
@@ -2201,7 +2201,7 @@ namespace AgensGraphHelpers
                 // separator is '\n' and not ' '.
                 var options1 = Microsoft.FSharp.Core.Operators.DefaultArg(options, new PrintOptions(true, new SelectValueFormatter()));
                 var sep = options1.PrettyPrint ? '\n' : ' ';
-                var distinct = node._distinct ? stringBuilder.Yield(" DISTINCT ") : stringBuilder.Zero();
+                var distinct = node.distinctFlag ? stringBuilder.Yield(" DISTINCT ") : stringBuilder.Zero();
                 // The options passed on down stay as given and may be absent. Only the separator
                 // uses the default.
                 return stringBuilder.Combine(distinct, stringBuilder.Delay(new SelectReturnPrinter(node, builder, options, sep)));
@@ -2258,7 +2258,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                var alias = node._alias;
+                var alias = node.aliasVariable;
                 var aliasPart = alias is null ? stringBuilder.Yield('_') : stringBuilder.Yield(alias.Value.item);
                 return stringBuilder.Combine(aliasPart, stringBuilder.Delay(new ClosingParenPrinter()));
             }
@@ -2279,7 +2279,7 @@ namespace AgensGraphHelpers
 
             public override SB Invoke(Unit unitVar)
             {
-                _ = node._query.Print(builder, options);
+                ((AstNode)node.innerQuery).Print(builder, options);
                 return stringBuilder.Combine(stringBuilder.Yield(" as "), stringBuilder.Delay(new SubQueryAliasPrinter(node)));
             }
         }

@@ -6,7 +6,6 @@ using FSharp.Data.AgensGraph;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using TypeShape;
-using TypeShape_Utils;
 using static Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions;
 
 namespace AgensGraphHelpers
@@ -47,7 +46,7 @@ namespace AgensGraphHelpers
                 var r = s.Value as ShapeFSharpRecord<T>;
                 if (r != null)
                 {
-                    var fieldPrinters = Array.ConvertAll(r.recordFields, field => Printer.mkFieldPrinter<T>(ctx, field));
+                    var fieldPrinters = Array.ConvertAll(r.Fields, field => Printer.mkFieldPrinter<T>(ctx, field));
                     var columns = Array.ConvertAll(fieldPrinters, printer => printer.Item1);
                     return new TablePrinter(ListModule.OfArray<string>(columns), format, false, null, new FieldPrinterClosure<T>(fieldPrinters));
                 }
@@ -174,6 +173,14 @@ namespace AgensGraphHelpers
 
             public object o;
 
+            [DebuggerNonUserCode]
+            internal PropertyValueVisitor(TypeGenerationContext ctx, PropertyInfo pinfo, object o)
+            {
+                this.ctx = ctx;
+                this.pinfo = pinfo;
+                this.o = o;
+            }
+
             string ITypeShapeVisitor<string>.Visit<R>()
             {
                 var ctx = this.ctx;
@@ -282,6 +289,16 @@ namespace AgensGraphHelpers
 
             public object o;
 
+            [DebuggerNonUserCode]
+            internal SourceCollectionVisitor(TablePrinterFormat format, FSharpOption<bool> enableCount, FSharpOption<int> maxRows, ConditionalWeakTable<Source, TablePrinter> table, object o)
+            {
+                this.format = format;
+                this.enableCount = enableCount;
+                this.maxRows = maxRows;
+                this.table = table;
+                this.o = o;
+            }
+
             object ISourceCollectionVisitor<object>.Visit<T>()
             {
                 // The caller must pass a Source<T> here; the type argument comes from the shape
@@ -316,7 +333,7 @@ namespace AgensGraphHelpers
 
                 // Counting stays off unless it was asked for; maxRows is passed on as given.
                 bool countEnabled = Microsoft.FSharp.Core.Operators.DefaultArg<bool>(enableCount, false);
-                var sourcePrinter = new TablePrinter(columns, forColumns.Format, countEnabled, maxRows, forColumns.Printer);
+                var sourcePrinter = new TablePrinter(columns, forColumns.Format, countEnabled, maxRows, forColumns.ColumnSelector);
                 // TryGetValue above guarantees the key is absent, since Add throws on a duplicate.
                 // The table holds sources weakly, so an entry goes away with its source.
                 table.Add(source, sourcePrinter);

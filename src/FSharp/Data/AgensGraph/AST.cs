@@ -82,7 +82,7 @@ namespace FSharp.Data.AgensGraph {
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
       // The printer gets this node, the same builder and the options as passed, so a missing
       // options value stays None.
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.AssignmentPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.AssignmentPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     /// <summary>
@@ -165,7 +165,7 @@ namespace FSharp.Data.AgensGraph {
       }
     }
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.FunctionCallPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.FunctionCallPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     public bool Equals(FunctionCall obj) {
@@ -246,7 +246,7 @@ namespace FSharp.Data.AgensGraph {
       }
     }
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.BinaryExprPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.BinaryExprPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     public bool Equals(BinaryExpr obj) {
@@ -315,7 +315,7 @@ namespace FSharp.Data.AgensGraph {
       }
     }
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.UnaryOperatorPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.UnaryOperatorPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     public bool Equals(UnaryExpr obj) {
@@ -379,7 +379,7 @@ namespace FSharp.Data.AgensGraph {
       }
     }
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.RecordExprPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.RecordExprPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     public bool Equals(RecordExpr obj) {

@@ -77,7 +77,7 @@ namespace FSharp.Data.AgensGraph
 
 namespace FSharp.Data.AgensGraph
 {
-    public interface INode
+    public interface AstNode
     {
         void Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options);
     }

@@ -84,7 +84,7 @@ namespace FSharp.Data.AgensGraph
         {
             // Printing goes through the shared printer. The builder is handed both to the printer
             // and to the delayed action, and options may be None.
-            Helper.DelayedPrint sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.ListExprPrinter(this, builder, options));
+            SB sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.ListExprPrinter(this, builder, options));
             sb.item.Invoke(builder);
         }
         public bool Equals(ListExpr obj)
@@ -206,7 +206,7 @@ namespace FSharp.Data.AgensGraph
         }
         void AstNode.Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options)
         {
-            Helper.DelayedPrint sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.CaseExprPrinter(this, builder, options));
+            SB sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.CaseExprPrinter(this, builder, options));
             sb.item.Invoke(builder);
         }
         public bool Equals(CaseExpr obj)
@@ -315,7 +315,7 @@ namespace FSharp.Data.AgensGraph
         }
         void AstNode.Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options)
         {
-            Helper.DelayedPrint sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.MatchOptionalPrinter(this, builder, options));
+            SB sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.MatchOptionalPrinter(this, builder, options));
             sb.item.Invoke(builder);
         }
         public bool Equals(MatchClause obj)
@@ -420,7 +420,7 @@ namespace FSharp.Data.AgensGraph
         }
         void AstNode.Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options)
         {
-            Helper.DelayedPrint sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.UnwindClausePrinter(this, builder, options));
+            SB sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.UnwindClausePrinter(this, builder, options));
             sb.item.Invoke(builder);
         }
         public bool Equals(UnwindClause obj)
@@ -504,7 +504,7 @@ namespace FSharp.Data.AgensGraph
         }
         void AstNode.Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options)
         {
-            Helper.DelayedPrint sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.WhereClausePrinter(this, builder, options));
+            SB sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.WhereClausePrinter(this, builder, options));
             sb.item.Invoke(builder);
         }
         public bool Equals(WhereClause obj)
@@ -627,7 +627,7 @@ namespace FSharp.Data.AgensGraph
         }
         void AstNode.Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options)
         {
-            Helper.DelayedPrint sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.MergeClausePrinter(this, builder, options));
+            SB sb = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.MergeClausePrinter(this, builder, options));
             sb.item.Invoke(builder);
         }
         public bool Equals(MergeClause obj)

@@ -170,16 +170,16 @@ namespace FSharp.Data.AgensGraph
                 // The printer is built only on a cache miss. Commit must come after mkPrinterAux
                 // so that the cell read by forwarding printers holds the finished printer.
                 FSharpFunc<T, string> result = mkPrinterAux<T>(ctx);
-                return ctx.Commit(tuple.item, result);
+                return ctx.Commit(tuple.Item, result);
             }
-            return ((TypeShape_Utils.CachedResult<FSharpFunc<T, string>>.Cached)cachedResult)._value;
+            return ((TypeShape_Utils.CachedResult<FSharpFunc<T, string>>.Cached)cachedResult).value;
         }
 
         /// <summary>
         /// Returns the field's label paired with a printer that reads that field from the declaring
         /// value.
         /// </summary>
-        internal static Tuple<string, FSharpFunc<DeclaringType, string>> mkFieldPrinter<DeclaringType>(TypeShape_Utils.TypeGenerationContext ctx, TypeShape.IShapeMember<DeclaringType> field)
+        internal static Tuple<string, FSharpFunc<DeclaringType, string>> mkFieldPrinter<DeclaringType>(TypeShape_Utils.TypeGenerationContext ctx, IShapeMember<DeclaringType> field)
         {
             return field.Accept(new FieldPrinterVisitor<DeclaringType>(ctx));
         }
@@ -188,9 +188,9 @@ namespace FSharp.Data.AgensGraph
         /// Builds one field printer per case field, in field order. A null field array raises
         /// ArgumentNullException.
         /// </summary>
-        internal static FSharpFunc<T, string> MakeUnionCasePrinter<T>(TypeShape_Utils.TypeGenerationContext ctx, TypeShape.ShapeFSharpUnionCase<T> s)
+        internal static FSharpFunc<T, string> MakeUnionCasePrinter<T>(TypeShape_Utils.TypeGenerationContext ctx, ShapeFSharpUnionCase<T> s)
         {
-            TypeShape.IShapeWriteMember<T>[] caseFields = s.caseFields;
+            IShapeMember<T>[] caseFields = s.Fields;
             if (caseFields == null)
             {
                 throw new ArgumentNullException("array");
@@ -210,7 +210,7 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal static FSharpFunc<T, string> mkPrinterAux<T>(TypeShape_Utils.TypeGenerationContext ctx)
         {
-            TypeShape.TypeShapeBase shape = new TypeShape.TypeShapeInfo2<T>();
+            TypeShapeBase shape = shapeof<T>();
             FSharpOption<Unit> unitOption = TypeShape.Shape.TryUnit(shape);
             if (unitOption != null)
             {
@@ -228,8 +228,8 @@ namespace FSharp.Data.AgensGraph
             }
             // Option is checked before the union branch because an F# option is itself a union. If
             // it reached the union branch it would print by case, not as "Some (x)" or "None".
-            FSharpOption<TypeShape.IShapeFSharpOption> shapeFSharpOption = TypeShape.Shape.TryFSharpOption(shape);
-            TypeShape.IShapeFSharpOption value;
+            FSharpOption<IShapeFSharpOption> shapeFSharpOption = TypeShape.Shape.TryFSharpOption(shape);
+            IShapeFSharpOption value;
             if (shapeFSharpOption != null)
             {
                 value = shapeFSharpOption.Value;
@@ -237,15 +237,15 @@ namespace FSharp.Data.AgensGraph
             }
             // F# lists are also unions, so this check must stay ahead of the union branch to keep
             // the "[a; b]" form.
-            FSharpOption<TypeShape.IShapeFSharpList> shapeFSharpList = TypeShape.Shape.TryFSharpList(shape);
-            TypeShape.IShapeFSharpList value2;
+            FSharpOption<IShapeFSharpList> shapeFSharpList = TypeShape.Shape.TryFSharpList(shape);
+            IShapeFSharpList value2;
             if (shapeFSharpList != null)
             {
                 value2 = shapeFSharpList.Value;
                 return value2.Accept(new FSharpListPrinterVisitor<T>(ctx));
             }
-            FSharpOption<TypeShape.IShapeArray> shapeFSharpArray = TypeShape.Shape.TryArray(shape);
-            TypeShape.IShapeArray value3;
+            FSharpOption<IShapeArray> shapeFSharpArray = TypeShape.Shape.TryArray(shape);
+            IShapeArray value3;
             if (shapeFSharpArray != null)
             {
                 value3 = shapeFSharpArray.Value;
@@ -257,29 +257,29 @@ namespace FSharp.Data.AgensGraph
                     return value3.Accept(new ArrayPrinterVisitor<T>(ctx));
                 }
             }
-            FSharpOption<TypeShape.IShapeFSharpSet> shapeFSharpSet = TypeShape.Shape.TryFSharpSet(shape);
-            TypeShape.IShapeFSharpSet value4;
+            FSharpOption<IShapeFSharpSet> shapeFSharpSet = TypeShape.Shape.TryFSharpSet(shape);
+            IShapeFSharpSet value4;
             if (shapeFSharpSet != null)
             {
                 value4 = shapeFSharpSet.Value;
                 return value4.Accept(new SetPrinterVisitor<T>(ctx));
             }
-            FSharpOption<TypeShape.IShapeTuple> shapeTuple = TypeShape.Shape.TryTuple(shape);
-            TypeShape.ShapeTuple<T> tuple;
-            TypeShape.ShapeTuple<T> item;
+            FSharpOption<IShapeTuple> shapeTuple = TypeShape.Shape.TryTuple(shape);
+            ShapeTuple<T> tuple;
+            ShapeTuple<T> item;
             Tuple<string, FSharpFunc<T, string>>[] fieldPrinters;
-            TypeShape.IShapeWriteMember<T>[] array;
+            IShapeMember<T>[] array;
             Tuple<string, FSharpFunc<T, string>>[] array2;
             int num;
             if (shapeTuple != null)
             {
                 // If the tuple shape is not typed on T, the cast yields null and control falls
                 // through to the record check.
-                tuple = shapeTuple.Value as TypeShape.ShapeTuple<T>;
+                tuple = shapeTuple.Value as ShapeTuple<T>;
                 if (tuple != null)
                 {
                     item = tuple;
-                    array = item.tupleElems;
+                    array = item.Elements;
                     if (array == null)
                     {
                         throw new ArgumentNullException("array");
@@ -293,16 +293,16 @@ namespace FSharp.Data.AgensGraph
                     return new TuplePrinter<T>(fieldPrinters);
                 }
             }
-            FSharpOption<TypeShape.IShapeFSharpRecord> shapeFSharpRecord = TypeShape.Shape.TryFSharpRecord(shape);
-            TypeShape.ShapeFSharpRecord<T> record;
-            TypeShape.ShapeFSharpRecord<T> item2;
+            FSharpOption<IShapeFSharpRecord> shapeFSharpRecord = TypeShape.Shape.TryFSharpRecord(shape);
+            ShapeFSharpRecord<T> record;
+            ShapeFSharpRecord<T> item2;
             if (shapeFSharpRecord != null)
             {
-                record = shapeFSharpRecord.Value as TypeShape.ShapeFSharpRecord<T>;
+                record = shapeFSharpRecord.Value as ShapeFSharpRecord<T>;
                 if (record != null)
                 {
                     item2 = record;
-                    array = item2.recordFields;
+                    array = item2.Fields;
                     if (array == null)
                     {
                         throw new ArgumentNullException("array");
@@ -316,15 +316,15 @@ namespace FSharp.Data.AgensGraph
                     return new RecordPrinter<T>(fieldPrinters);
                 }
             }
-            FSharpOption<TypeShape.IShapeFSharpUnion> shapeFSharpUnion = TypeShape.Shape.TryFSharpUnion(shape);
+            FSharpOption<IShapeFSharpUnion> shapeFSharpUnion = TypeShape.Shape.TryFSharpUnion(shape);
             if (shapeFSharpUnion != null)
             {
-                TypeShape.ShapeFSharpUnion<T> union = shapeFSharpUnion.Value as TypeShape.ShapeFSharpUnion<T>;
+                ShapeFSharpUnion<T> union = shapeFSharpUnion.Value as ShapeFSharpUnion<T>;
                 if (union != null)
                 {
-                    TypeShape.ShapeFSharpUnion<T> item3 = union;
+                    ShapeFSharpUnion<T> item3 = union;
                     FSharpFunc<T, string>[] unionPrinter;
-                    TypeShape.ShapeFSharpUnionCase<T>[] array3 = item3.ucis;
+                    ShapeFSharpUnionCase<T>[] array3 = item3.UnionCases;
                     if (array3 == null)
                     {
                         throw new ArgumentNullException("array");
@@ -408,7 +408,7 @@ namespace FSharp.Data.AgensGraph
         /// assignable to more than one takes the first match. The returned type is the base type,
         /// not shape.Type, so subclasses report the base list. Anything else gives None.
         /// </summary>
-        internal static FSharpOption<Tuple<Type, PropertyInfo[]>> TryGetGraphProperties(TypeShape.TypeShapeBase shape)
+        internal static FSharpOption<Tuple<Type, PropertyInfo[]>> TryGetGraphProperties(TypeShapeBase shape)
         {
             FSharpOption<Unit> unitOption = TypeShape.Shape.TryReferenceType(shape);
             if (unitOption != null)
@@ -664,11 +664,11 @@ namespace FSharp.Data.AgensGraph
 
         internal sealed class FieldPrinter<DeclaringType, a> : FSharpFunc<DeclaringType, string>
         {
-            public TypeShape.ShapeMember<DeclaringType, a> field;
+            public ShapeMember<DeclaringType, a> field;
 
             public FSharpFunc<a, string> fp;
 
-            internal FieldPrinter(TypeShape.ShapeMember<DeclaringType, a> field, FSharpFunc<a, string> fp)
+            internal FieldPrinter(ShapeMember<DeclaringType, a> field, FSharpFunc<a, string> fp)
             {
                 this.field = field;
                 this.fp = fp;
@@ -684,7 +684,7 @@ namespace FSharp.Data.AgensGraph
             }
         }
 
-        internal sealed partial class FieldPrinterVisitor<DeclaringType> : TypeShape.IMemberVisitor<DeclaringType, Tuple<string, FSharpFunc<DeclaringType, string>>>
+        internal sealed partial class FieldPrinterVisitor<DeclaringType> : IMemberVisitor<DeclaringType, Tuple<string, FSharpFunc<DeclaringType, string>>>
         {
             public TypeShape_Utils.TypeGenerationContext ctx;
 
@@ -692,10 +692,10 @@ namespace FSharp.Data.AgensGraph
             /// The field type's printer comes through the cache, so a field whose type is the
             /// declaring type reuses the forwarding printer instead of rebuilding it.
             /// </summary>
-            Tuple<string, FSharpFunc<DeclaringType, string>> TypeShape.IMemberVisitor<DeclaringType, Tuple<string, FSharpFunc<DeclaringType, string>>>.Visit<a>(TypeShape.ShapeMember<DeclaringType, a> field)
+            Tuple<string, FSharpFunc<DeclaringType, string>> IMemberVisitor<DeclaringType, Tuple<string, FSharpFunc<DeclaringType, string>>>.Visit<a>(ShapeMember<DeclaringType, a> field)
             {
                 FSharpFunc<a, string> fp = mkPrinterCached<a>(ctx);
-                return new Tuple<string, FSharpFunc<DeclaringType, string>>(field.label, new FieldPrinter<DeclaringType, a>(field, fp));
+                return new Tuple<string, FSharpFunc<DeclaringType, string>>(field.Label, new FieldPrinter<DeclaringType, a>(field, fp));
             }
         }
 
@@ -1122,11 +1122,11 @@ namespace FSharp.Data.AgensGraph
             }
         }
 
-        internal sealed partial class SetPrinterVisitor<T> : TypeShape.IFSharpSetVisitor<FSharpFunc<T, string>>
+        internal sealed partial class SetPrinterVisitor<T> : IFSharpSetVisitor<FSharpFunc<T, string>>
         {
             public TypeShape_Utils.TypeGenerationContext ctx;
 
-            FSharpFunc<T, string> TypeShape.IFSharpSetVisitor<FSharpFunc<T, string>>.Visit<a>()
+            FSharpFunc<T, string> IFSharpSetVisitor<FSharpFunc<T, string>>.Visit<a>()
             {
                 FSharpFunc<a, string> tp = mkPrinterCached<a>(ctx);
                 return Wrap<T, FSharpSet<a>>(new SetPrinter<a>(tp));
@@ -1245,11 +1245,11 @@ namespace FSharp.Data.AgensGraph
 
         internal sealed class UnionPrinter<T> : FSharpFunc<T, string>
         {
-            public TypeShape.ShapeFSharpUnion<T> shape;
+            public ShapeFSharpUnion<T> shape;
 
             public FSharpFunc<T, string>[] casePrinters;
 
-            internal UnionPrinter(TypeShape.ShapeFSharpUnion<T> shape, FSharpFunc<T, string>[] casePrinters)
+            internal UnionPrinter(ShapeFSharpUnion<T> shape, FSharpFunc<T, string>[] casePrinters)
             {
                 this.shape = shape;
                 this.casePrinters = casePrinters;
@@ -1259,7 +1259,7 @@ namespace FSharp.Data.AgensGraph
             {
                 // The tag from tagReader indexes casePrinters directly, so casePrinters must
                 // follow the order of shape.ucis.
-                return casePrinters[shape.tagReader.Invoke(u)].Invoke(u);
+                return casePrinters[shape.GetTag(u)].Invoke(u);
             }
         }
 
@@ -1337,11 +1337,11 @@ namespace FSharp.Data.AgensGraph
 
         internal sealed class UnionCasePrinter<T> : FSharpFunc<T, string>
         {
-            public TypeShape.ShapeFSharpUnionCase<T> UnionCase;
+            public ShapeFSharpUnionCase<T> UnionCase;
 
             public Tuple<string, FSharpFunc<T, string>>[] fieldPrinters;
 
-            internal UnionCasePrinter(TypeShape.ShapeFSharpUnionCase<T> unionCase, Tuple<string, FSharpFunc<T, string>>[] fieldPrinters)
+            internal UnionCasePrinter(ShapeFSharpUnionCase<T> unionCase, Tuple<string, FSharpFunc<T, string>>[] fieldPrinters)
             {
                 this.UnionCase = unionCase;
                 this.fieldPrinters = fieldPrinters;
@@ -1364,7 +1364,7 @@ namespace FSharp.Data.AgensGraph
                 }
                 if (flag)
                 {
-                    return UnionCase.uci.Name;
+                    return UnionCase.CaseInfo.Name;
                 }
                 bool flag2;
                 if (fieldPrinters != null)
@@ -1381,11 +1381,11 @@ namespace FSharp.Data.AgensGraph
                 {
                     item = fieldPrinters[0].Item2;
                     constantString = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s %s"));
-                    return FSharpFunc<string, string>.InvokeFast<string>(new StringPartialFunction2(constantString), UnionCase.uci.Name, item.Invoke(u));
+                    return FSharpFunc<string, string>.InvokeFast<string>(new StringPartialFunction2(constantString), UnionCase.CaseInfo.Name, item.Invoke(u));
                 }
                 string item2 = string.Join(", ", Microsoft.FSharp.Collections.SeqModule.Map<Tuple<string, FSharpFunc<T, string>>, string>(new UnionFieldPrinter<T>(u), fieldPrinters));
                 constantString = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s(%s)"));
-                string value = UnionCase.uci.Name;
+                string value = UnionCase.CaseInfo.Name;
                 return constantString.Invoke(value).Invoke(item2);
             }
         }

@@ -118,8 +118,8 @@ namespace FSharp.Data.AgensGraph
             {
                 var p = propGet;
 
-                // Tuple order is (v, propName), matching the PropGet fields.
-                return FSharpOption<Tuple<string, AstNode>>.Some(new Tuple<string, AstNode>(p.v, p.propName));
+                // Tuple order is (property name, target node).
+                return FSharpOption<Tuple<string, AstNode>>.Some(new Tuple<string, AstNode>(p._propName, p._node));
             }
 
             return null;
@@ -138,7 +138,7 @@ namespace FSharp.Data.AgensGraph
                 {
                     case 0:
                         {
-                            var literal = (Value.LiteralValue)matchValue;
+                            var literal = (Value.Literal)matchValue;
 
                             return FSharpOption<object>.Some(literal.item);
                         }
@@ -188,7 +188,7 @@ namespace FSharp.Data.AgensGraph
             {
                 var t = tupleExpr;
 
-                return FSharpOption<FSharpList<AstNode>>.Some(t.items);
+                return FSharpOption<FSharpList<AstNode>>.Some(t.ItemList);
             }
 
             return null;
@@ -203,7 +203,7 @@ namespace FSharp.Data.AgensGraph
             {
                 var r = recordExpr;
 
-                return FSharpOption<FSharpMap<string, AstNode>>.Some(r.items);
+                return FSharpOption<FSharpMap<string, AstNode>>.Some(r.FieldMap);
             }
 
             return null;
@@ -246,7 +246,7 @@ namespace FSharp.Data.AgensGraph
             {
                 var f = functionCall;
 
-                return FSharpOption<Tuple<string, FSharpList<AstNode>>>.Some(new Tuple<string, FSharpList<AstNode>>(f.functionName, f.items));
+                return FSharpOption<Tuple<string, FSharpList<AstNode>>>.Some(new Tuple<string, FSharpList<AstNode>>(f.CalleeName, f.ArgumentList));
             }
 
             return null;
@@ -278,7 +278,7 @@ namespace FSharp.Data.AgensGraph
 
             while (true)
             {
-                l = ListModule.TryLast<Clause>(node.clauses);
+                l = ListModule.TryLast<Clause>(node.clauseList);
 
                 if (l == null)
                 {

@@ -124,7 +124,7 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options)
         {
-            Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.PatternElementPrinter(this, builder, options));
+            SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.PatternElementPrinter(this, builder, options));
             printer.item.Invoke(builder);
         }
 

@@ -62,6 +62,11 @@ namespace FSharp.Data.AgensGraph
             internal DefaultValueFormatter()
             {
             }
+
+            public override string Invoke(object value)
+            {
+                return defaultValuePrinter(value);
+            }
         }
     }
 }

@@ -136,7 +136,7 @@ namespace FSharp.Data.AgensGraph
         void AstNode.Print(StringBuilder builder, FSharpOption<PrintOptions> options){
             // The CypherPrinter does the printing. The text is appended to the given builder, not
             // returned.
-            Helper.DelayedPrint two = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.ProjectionClausePrinter(this, builder, options));
+            SB two = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.ProjectionClausePrinter(this, builder, options));
             two.item.Invoke(builder);
         }
         public bool Equals(ProjectionClause obj)

@@ -525,7 +525,7 @@ namespace FSharp.Data.AgensGraph
                 if (projectionOption != null)
                 {
                     Projection projection = projectionOption.Value;
-                    return FSharpOption<FSharpList<ReturnItem>>.Some(projection.avc);
+                    return FSharpOption<FSharpList<ReturnItem>>.Some(projection._projections);
                 }
                 else
                 {
@@ -612,8 +612,8 @@ namespace FSharp.Data.AgensGraph
                 {
                     Projection projection = projectionOption.Value;
                     FSharpList<ReturnItem> strippedItems = ListModule.Map(new AliasStripper(), items);
-                    FSharpList<ReturnItem> allItems = Microsoft.FSharp.Core.Operators.op_Append(projection.avc, strippedItems);
-                    Projection extended = new Projection(projection.avb, allItems, projection.avd, projection.ave, projection.avf);
+                    FSharpList<ReturnItem> allItems = Microsoft.FSharp.Core.Operators.op_Append(projection._projections, strippedItems);
+                    Projection extended = new Projection(projection._distinct, allItems, projection._skip, projection._limit, projection._orderBy);
                     return ProjectionClause.NewReturnClause(extended);
                 }
                 else

@@ -61,7 +61,7 @@ namespace FSharp.Data.AgensGraph
         }
         void AstNode.Print(StringBuilder builder, FSharpOption<PrintOptions> options){
             // Appends the printed clause to builder rather than returning text.
-            Helper.DelayedPrint two = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SetClausePrinter(this, builder, options));
+            SB two = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SetClausePrinter(this, builder, options));
             two.item.Invoke(builder);
         }
         public bool Equals(SetClause obj)

@@ -13,13 +13,13 @@ namespace FSharp.Data.AgensGraph
     /// reference identity.
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.SumType | SourceConstructFlags.NonPublicRepresentation)]
+    [CompilationMapping(SourceConstructFlags.SumType)]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    internal abstract class VariableLengthEdge : IEquatable<VariableLengthEdge>, IStructuralEquatable, IComparable<VariableLengthEdge>, IComparable, IStructuralComparable
+    public abstract class EdgeLength : IEquatable<EdgeLength>, IStructuralEquatable, IComparable<EdgeLength>, IComparable, IStructuralComparable
     {
         [DebuggerNonUserCode]
-        internal VariableLengthEdge()
+        internal EdgeLength()
         {
         }
         /// <summary>
@@ -27,18 +27,18 @@ namespace FSharp.Data.AgensGraph
         /// unspecified.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
-        internal static VariableLengthEdge NewRange(FSharpOption<int> _min, FSharpOption<int> _max)
+        public static EdgeLength NewRange(FSharpOption<int> _min, FSharpOption<int> _max)
         {
             return new Range(_min, _max);
         }
         [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
-        internal static VariableLengthEdge NewExact(int _hops)
+        public static EdgeLength NewExact(int _hops)
         {
             return new Exact(_hops);
         }
         [DebuggerNonUserCode]
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal bool IsRange
+        public bool IsRange
         {
             [DebuggerNonUserCode]
             get
@@ -46,7 +46,7 @@ namespace FSharp.Data.AgensGraph
         }
         [DebuggerNonUserCode]
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal bool IsExact
+        public bool IsExact
         {
             [DebuggerNonUserCode]
             get
@@ -54,7 +54,7 @@ namespace FSharp.Data.AgensGraph
         }
         [DebuggerNonUserCode]
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal int Tag
+        public int Tag
         {
             [DebuggerNonUserCode]
             get
@@ -65,14 +65,14 @@ namespace FSharp.Data.AgensGraph
         internal object __DebugDisplay()
         {
             // The debugger shows the value with %+0.8A formatting, while ToString uses plain %+A.
-            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<VariableLengthEdge, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<EdgeLength, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
         }
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<VariableLengthEdge, string>, Unit, string, string, VariableLengthEdge>("%+A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<EdgeLength, string>, Unit, string, string, EdgeLength>("%+A")).Invoke(this);
         }
 
-        public int CompareTo(VariableLengthEdge obj)
+        public int CompareTo(EdgeLength obj)
         {
             if (this == null) { if (obj == null) return 0; else return -1; }
             if (obj == null) return 1;
@@ -92,13 +92,13 @@ namespace FSharp.Data.AgensGraph
         {
             // A non-null argument of another type throws InvalidCastException here. A null
             // argument reaches the typed overload and yields 1.
-            return this.CompareTo((VariableLengthEdge)obj);
+            return this.CompareTo((EdgeLength)obj);
         }
         public int CompareTo(object obj, IComparer comp)
         {
             // The same cast rule applies. The supplied comparer is used only for the two option
             // fields.
-            var other = (VariableLengthEdge)obj;
+            var other = (EdgeLength)obj;
             if (this == null) { if (other == null) return 0; else return -1; }
             if (other == null) return 1;
             if ((this is Exact) == (other is Exact))
@@ -133,7 +133,7 @@ namespace FSharp.Data.AgensGraph
             if (this == null) { return obj == null; }
             else
             {
-                var other = obj as VariableLengthEdge;
+                var other = obj as EdgeLength;
                 if (other != null)
                 {
                     // A Range never equals an Exact, even when their numbers coincide.
@@ -147,7 +147,7 @@ namespace FSharp.Data.AgensGraph
                 else { return false; }
             }
         }
-        public bool Equals(VariableLengthEdge obj)
+        public bool Equals(EdgeLength obj)
         {
             if (this == null) { return obj == null; }
             else
@@ -169,7 +169,7 @@ namespace FSharp.Data.AgensGraph
         public sealed override bool Equals(object obj)
         {
             // Null or a foreign type returns false rather than throwing, unlike CompareTo(object).
-            var other = obj as VariableLengthEdge;
+            var other = obj as EdgeLength;
             if (other != null) { return this.Equals(other); }
             return false;
         }
@@ -178,7 +178,7 @@ namespace FSharp.Data.AgensGraph
         [SpecialName]
         [DebuggerTypeProxy(typeof(RangeDebugView))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        internal class Range : VariableLengthEdge
+        public class Range : EdgeLength
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal readonly FSharpOption<int> _min;
@@ -192,7 +192,7 @@ namespace FSharp.Data.AgensGraph
             }
             [CompilationMapping(SourceConstructFlags.Field, 0, 0)]
             [DebuggerNonUserCode]
-            internal FSharpOption<int> min
+            public FSharpOption<int> min
             {
                 [DebuggerNonUserCode]
                 get
@@ -200,7 +200,7 @@ namespace FSharp.Data.AgensGraph
             }
             [CompilationMapping(SourceConstructFlags.Field, 0, 1)]
             [DebuggerNonUserCode]
-            internal FSharpOption<int> max
+            public FSharpOption<int> max
             {
                 [DebuggerNonUserCode]
                 get
@@ -245,7 +245,7 @@ namespace FSharp.Data.AgensGraph
         [SpecialName]
         [DebuggerTypeProxy(typeof(ExactDebugView))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        internal class Exact : VariableLengthEdge
+        public class Exact : EdgeLength
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal readonly int _hops;
@@ -254,7 +254,7 @@ namespace FSharp.Data.AgensGraph
             { this._hops = _hops; }
             [CompilationMapping(SourceConstructFlags.Field, 1, 0)]
             [DebuggerNonUserCode]
-            internal int hops
+            public int hops
             {
                 [DebuggerNonUserCode]
                 get

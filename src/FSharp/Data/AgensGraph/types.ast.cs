@@ -104,7 +104,7 @@ namespace FSharp.Data.AgensGraph
         {
             // Printing is handed to SelectClausePrinter, and the delayed printer writes into the
             // same builder it was given.
-            Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SelectClausePrinter(this, builder, options));
+            SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SelectClausePrinter(this, builder, options));
             printer.item.Invoke(builder);
         }
 
@@ -183,7 +183,7 @@ namespace FSharp.Data.AgensGraph
 
         void AstNode.Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options)
         {
-            Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SubQueryPrinter(this, builder, options));
+            SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SubQueryPrinter(this, builder, options));
             printer.item.Invoke(builder);
         }
 
@@ -284,6 +284,23 @@ namespace FSharp.Data.AgensGraph
             FSharpFunc<FSharpOption<FSharpList<AssignmentStmt>>, FSharpList<AssignmentStmt>> defaultToEmpty = new AgensGraphHelpers.CypherPrinter.OptionListDefaultProvider(new AgensGraphHelpers.CypherPrinter.EmptyListProvider());
             FSharpFunc<FSharpOption<c>, FSharpList<AssignmentStmt>> fn = new AgensGraphHelpers.CypherPrinter.OptionListComposer<c>(toListOption, defaultToEmpty);
             return new MergeClause(pattern, fn.Invoke(onCreateSet), fn.Invoke(onMatchSet));
+        }
+
+        /// <summary>
+        /// Builds a projection. An omitted distinct flag means false and an omitted ordering means
+        /// no ORDER BY; skip and limit stay as given.
+        /// </summary>
+        public static Projection Projection(FSharpList<ReturnItem> returnItems, [OptionalArgument] FSharpOption<bool> distinct, [OptionalArgument] FSharpOption<AstNode> skip, [OptionalArgument] FSharpOption<AstNode> limit, [OptionalArgument] FSharpOption<FSharpList<OrderByItem>> orderBy)
+        {
+            return new Projection(Microsoft.FSharp.Core.Operators.DefaultArg(distinct, false), returnItems, skip, limit, Microsoft.FSharp.Core.Operators.DefaultArg(orderBy, FSharpList<OrderByItem>.Empty));
+        }
+
+        /// <summary>
+        /// Joins two conditions with AND, left operand first.
+        /// </summary>
+        public static AstNode And(AstNode left, AstNode right)
+        {
+            return new BinaryExpr(left, right, BinaryOperator.AndExpr);
         }
     }
 
