@@ -11,7 +11,7 @@ namespace FSharp.Data.AgensGraph {
   /// alike.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class AssignmentStmt : IEquatable<AssignmentStmt>, IStructuralEquatable, AstNode {
     /// <summary>
     /// Backing fields are hidden from the debugger because the public properties show the same
@@ -113,7 +113,7 @@ namespace FSharp.Data.AgensGraph {
   /// Call node holding a function name and an ordered argument list.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class FunctionCall : IEquatable<FunctionCall>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal string CalleeName;
@@ -189,7 +189,7 @@ namespace FSharp.Data.AgensGraph {
   /// equality and the hash, even for an operator that is commutative.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class BinaryExpr : IEquatable<BinaryExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal AstNode LhsNode;
@@ -269,7 +269,7 @@ namespace FSharp.Data.AgensGraph {
   /// Unary operation node holding an operator and a single operand.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class UnaryExpr : IEquatable<UnaryExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal UnaryOperator UnOp;
@@ -339,7 +339,7 @@ namespace FSharp.Data.AgensGraph {
   /// equality does not depend on the order fields were added.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class RecordExpr : IEquatable<RecordExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal FSharpMap<string,AstNode> FieldMap;
@@ -402,7 +402,7 @@ namespace FSharp.Data.AgensGraph {
   /// Tuple node holding an ordered element list.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class TupleExpr : IEquatable<TupleExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal FSharpList<AstNode> ItemList;
@@ -470,7 +470,7 @@ namespace FSharp.Data.AgensGraph {
   /// Path pattern node holding an ordered list of pattern elements.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class PatternExpr : IEquatable<PatternExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal FSharpList<PatternElement> PatternItems;

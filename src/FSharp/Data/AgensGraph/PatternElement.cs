@@ -25,12 +25,15 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal PatternElement() { }
 
+        [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
         public static PatternElement NewVertexPattern(FSharpOption<LabelName> item1, FSharpOption<AstNode> item2, FSharpOption<AstNode> item3) { return new VertexPattern(item1, item2, item3); }
         public bool IsVertexPattern { get { return this is VertexPattern; } }
 
+        [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
         public static PatternElement NewEdgePattern(FSharpOption<LabelName> item1, FSharpOption<AstNode> item2, FSharpOption<AstNode> item3, EdgeDirection item4, FSharpOption<EdgeLength> item5) { return new EdgePattern(item1, item2, item3, item4, item5); }
         public bool IsEdgePattern { get { return this is EdgePattern; } }
 
+        [CompilationMapping(SourceConstructFlags.UnionCase, 2)]
         public static PatternElement NewPatternChain(PatternElement item1, PatternElement item2) { return new PatternChain(item1, item2); }
         public bool IsPatternChain { get { return this is PatternChain; } }
 

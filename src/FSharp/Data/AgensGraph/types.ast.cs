@@ -13,6 +13,7 @@ namespace FSharp.Data.AgensGraph
     /// must cover the same fields, or equal clauses could hash differently.
     /// </summary>
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class SelectClause : IEquatable<SelectClause>, IStructuralEquatable, Clause
     {
         internal bool distinctFlag;
@@ -22,16 +23,22 @@ namespace FSharp.Data.AgensGraph
         internal FSharpOption<AstNode> skipExpr;
         internal FSharpOption<AstNode> fromExpr;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public bool Distinct => distinctFlag;
 
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public FSharpOption<AstNode> Limit => limitExpr;
 
+        [CompilationMapping(SourceConstructFlags.Field, 2)]
         public FSharpList<OrderByItem> OrderBy => orderByItems;
 
+        [CompilationMapping(SourceConstructFlags.Field, 3)]
         public FSharpList<ReturnItem> ReturnItems => returnItemList;
 
+        [CompilationMapping(SourceConstructFlags.Field, 4)]
         public FSharpOption<AstNode> Skip => skipExpr;
 
+        [CompilationMapping(SourceConstructFlags.Field, 5)]
         public FSharpOption<AstNode> From => fromExpr;
 
         public SelectClause(bool distinct, FSharpOption<AstNode> limit, FSharpList<OrderByItem> orderBy, FSharpList<ReturnItem> returnItems, FSharpOption<AstNode> skip, FSharpOption<AstNode> from)
@@ -134,13 +141,16 @@ namespace FSharp.Data.AgensGraph
     }
 
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class SubQuery : IEquatable<SubQuery>, IStructuralEquatable, AstNode
     {
         internal Query innerQuery;
         internal FSharpOption<Variable> aliasVariable;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public Query Query => innerQuery;
 
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public FSharpOption<Variable> Alias => aliasVariable;
 
         public SubQuery(Query query, FSharpOption<Variable> @alias)
@@ -206,10 +216,12 @@ namespace FSharp.Data.AgensGraph
     }
 
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class Query : IEquatable<Query>, IStructuralEquatable, AstNode
     {
         internal FSharpList<Clause> clauseList;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public FSharpList<Clause> Clauses => clauseList;
 
         public Query(FSharpList<Clause> clauses)
