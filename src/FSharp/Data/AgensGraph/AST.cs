@@ -11,7 +11,7 @@ namespace FSharp.Data.AgensGraph {
   /// alike.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class AssignmentStmt : IEquatable<AssignmentStmt>, IStructuralEquatable, AstNode {
     /// <summary>
     /// Backing fields are hidden from the debugger because the public properties show the same
@@ -82,7 +82,7 @@ namespace FSharp.Data.AgensGraph {
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
       // The printer gets this node, the same builder and the options as passed, so a missing
       // options value stays None.
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.AssignmentPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.AssignmentPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     /// <summary>
@@ -113,7 +113,7 @@ namespace FSharp.Data.AgensGraph {
   /// Call node holding a function name and an ordered argument list.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class FunctionCall : IEquatable<FunctionCall>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal string CalleeName;
@@ -165,7 +165,7 @@ namespace FSharp.Data.AgensGraph {
       }
     }
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.FunctionCallPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.FunctionCallPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     public bool Equals(FunctionCall obj) {
@@ -189,7 +189,7 @@ namespace FSharp.Data.AgensGraph {
   /// equality and the hash, even for an operator that is commutative.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class BinaryExpr : IEquatable<BinaryExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal AstNode LhsNode;
@@ -246,7 +246,7 @@ namespace FSharp.Data.AgensGraph {
       }
     }
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.BinaryExprPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.BinaryExprPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     public bool Equals(BinaryExpr obj) {
@@ -269,7 +269,7 @@ namespace FSharp.Data.AgensGraph {
   /// Unary operation node holding an operator and a single operand.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class UnaryExpr : IEquatable<UnaryExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal UnaryOperator UnOp;
@@ -315,7 +315,7 @@ namespace FSharp.Data.AgensGraph {
       }
     }
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.UnaryOperatorPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.UnaryOperatorPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     public bool Equals(UnaryExpr obj) {
@@ -339,7 +339,7 @@ namespace FSharp.Data.AgensGraph {
   /// equality does not depend on the order fields were added.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class RecordExpr : IEquatable<RecordExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal FSharpMap<string,AstNode> FieldMap;
@@ -379,7 +379,7 @@ namespace FSharp.Data.AgensGraph {
       }
     }
     void AstNode.Print(System.Text.StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options) {
-      Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.RecordExprPrinter(this, builder, options));
+      SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.RecordExprPrinter(this, builder, options));
       printer.item.Invoke(builder);
     }
     public bool Equals(RecordExpr obj) {
@@ -402,7 +402,7 @@ namespace FSharp.Data.AgensGraph {
   /// Tuple node holding an ordered element list.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class TupleExpr : IEquatable<TupleExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal FSharpList<AstNode> ItemList;
@@ -470,7 +470,7 @@ namespace FSharp.Data.AgensGraph {
   /// Path pattern node holding an ordered list of pattern elements.
   /// </summary>
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class PatternExpr : IEquatable<PatternExpr>, IStructuralEquatable, AstNode {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal FSharpList<PatternElement> PatternItems;

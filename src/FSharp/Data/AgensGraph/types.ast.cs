@@ -13,6 +13,7 @@ namespace FSharp.Data.AgensGraph
     /// must cover the same fields, or equal clauses could hash differently.
     /// </summary>
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class SelectClause : IEquatable<SelectClause>, IStructuralEquatable, Clause
     {
         internal bool distinctFlag;
@@ -22,16 +23,22 @@ namespace FSharp.Data.AgensGraph
         internal FSharpOption<AstNode> skipExpr;
         internal FSharpOption<AstNode> fromExpr;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public bool Distinct => distinctFlag;
 
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public FSharpOption<AstNode> Limit => limitExpr;
 
+        [CompilationMapping(SourceConstructFlags.Field, 2)]
         public FSharpList<OrderByItem> OrderBy => orderByItems;
 
+        [CompilationMapping(SourceConstructFlags.Field, 3)]
         public FSharpList<ReturnItem> ReturnItems => returnItemList;
 
+        [CompilationMapping(SourceConstructFlags.Field, 4)]
         public FSharpOption<AstNode> Skip => skipExpr;
 
+        [CompilationMapping(SourceConstructFlags.Field, 5)]
         public FSharpOption<AstNode> From => fromExpr;
 
         public SelectClause(bool distinct, FSharpOption<AstNode> limit, FSharpList<OrderByItem> orderBy, FSharpList<ReturnItem> returnItems, FSharpOption<AstNode> skip, FSharpOption<AstNode> from)
@@ -104,7 +111,7 @@ namespace FSharp.Data.AgensGraph
         {
             // Printing is handed to SelectClausePrinter, and the delayed printer writes into the
             // same builder it was given.
-            Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SelectClausePrinter(this, builder, options));
+            SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SelectClausePrinter(this, builder, options));
             printer.item.Invoke(builder);
         }
 
@@ -134,13 +141,16 @@ namespace FSharp.Data.AgensGraph
     }
 
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class SubQuery : IEquatable<SubQuery>, IStructuralEquatable, AstNode
     {
         internal Query innerQuery;
         internal FSharpOption<Variable> aliasVariable;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public Query Query => innerQuery;
 
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public FSharpOption<Variable> Alias => aliasVariable;
 
         public SubQuery(Query query, FSharpOption<Variable> @alias)
@@ -183,7 +193,7 @@ namespace FSharp.Data.AgensGraph
 
         void AstNode.Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options)
         {
-            Helper.DelayedPrint printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SubQueryPrinter(this, builder, options));
+            SB printer = Helper.stringBuilder.Delay(new AgensGraphHelpers.CypherPrinter.SubQueryPrinter(this, builder, options));
             printer.item.Invoke(builder);
         }
 
@@ -206,10 +216,12 @@ namespace FSharp.Data.AgensGraph
     }
 
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class Query : IEquatable<Query>, IStructuralEquatable, AstNode
     {
         internal FSharpList<Clause> clauseList;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public FSharpList<Clause> Clauses => clauseList;
 
         public Query(FSharpList<Clause> clauses)
@@ -284,6 +296,23 @@ namespace FSharp.Data.AgensGraph
             FSharpFunc<FSharpOption<FSharpList<AssignmentStmt>>, FSharpList<AssignmentStmt>> defaultToEmpty = new AgensGraphHelpers.CypherPrinter.OptionListDefaultProvider(new AgensGraphHelpers.CypherPrinter.EmptyListProvider());
             FSharpFunc<FSharpOption<c>, FSharpList<AssignmentStmt>> fn = new AgensGraphHelpers.CypherPrinter.OptionListComposer<c>(toListOption, defaultToEmpty);
             return new MergeClause(pattern, fn.Invoke(onCreateSet), fn.Invoke(onMatchSet));
+        }
+
+        /// <summary>
+        /// Builds a projection. An omitted distinct flag means false and an omitted ordering means
+        /// no ORDER BY; skip and limit stay as given.
+        /// </summary>
+        public static Projection Projection(FSharpList<ReturnItem> returnItems, [OptionalArgument] FSharpOption<bool> distinct, [OptionalArgument] FSharpOption<AstNode> skip, [OptionalArgument] FSharpOption<AstNode> limit, [OptionalArgument] FSharpOption<FSharpList<OrderByItem>> orderBy)
+        {
+            return new Projection(Microsoft.FSharp.Core.Operators.DefaultArg(distinct, false), returnItems, skip, limit, Microsoft.FSharp.Core.Operators.DefaultArg(orderBy, FSharpList<OrderByItem>.Empty));
+        }
+
+        /// <summary>
+        /// Joins two conditions with AND, left operand first.
+        /// </summary>
+        public static AstNode And(AstNode left, AstNode right)
+        {
+            return new BinaryExpr(left, right, BinaryOperator.AndExpr);
         }
     }
 
