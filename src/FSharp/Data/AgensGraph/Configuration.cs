@@ -422,5 +422,7 @@ namespace FSharp.Data.AgensGraph
 
     public sealed class TableConfigurationBuilder { }
 
+    public sealed class TableInfo { }
+
     public sealed class TableQueryBuilder { }
 }
