@@ -26,7 +26,7 @@ static class Rewriter
             return "SELECT public.ag_create_label(" + Sql.Str(Unquote(m.Groups[3].Value)) + ", '" + m.Groups[1].Value.ToLowerInvariant()
                 + "', ARRAY[" + string.Join(", ", parents) + "]::name[], " + (m.Groups[2].Success ? "true" : "false") + ")";
         }
-        if (Regex.IsMatch(s, @"^(match|optional\s+match|merge|unwind|detach\s+delete|return)\b", I) || Regex.IsMatch(s, @"^create\s*\(", I))
+        if (Regex.IsMatch(s, @"^(match|optional\s+match|merge(?!\s+into\b)|unwind|detach\s+delete|return)\b", I) || Regex.IsMatch(s, @"^create\s*\(", I))
         {
             try { return new Translator().Translate(Parser.Parse(s)); }
             catch (Exception e) { return "SELECT public.ag_raise(" + Sql.Str(e.Message) + ")"; }
@@ -223,7 +223,7 @@ sealed class Translator
                         + ") SELECT w.cur, w.vids, w.es FROM w WHERE cardinality(w.ids) >= " + r.Min + ") AS " + w);
                     conds.Add(w + ".cur = " + q);
                     if (r.Var != null) { sc[r.Var] = new V(w + ".es", K.Edges); outs.Add(r.Var); }
-                    verts.Add("ARRAY(SELECT " + VertexRow("y") + " FROM unnest(" + w + ".vids) WITH ORDINALITY AS u(id, n) JOIN ag_vertex AS y ON y.id = u.id ORDER BY u.n)");
+                    verts.Add("ARRAY(SELECT " + VertexRow("y") + " FROM generate_series(1, cardinality(" + w + ".vids)) AS i JOIN ag_vertex AS y ON y.id = " + w + ".vids[i] ORDER BY i)");
                     es.Add(w + ".es");
                 }
                 prev = next;
@@ -263,7 +263,7 @@ sealed class Translator
         string a = Alias("s"), ua = Alias("u");
         var v = E(u.E, ScopeOf(st, a));
         string fn = v.K == K.Json ? "jsonb_array_elements(" + v.S + ")" : "public.ag_unwind(" + v.S + ")";
-        var ns = new Stage { Sql = "SELECT " + Join(ColList(st, a, u.Var), ua + ".x AS " + Sql.Q(u.Var)) + " FROM (" + st.Sql + ") AS " + a + " CROSS JOIN LATERAL " + fn + " AS " + ua + "(x)" };
+        var ns = new Stage { Sql = "SELECT " + Join(ColList(st, a, u.Var), ua + ".x AS " + Sql.Q(u.Var)) + " FROM (" + st.Sql + ") AS " + a + " CROSS JOIN LATERAL (SELECT " + fn + " AS x) AS " + ua };
         ns.Cols.AddRange(st.Cols.Where(c => c.Name != u.Var));
         ns.Cols.Add((u.Var, v.K == K.Json ? K.Json : K.Any));
         return ns;
