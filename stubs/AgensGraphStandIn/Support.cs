@@ -49,6 +49,9 @@ BEGIN RAISE EXCEPTION '%', msg USING ERRCODE = '42601'; END $$;
 CREATE OR REPLACE FUNCTION public.ag_create_graph(g name, if_not_exists boolean) RETURNS void LANGUAGE plpgsql AS $$
 DECLARE ns oid;
 BEGIN
+  IF if_not_exists AND EXISTS (SELECT 1 FROM public.ag_graph WHERE graphname = g) THEN RETURN; END IF;
+  -- Creations of one graph are serialised: a racing CREATE waits here, then sees the other's graph.
+  PERFORM pg_advisory_xact_lock(hashtext('ag_create_graph ' || g));
   IF EXISTS (SELECT 1 FROM public.ag_graph WHERE graphname = g) THEN
     IF if_not_exists THEN RETURN; END IF;
     RAISE EXCEPTION 'graph "%" already exists', g USING ERRCODE = '42P06';
@@ -67,6 +70,9 @@ CREATE OR REPLACE FUNCTION public.ag_create_label(lab name, kind "char", parents
 DECLARE g name := public.ag_graph(); gid oid; lid integer; ps text;
 BEGIN
   SELECT oid INTO gid FROM public.ag_graph WHERE graphname = g;
+  IF if_not_exists AND EXISTS (SELECT 1 FROM public.ag_label WHERE graphid = gid AND labname = lab) THEN RETURN; END IF;
+  -- Label DDL of one graph is serialised: a racing CREATE waits here, then sees the other's label.
+  PERFORM 1 FROM public.ag_graph WHERE oid = gid FOR UPDATE;
   IF EXISTS (SELECT 1 FROM public.ag_label WHERE graphid = gid AND labname = lab) THEN
     IF if_not_exists THEN RETURN; END IF;
     RAISE EXCEPTION 'label "%" already exists', lab USING ERRCODE = '42P07';
