@@ -61,6 +61,7 @@ BEGIN
   INSERT INTO public.ag_graph VALUES (ns, g, ns);
   EXECUTE format('CREATE TABLE %I.ag_vertex (id public.graphid NOT NULL DEFAULT ROW(1, nextval(''public.ag_locid_seq''))::public.graphid, properties jsonb NOT NULL DEFAULT ''{}'')', g);
   EXECUTE format('CREATE TABLE %I.ag_edge (id public.graphid NOT NULL DEFAULT ROW(2, nextval(''public.ag_locid_seq''))::public.graphid, start public.graphid NOT NULL, "end" public.graphid NOT NULL, properties jsonb NOT NULL DEFAULT ''{}'')', g);
+  EXECUTE format('CREATE INDEX ON %I.ag_vertex (id); CREATE INDEX ON %I.ag_edge (id); CREATE INDEX ON %I.ag_edge (start); CREATE INDEX ON %I.ag_edge ("end")', g, g, g, g);
   INSERT INTO public.ag_label VALUES
     ('ag_vertex', ns, 1, format('%I.ag_vertex', g)::regclass, 'v'),
     ('ag_edge', ns, 2, format('%I.ag_edge', g)::regclass, 'e');
@@ -88,6 +89,8 @@ BEGIN
   SELECT max(labid) + 1 INTO lid FROM public.ag_label WHERE graphid = gid;
   EXECUTE format('CREATE TABLE %I.%I () INHERITS (%s)', g, lab, ps);
   EXECUTE format('ALTER TABLE %I.%I ALTER COLUMN id SET DEFAULT ROW(%s, nextval(''public.ag_locid_seq''))::public.graphid', g, lab, lid);
+  EXECUTE format('CREATE INDEX ON %I.%I (id)', g, lab);
+  IF kind = 'e' THEN EXECUTE format('CREATE INDEX ON %I.%I (start); CREATE INDEX ON %I.%I ("end")', g, lab, g, lab); END IF;
   INSERT INTO public.ag_label VALUES (lab, gid, lid, format('%I.%I', g, lab)::regclass, kind);
 END $$;
 
