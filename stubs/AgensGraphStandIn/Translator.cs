@@ -294,7 +294,7 @@ sealed class Translator
     // One SET item; guard (a boolean column) limits it to ON CREATE / ON MATCH rows of a MERGE.
     Stage Set(Stage st, Assign asg, string guard)
     {
-        string target, mode, json;
+        string target, mode;
         Func<Dictionary<string, V>, string> value;
         if (asg.L is Prop pr && pr.Target is Var pv)
         {
@@ -318,7 +318,7 @@ sealed class Translator
         if (kind != K.Vertex && kind != K.Edge) throw new Exception("cypher: " + target + " is not a vertex or an edge");
         return AddCol(st, target, kind, sc =>
         {
-            json = "public.ag_set_props(" + sc[target].S + ", " + value(sc) + ", '" + mode + "')";
+            string json = "public.ag_set_props(" + sc[target].S + ", " + value(sc) + ", '" + mode + "')";
             return guard == null ? json : "CASE WHEN " + sc[guard].S + " THEN " + json + " ELSE " + sc[target].S + " END";
         });
     }
