@@ -9,6 +9,9 @@ static class Rewriter
     static readonly RegexOptions I = RegexOptions.IgnoreCase | RegexOptions.Singleline;
     const string Name = "(\"(?:[^\"]|\"\")*\"|'[^']*'|[A-Za-z_][A-Za-z0-9_$]*)";
 
+    // Graph DDL returns no result set, as in AgensGraph: the call runs inside a DO block.
+    static string Ddl(string call) => "DO $ag$ BEGIN PERFORM " + call + "; END $ag$";
+
     // Returns null when the statement is not changed.
     public static string Rewrite(string sql)
     {
@@ -17,14 +20,14 @@ static class Rewriter
         if ((m = Regex.Match(s, @"^set\s+graph_path\s*(?:=|\s+to\s+)\s*" + Name + "$", I)).Success)
             return "SET search_path = " + Sql.Q(Unquote(m.Groups[1].Value)) + ", \"$user\", public";
         if ((m = Regex.Match(s, @"^create\s+graph\s+(if\s+not\s+exists\s+)?" + Name + "$", I)).Success)
-            return "SELECT public.ag_create_graph(" + Sql.Str(Unquote(m.Groups[2].Value)) + ", " + (m.Groups[1].Success ? "true" : "false") + ")";
+            return Ddl("public.ag_create_graph(" + Sql.Str(Unquote(m.Groups[2].Value)) + ", " + (m.Groups[1].Success ? "true" : "false") + ")");
         if ((m = Regex.Match(s, @"^create\s+(v|e)label\s+(if\s+not\s+exists\s+)?" + Name + @"\s*(?:inherits\s*\((.*)\))?$", I)).Success)
         {
             var parents = m.Groups[4].Success
                 ? Regex.Matches(m.Groups[4].Value, Name).Select(x => Sql.Str(Unquote(x.Value))).ToList()
                 : new List<string>();
-            return "SELECT public.ag_create_label(" + Sql.Str(Unquote(m.Groups[3].Value)) + ", '" + m.Groups[1].Value.ToLowerInvariant()
-                + "', ARRAY[" + string.Join(", ", parents) + "]::name[], " + (m.Groups[2].Success ? "true" : "false") + ")";
+            return Ddl("public.ag_create_label(" + Sql.Str(Unquote(m.Groups[3].Value)) + ", '" + m.Groups[1].Value.ToLowerInvariant()
+                + "', ARRAY[" + string.Join(", ", parents) + "]::name[], " + (m.Groups[2].Success ? "true" : "false") + ")");
         }
         if (Regex.IsMatch(s, @"^(match|optional\s+match|merge(?!\s+into\b)|unwind|detach\s+delete|return)\b", I) || Regex.IsMatch(s, @"^create\s*\(", I))
         {
