@@ -61,33 +61,33 @@ namespace AgensGraphHelpers {
     /// and "Int32". The unit argument is not used.
     /// </summary>
     internal static int ReadInt32(object value, Unit unitVar) {
-      FSharpOption<int> int32Match = DbValuePatterns.DbValue.TryInt32(value);
+      FSharpOption<int> int32Match = DbValuePatterns.DbValue.MatchInt(value);
       if (int32Match != null) {
         return int32Match.Value;
       }
-      FSharpOption<long> int64Match = DbValuePatterns.DbValue.TryInt64(value);
+      FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
       // An Int64 is taken here only when it is at most Int32.MaxValue (2147483647). A larger value
       // skips this branch and goes on to the checks below.
       if (int64Match != null && int64Match.Value <= 2147483647L) {
         return TypeHelpers.changeType<long, int>(int64Match.Value);
       }
-      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.TryByte(value);
+      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.MatchByte(value);
       if (byteMatch != null) {
         return TypeHelpers.changeType<byte, int>(byteMatch.Value);
       }
-      FSharpOption<float> singleMatch = DbValuePatterns.DbValue.TrySingle(value);
+      FSharpOption<float> singleMatch = DbValuePatterns.DbValue.MatchSingle(value);
       if (singleMatch != null) {
         return TypeHelpers.changeType<float, int>(singleMatch.Value);
       }
-      FSharpOption<double> doubleMatch = DbValuePatterns.DbValue.TryDouble(value);
+      FSharpOption<double> doubleMatch = DbValuePatterns.DbValue.MatchDouble(value);
       if (doubleMatch != null) {
         return TypeHelpers.changeType<double, int>(doubleMatch.Value);
       }
-      FSharpOption<decimal> decimalMatch = DbValuePatterns.DbValue.TryDecimal(value);
+      FSharpOption<decimal> decimalMatch = DbValuePatterns.DbValue.MatchDecimal(value);
       if (decimalMatch != null) {
         return TypeHelpers.changeType<decimal, int>(decimalMatch.Value);
       }
-      if (DbValuePatterns.DbValue.TryDbNull(value) != null) {
+      if (DbValuePatterns.DbValue.MatchNull(value) != null) {
         return 0;
       }
       string err = FSharpFunc<object, string>.InvokeFast<string>(new ObjectTransform3(CreateErrorFormat()), value, typeof(int).Name);
@@ -98,31 +98,31 @@ namespace AgensGraphHelpers {
     /// Checks UInt16 first, then a JSON Int, Int32, Int64 and byte, and reads DBNull as 0.
     /// </summary>
     internal static short ReadInt16(object value, Unit unitVar) {
-      FSharpOption<ushort> uint16Match = DbValuePatterns.DbValue.TryUInt16(value);
+      FSharpOption<ushort> uint16Match = DbValuePatterns.DbValue.MatchUInt16(value);
       if (uint16Match != null) {
         // The cast follows the project's overflow setting. With the default unchecked arithmetic,
         // a UInt16 of 40000 becomes -25536.
         return (short)uint16Match.Value;
       }
-      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonMatch != null && jsonMatch.Value.IsInt) {
         return (short)((JsonValue.Int)jsonMatch.Value).Item;
       }
-      FSharpOption<int> int32Match = DbValuePatterns.DbValue.TryInt32(value);
+      FSharpOption<int> int32Match = DbValuePatterns.DbValue.MatchInt(value);
       if (int32Match != null) {
         return (short)int32Match.Value;
       }
-      FSharpOption<long> int64Match = DbValuePatterns.DbValue.TryInt64(value);
+      FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
       // The bound tested here is Int32.MaxValue, not Int16.MaxValue. Any range check for short is
       // left to changeType.
       if (int64Match != null && int64Match.Value <= 2147483647L) {
         return TypeHelpers.changeType<long, short>(int64Match.Value);
       }
-      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.TryByte(value);
+      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.MatchByte(value);
       if (byteMatch != null) {
         return TypeHelpers.changeType<byte, short>(byteMatch.Value);
       }
-      if (DbValuePatterns.DbValue.TryDbNull(value) != null) {
+      if (DbValuePatterns.DbValue.MatchNull(value) != null) {
         return 0;
       }
       string err = FSharpFunc<object, string>.InvokeFast<string>(new ObjectTransform4(CreateErrorFormat()), value, typeof(short).Name);
@@ -133,21 +133,21 @@ namespace AgensGraphHelpers {
     /// Order is JSON Long, Int64, byte, then DBNull as 0u.
     /// </summary>
     internal static uint ReadUInt32(object value, Unit unitVar) {
-      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonMatch != null && jsonMatch.Value.IsLong) {
         return (uint)((JsonValue.Long)jsonMatch.Value).Item;
       }
-      FSharpOption<long> int64Match = DbValuePatterns.DbValue.TryInt64(value);
+      FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
       if (int64Match != null) {
         // With the default unchecked arithmetic, the cast keeps only the low 32 bits. For example,
         // -1 becomes 4294967295.
         return (uint)int64Match.Value;
       }
-      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.TryByte(value);
+      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.MatchByte(value);
       if (byteMatch != null) {
         return TypeHelpers.changeType<byte, uint>(byteMatch.Value);
       }
-      if (DbValuePatterns.DbValue.TryDbNull(value) != null) {
+      if (DbValuePatterns.DbValue.MatchNull(value) != null) {
         return 0u;
       }
       string err = FSharpFunc<object, string>.InvokeFast<string>(new ObjectTransform6(CreateErrorFormat()), value, typeof(uint).Name);
@@ -160,27 +160,27 @@ namespace AgensGraphHelpers {
     /// case.
     /// </summary>
     internal static ushort ReadUInt16(object value, Unit unitVar) {
-      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonMatch != null && jsonMatch.Value.IsInt) {
         return (ushort)((JsonValue.Int)jsonMatch.Value).Item;
       }
-      FSharpOption<int> int32Match = DbValuePatterns.DbValue.TryInt32(value);
+      FSharpOption<int> int32Match = DbValuePatterns.DbValue.MatchInt(value);
       if (int32Match != null) {
         return (ushort)int32Match.Value;
       }
-      FSharpOption<JsonValue> jsonLongMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonLongMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonLongMatch != null && jsonLongMatch.Value.IsLong) {
         return (ushort)((JsonValue.Long)jsonLongMatch.Value).Item;
       }
-      FSharpOption<long> int64Match = DbValuePatterns.DbValue.TryInt64(value);
+      FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
       if (int64Match != null) {
         return (ushort)int64Match.Value;
       }
-      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.TryByte(value);
+      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.MatchByte(value);
       if (byteMatch != null) {
         return byteMatch.Value;
       }
-      if (DbValuePatterns.DbValue.TryDbNull(value) != null) {
+      if (DbValuePatterns.DbValue.MatchNull(value) != null) {
         return 0;
       }
       string err = FSharpFunc<object, string>.InvokeFast<string>(new ObjectTransform7(CreateErrorFormat()), value, typeof(ushort).Name);
@@ -191,33 +191,33 @@ namespace AgensGraphHelpers {
     /// Order is JSON Int, Int32, JSON Long, Int64, decimal, byte, then DBNull as 0ul.
     /// </summary>
     internal static ulong ReadUInt64(object value, Unit unitVar) {
-      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonMatch != null && jsonMatch.Value.IsInt) {
         return (ulong)((JsonValue.Int)jsonMatch.Value).Item;
       }
-      FSharpOption<int> int32Match = DbValuePatterns.DbValue.TryInt32(value);
+      FSharpOption<int> int32Match = DbValuePatterns.DbValue.MatchInt(value);
       if (int32Match != null) {
         return (ulong)int32Match.Value;
       }
-      FSharpOption<JsonValue> jsonLongMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonLongMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonLongMatch != null && jsonLongMatch.Value.IsLong) {
         return (ulong)((JsonValue.Long)jsonLongMatch.Value).Item;
       }
-      FSharpOption<long> int64Match = DbValuePatterns.DbValue.TryInt64(value);
+      FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
       if (int64Match != null) {
         // With the default unchecked arithmetic, a negative Int64 wraps. For example, -1 becomes
         // 18446744073709551615.
         return (ulong)int64Match.Value;
       }
-      FSharpOption<decimal> decimalMatch = DbValuePatterns.DbValue.TryDecimal(value);
+      FSharpOption<decimal> decimalMatch = DbValuePatterns.DbValue.MatchDecimal(value);
       if (decimalMatch != null) {
         return TypeHelpers.changeType<decimal, ulong>(decimalMatch.Value);
       }
-      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.TryByte(value);
+      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.MatchByte(value);
       if (byteMatch != null) {
         return (uint)byteMatch.Value;
       }
-      if (DbValuePatterns.DbValue.TryDbNull(value) != null) {
+      if (DbValuePatterns.DbValue.MatchNull(value) != null) {
         return 0ul;
       }
       string err = FSharpFunc<object, string>.InvokeFast<string>(new ObjectTransform8(CreateErrorFormat()), value, typeof(ulong).Name);
@@ -229,23 +229,23 @@ namespace AgensGraphHelpers {
     /// null value ends in TypeConverterException.
     /// </summary>
     internal static decimal ReadDecimal(object value, Unit unitVar) {
-      FSharpOption<JsonValue> jsonLongMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonLongMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonLongMatch != null && jsonLongMatch.Value.IsLong) {
         return TypeHelpers.changeType<long, decimal>(((JsonValue.Long)jsonLongMatch.Value).Item);
       }
-      FSharpOption<JsonValue> jsonIntMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonIntMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonIntMatch != null && jsonIntMatch.Value.IsInt) {
         return TypeHelpers.changeType<int, decimal>(((JsonValue.Int)jsonIntMatch.Value).Item);
       }
-      FSharpOption<int> int32Match = DbValuePatterns.DbValue.TryInt32(value);
+      FSharpOption<int> int32Match = DbValuePatterns.DbValue.MatchInt(value);
       if (int32Match != null) {
         return TypeHelpers.changeType<int, decimal>(int32Match.Value);
       }
-      FSharpOption<long> int64Match = DbValuePatterns.DbValue.TryInt64(value);
+      FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
       if (int64Match != null) {
         return TypeHelpers.changeType<long, decimal>(int64Match.Value);
       }
-      FSharpOption<JsonValue> jsonNumberMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonNumberMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonNumberMatch != null && jsonNumberMatch.Value.IsNumber) {
         // A JSON Number already holds a decimal and is returned unchanged.
         return ((JsonValue.Number)jsonNumberMatch.Value).Item;
@@ -259,37 +259,80 @@ namespace AgensGraphHelpers {
     /// that matched no number.
     /// </summary>
     internal static float ReadSingle(object value, Unit unitVar) {
-      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonMatch != null && jsonMatch.Value.IsNumber) {
         return TypeHelpers.changeType<decimal, float>(((JsonValue.Number)jsonMatch.Value).Item);
       }
-      FSharpOption<decimal> decimalMatch = DbValuePatterns.DbValue.TryDecimal(value);
+      FSharpOption<decimal> decimalMatch = DbValuePatterns.DbValue.MatchDecimal(value);
       if (decimalMatch != null) {
         return TypeHelpers.changeType<decimal, float>(decimalMatch.Value);
       }
-      FSharpOption<int> int32Match = DbValuePatterns.DbValue.TryInt32(value);
+      FSharpOption<int> int32Match = DbValuePatterns.DbValue.MatchInt(value);
       if (int32Match != null) {
         return TypeHelpers.changeType<int, float>(int32Match.Value);
       }
-      FSharpOption<JsonValue> jsonIntMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonIntMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonIntMatch != null && jsonIntMatch.Value.IsInt) {
         return TypeHelpers.changeType<int, float>(((JsonValue.Int)jsonIntMatch.Value).Item);
       }
-      FSharpOption<long> int64Match = DbValuePatterns.DbValue.TryInt64(value);
+      FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
       if (int64Match != null) {
         return TypeHelpers.changeType<long, float>(int64Match.Value);
       }
       // Infinity and NaN map to the matching float constants rather than raising an error.
-      if (TypeHelpers.TryPositiveInfinity<object>(value) != null) {
+      if (TypeHelpers.IsPositiveInfinityValue<object>(value) != null) {
         return float.PositiveInfinity;
       }
-      if (TypeHelpers.TryNegativeInfinity<object>(value) != null) {
+      if (TypeHelpers.IsNegativeInfinityValue<object>(value) != null) {
         return float.NegativeInfinity;
       }
-      if (TypeHelpers.TryNaN<object>(value) != null) {
+      if (TypeHelpers.IsNaNValue<object>(value) != null) {
         return float.NaN;
       }
       string err = FSharpFunc<object, string>.InvokeFast<string>(new ObjectTransform13(CreateErrorFormat()), value, typeof(float).Name);
+      throw new TypeConverterException(err);
+    }
+
+    /// <summary>
+    /// Same order as ReadSingle, with a JSON Long and a float after the Int64 test.
+    /// </summary>
+    internal static double ReadDouble(object value, Unit unitVar) {
+      FSharpOption<JsonValue> jsonMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
+      if (jsonMatch != null && jsonMatch.Value.IsNumber) {
+        return TypeHelpers.changeType<decimal, double>(((JsonValue.Number)jsonMatch.Value).Item);
+      }
+      FSharpOption<decimal> decimalMatch = DbValuePatterns.DbValue.MatchDecimal(value);
+      if (decimalMatch != null) {
+        return TypeHelpers.changeType<decimal, double>(decimalMatch.Value);
+      }
+      FSharpOption<int> int32Match = DbValuePatterns.DbValue.MatchInt(value);
+      if (int32Match != null) {
+        return TypeHelpers.changeType<int, double>(int32Match.Value);
+      }
+      if (jsonMatch != null && jsonMatch.Value.IsInt) {
+        return TypeHelpers.changeType<int, double>(((JsonValue.Int)jsonMatch.Value).Item);
+      }
+      FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
+      if (int64Match != null) {
+        return TypeHelpers.changeType<long, double>(int64Match.Value);
+      }
+      if (jsonMatch != null && jsonMatch.Value.IsLong) {
+        return TypeHelpers.changeType<long, double>(((JsonValue.Long)jsonMatch.Value).Item);
+      }
+      FSharpOption<float> singleMatch = DbValuePatterns.DbValue.MatchSingle(value);
+      if (singleMatch != null) {
+        return TypeHelpers.changeType<float, double>(singleMatch.Value);
+      }
+      if (TypeHelpers.IsPositiveInfinityValue<object>(value) != null) {
+        return double.PositiveInfinity;
+      }
+      if (TypeHelpers.IsNegativeInfinityValue<object>(value) != null) {
+        return double.NegativeInfinity;
+      }
+      if (TypeHelpers.IsNaNValue<object>(value) != null) {
+        return double.NaN;
+      }
+      string err = FSharpFunc<object, string>.InvokeFast<string>(new ObjectTransform11(CreateErrorFormat()), value, typeof(double).Name);
       throw new TypeConverterException(err);
     }
 
@@ -298,7 +341,7 @@ namespace AgensGraphHelpers {
     /// null value ends in TypeConverterException.
     /// </summary>
     internal static char ReadChar(object value, Unit unitVar) {
-      FSharpOption<JsonValue> jsonLongMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonLongMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonLongMatch != null && jsonLongMatch.Value.IsLong) {
         JsonValue.Long longValue = (JsonValue.Long)jsonLongMatch.Value;
         // Only a JSON Long of at most 255 is taken as a character code. For example, 65 becomes
@@ -307,21 +350,21 @@ namespace AgensGraphHelpers {
           return TypeHelpers.changeType<long, char>(longValue.Item);
         }
       }
-      FSharpOption<JsonValue> jsonStringMatch = DbValuePatterns.DbValue.TryJsonValue(value);
+      FSharpOption<JsonValue> jsonStringMatch = DbValuePatterns.DbValue.MatchJsonValue(value);
       if (jsonStringMatch != null && jsonStringMatch.Value.IsString) {
         // char.Parse throws FormatException unless the string is exactly one character long, so ""
         // and "ab" both fail here rather than reaching the error below.
         return char.Parse(((JsonValue.String)jsonStringMatch.Value).Item);
       }
-      FSharpOption<string> stringMatch = DbValuePatterns.DbValue.TryString(value);
+      FSharpOption<string> stringMatch = DbValuePatterns.DbValue.MatchString(value);
       if (stringMatch != null) {
         return char.Parse(stringMatch.Value);
       }
-      FSharpOption<char> charMatch = DbValuePatterns.DbValue.TryChar(value);
+      FSharpOption<char> charMatch = DbValuePatterns.DbValue.MatchChar(value);
       if (charMatch != null) {
         return charMatch.Value;
       }
-      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.TryByte(value);
+      FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.MatchByte(value);
       if (byteMatch != null) {
         return TypeHelpers.changeType<byte, char>(byteMatch.Value);
       }
@@ -462,6 +505,29 @@ namespace AgensGraphHelpers {
       // valid group name. Any regex metacharacters in part keep their regex meaning.
       FSharpFunc<string, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("((?<%s>([+-]?\\d+))\\s+%s)?"));
       return FSharpFunc<string, string>.InvokeFast<string>(new StringPairFormatter(format), name, part);
+    }
+
+    /// <summary>
+    /// Builds a TimeSpan from a match of the interval pattern: a year counts 365 days and a month
+    /// 30 days, and the sign of the time part applies to the time part only. Missing parts are 0.
+    /// </summary>
+    internal static TimeSpan ReadTimeSpanMatch(Match match, Unit unitVar) {
+      FSharpFunc<string, int> part = new IntervalPartReader(match);
+      TimeSpan time = new TimeSpan(part.Invoke("hours"), part.Invoke("minutes"), 0)
+        + TimeSpan.FromSeconds(match.Groups["seconds"].Success ? double.Parse(match.Groups["seconds"].Value, System.Globalization.CultureInfo.InvariantCulture) : 0.0);
+      if (match.Groups["sign"].Value == "-") {
+        time = time.Negate();
+      }
+      return TimeSpan.FromDays(part.Invoke("years") * 365 + part.Invoke("months") * 30 + part.Invoke("days")) + time;
+    }
+
+    internal sealed class IntervalPartReader : FSharpFunc<string, int> {
+      public Match match;
+      internal IntervalPartReader(Match match) { this.match = match; }
+      public override int Invoke(string name) {
+        Group group = match.Groups[name];
+        return group.Success ? int.Parse(group.Value, System.Globalization.CultureInfo.InvariantCulture) : 0;
+      }
     }
 
     internal sealed class StringTransform1 : FSharpFunc<string, string> {

@@ -24,6 +24,16 @@ namespace FSharp.Data.AgensGraph
 
         internal bool isLikeMarker;
 
+        internal UnionSchema(UnionCaseSchema<T>[] unionCaseSchemas)
+        {
+            this.unionCaseSchemas = unionCaseSchemas;
+            this.flags = BindingFlags.Public | BindingFlags.NonPublic;
+            // Cases without fields can be written as their names alone; a union of one such case
+            // carries no information at all.
+            this.isLikeEnum = ArrayModule.ForAll<UnionCaseSchema<T>>(new AgensGraphHelpers.DbValueReaders.CaseHasNoFields<T>(), unionCaseSchemas);
+            this.isLikeMarker = this.isLikeEnum && unionCaseSchemas.Length == 1;
+        }
+
         internal bool IsLikeMarker
         {
             get
@@ -255,6 +265,13 @@ namespace FSharp.Data.AgensGraph
 
         internal FSharpFunc<IEnumerable<T>, E> ctor;
 
+        public SequenceConverter(TypeConverter<T> typeConverter, FSharpFunc<IEnumerable<T>, E> ctor, E nullValue)
+        {
+            this.typeConverter = typeConverter;
+            this.ctor = ctor;
+            this.nullValue = nullValue;
+        }
+
         public override string GardareneTypeName
         {
             get
@@ -279,7 +296,7 @@ namespace FSharp.Data.AgensGraph
                 var fieldValues = ArrayModule.ZeroCreate<object>(fieldCount);
                 // fieldValues is allocated once, with one slot per visible column, and is shared
                 // by every row. ToList drains the whole reader before ctor runs.
-                FSharpList<T> result = SeqModule.ToList<T>(new AgensGraphHelpers.DbValueReaders.SequenceReaderConverter<T, E>(this, config, reader, fields, fieldValues, 0, default(T)));
+                FSharpList<T> result = SeqModule.ToList<T>(new AgensGraphHelpers.DbValueReaders.SequenceReaderConverter<T, E> { @this = this, config = config, reader = reader, fields = fields, values = fieldValues, pc = 0, current = default(T) });
                 return this.ctor.Invoke(result);
             }
 
@@ -288,7 +305,7 @@ namespace FSharp.Data.AgensGraph
             if (matchValue2 != null)
             {
                 var arr = matchValue2.Value;
-                FSharpList<T> result_8 = SeqModule.ToList<T>(new AgensGraphHelpers.DbValueReaders.ObjectSequenceConverter<T, E>(this, config, arr, null, 0, default(T)));
+                FSharpList<T> result_8 = SeqModule.ToList<T>(new AgensGraphHelpers.DbValueReaders.ObjectSequenceConverter<T, E> { @this = this, config = config, values = arr, @enum = null, pc = 0, current = default(T) });
                 return this.ctor.Invoke(result_8);
             }
 
@@ -297,7 +314,7 @@ namespace FSharp.Data.AgensGraph
             if (matchValue3 != null && matchValue3.Value.Tag == 4)
             {
                 var elements = ((JsonValue.Array)matchValue3.Value)._elements;
-                FSharpList<T> p = SeqModule.ToList<T>(new AgensGraphHelpers.DbValueReaders.JsonSequenceConverter<T, E>(this, config, elements, null, 0, default(T)));
+                FSharpList<T> p = SeqModule.ToList<T>(new AgensGraphHelpers.DbValueReaders.JsonSequenceConverter<T, E> { @this = this, config = config, values = elements, @enum = null, pc = 0, current = default(T) });
                 return this.ctor.Invoke(p);
             }
 
@@ -341,7 +358,7 @@ namespace FSharp.Data.AgensGraph
 
         public override JsonValue ToJson(E value, TypeConverterConfiguration config)
         {
-            return JsonValue.NewArray(SeqModule.ToArray<JsonValue>(SeqModule.Map<T, JsonValue>(new AgensGraphHelpers.DbValueReaders.SequenceJsonWriter<T, E>(this, config), (IEnumerable<T>)value)));
+            return JsonValue.NewArray(SeqModule.ToArray<JsonValue>(SeqModule.Map<T, JsonValue>(new AgensGraphHelpers.DbValueReaders.SequenceJsonWriter<T, E> { @this = this, config = config }, (IEnumerable<T>)value)));
         }
 
         public override object ToDbValue(E value, TypeConverterConfiguration config)

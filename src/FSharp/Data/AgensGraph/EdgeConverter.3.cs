@@ -20,6 +20,10 @@ namespace FSharp.Data.AgensGraph
     /// </summary>
     internal TypeConverter<Edge> typeConverter;
 
+    public EdgeConverter(TypeConverter<Edge> typeConverter) {
+      this.typeConverter = typeConverter;
+    }
+
     public override string GardareneTypeName 
         { get { return "edge"; } }
     public override FSharp.Data.AgensGraph.Edge<VS, Edge, VE> Read(object value, TypeConverterConfiguration config) {

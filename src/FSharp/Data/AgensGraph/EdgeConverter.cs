@@ -18,6 +18,10 @@ namespace FSharp.Data.AgensGraph
   {
     internal TypeManager manager;
 
+    public EdgeConverter(TypeManager manager) {
+      this.manager = manager;
+    }
+
     public override string GardareneTypeName 
         { get { return "edge"; } }
     public override Edge Read(object value, TypeConverterConfiguration config) {

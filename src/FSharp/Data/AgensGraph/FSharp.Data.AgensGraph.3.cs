@@ -9,6 +9,11 @@ namespace FSharp.Data.AgensGraph
     {
         internal UnionSchema<T> schema;
 
+        internal UnionConverter(UnionSchema<T> schema)
+        {
+            this.schema = schema;
+        }
+
         /// <summary>
         /// Every conversion is delegated to the schema, which must be assigned before the first
         /// Read, ToJson or ToDbValue call; the class never sets it itself.
@@ -52,11 +57,16 @@ namespace FSharp.Data.AgensGraph
     {
         internal TypeConverter<T> typeConverter;
 
+        public RowsConverter(TypeConverter<T> typeConverter)
+        {
+            this.typeConverter = typeConverter;
+        }
+
         public override Rows<T> Read(object value, TypeConverterConfiguration config)
         {
             // Rows can only be built from a live NpgsqlDataReader; the returned collection reads
             // through that reader, so it must stay open while rows are consumed.
-            FSharpOption<NpgsqlDataReader> option = DbValuePatterns.DbValue.bqw(value);
+            FSharpOption<NpgsqlDataReader> option = DbValuePatterns.DbValue.MatchDataReader(value);
             NpgsqlDataReader reader;
             if (option != null)
             {

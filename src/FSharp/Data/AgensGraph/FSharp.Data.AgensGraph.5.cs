@@ -60,7 +60,32 @@ namespace FSharp.Data.AgensGraph
     /// read it but outside code cannot set it.
     /// </summary>
     internal Microsoft.FSharp.Core.FSharpFunc<System.Type, string> typeMapper;
+    protected TypeConverter(Microsoft.FSharp.Core.FSharpFunc<System.Type, string> typeMapper)
+    {
+      this.typeMapper = typeMapper;
+    }
+    protected TypeConverter() : this(new TypeHelpers.TypeMapperFunction())
+    {
+    }
     public abstract System.Type Type { get; }
+    /// <summary>
+    /// The PostgreSQL type name of the values this converter writes; by default the type mapper's
+    /// name for Type.
+    /// </summary>
+    public virtual string GardareneTypeName
+    {
+      get
+      {
+        return this.typeMapper.Invoke(this.Type);
+      }
+    }
+    public virtual bool IsOptional
+    {
+      get
+      {
+        return false;
+      }
+    }
     /// <summary>
     /// The untyped members take and return object, so a caller holding only a System.Type can
     /// convert values without knowing T at compile time.

@@ -285,6 +285,11 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal FSharp.Data.AgensGraph.TypeConverter<T> typeConverter;
 
+        public EventConverter(FSharp.Data.AgensGraph.TypeConverter<T> typeConverter)
+        {
+            this.typeConverter = typeConverter;
+        }
+
         /// <summary>
         /// The gardarene type's name
         /// </summary>
@@ -424,7 +429,7 @@ namespace FSharp.Data.AgensGraph
                 // Names are resolved with throwIfNotFound and ignoreCase both true, so a miss
                 // throws rather than returning null, and a name differing only in letter case
                 // still matches.
-                return System.Type.ReflectionOnlyGetType(typeName, true, true);
+                return System.Type.GetType(typeName, true, true);
             }
             catch (Exception)
             {

@@ -18,6 +18,11 @@ namespace FSharp.Data.AgensGraph
     /// </summary>
     internal TypeConverter<T> typeConverter;
 
+    public OptionConverter(TypeConverter<T> typeConverter)
+    {
+      this.typeConverter = typeConverter;
+    }
+
     public override bool IsOptional { get { return true; } }
     public override string GardareneTypeName { get { return typeConverter.GardareneTypeName; } }
 

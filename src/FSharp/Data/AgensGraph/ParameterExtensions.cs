@@ -185,6 +185,36 @@ namespace FSharp.Data.AgensGraph
             }//end switch
         }//end func
 
+        /// <summary>
+        /// Rebuilds a Parameter from its surrogate. A None value (only an option parameter has one)
+        /// gives a Parameter of the surrogate's option type holding None.
+        /// </summary>
+        internal static Parameter fromSurrogateParameter(SurrogateParameter surrogate)
+        {
+            var matchValue = surrogate.parameterValue;
+            if (matchValue != null)
+            {
+                return FromSurrogateParameter(surrogate, matchValue, null);
+            }
+            return TypeShapeImpl.resolveTypeShape(surrogate.clrType).Accept(new NoneParameterVisitor(surrogate.parameterName));
+        }
+
+        [Serializable]
+        internal sealed class NoneParameterVisitor : ITypeShapeVisitor<Parameter>
+        {
+            public string name;
+
+            public NoneParameterVisitor(string name)
+            {
+                this.name = name;
+            }
+
+            Parameter ITypeShapeVisitor<Parameter>.Visit<T>()
+            {
+                return new Parameter<T>(name, default(T), null);
+            }
+        }
+
         // -------------------------------------------
         // COERCE AS JSON
         // -------------------------------------------

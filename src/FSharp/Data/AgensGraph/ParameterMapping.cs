@@ -4,6 +4,16 @@ namespace FSharp.Data.AgensGraph
 {
     internal static class ParameterMapping
     {
+        /// <summary>
+        /// The PostgreSQL type name for a CLR type. Types without an entry (records, unions,
+        /// POCOs and the like) are sent as jsonb.
+        /// </summary>
+        internal static string typeMapper(Type clrType)
+        {
+            string name;
+            return AgensGraphHelpers.DbValueReaders.SqlTypeNames.TryGetValue(clrType, out name) ? name : "jsonb";
+        }
+
         internal sealed class ValueParameter : Parameter
         {
             private readonly string name;

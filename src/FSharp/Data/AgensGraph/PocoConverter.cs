@@ -19,6 +19,48 @@ namespace FSharp.Data.AgensGraph
     internal Tuple<PropertyInfo, TypeConverter>[] fieldConverters;
     internal IEnumerable<Tuple<PropertyInfo, TypeConverter>> settableConverters;
 
+    internal PocoConverter(ConstructorInfo ctor, TypeManager manager) {
+      this.ctor = ctor;
+      ParameterInfo[] parameters = ctor.GetParameters();
+      this.ctorConverters = new Tuple<ParameterInfo, TypeConverter>[parameters.Length];
+      for (int i = 0; i < parameters.Length; i++)
+      {
+        this.ctorConverters[i] = new Tuple<ParameterInfo, TypeConverter>(parameters[i], manager.GetConverterUntyped(parameters[i].ParameterType));
+      }
+      PropertyInfo[] properties = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance);
+      this.fieldConverters = new Tuple<PropertyInfo, TypeConverter>[properties.Length];
+      for (int i = 0; i < properties.Length; i++)
+      {
+        this.fieldConverters[i] = new Tuple<PropertyInfo, TypeConverter>(properties[i], manager.GetConverterUntyped(properties[i].PropertyType));
+      }
+      // Properties the constructor already sets are not set again.
+      this.settableConverters = ArrayModule.Filter<Tuple<PropertyInfo, TypeConverter>>(new AgensGraphHelpers.DbValueReaders.PropertyWritableFilter<T> { @this = this }, this.fieldConverters);
+    }
+
+    /// <summary>
+    /// Calls the constructor with the values named like its parameters, then sets the remaining
+    /// writable properties from the values named like them. Names match without regard to case.
+    /// </summary>
+    internal T makePoco(TypeConverterConfiguration config, Tuple<string, object>[] items) {
+      object[] arguments = new object[this.ctorConverters.Length];
+      for (int i = 0; i < arguments.Length; i++)
+      {
+        arguments[i] = AgensGraphHelpers.DbValueReaders.ReadCtorParameter<T>(this, config, items, this.ctorConverters[i].Item1, this.ctorConverters[i].Item2);
+      }
+      object poco = this.ctor.Invoke(arguments);
+      FSharpMap<string, object> recordFields = MapModule.OfArray<string, object>(items);
+      string[] names = new string[items.Length];
+      for (int i = 0; i < names.Length; i++)
+      {
+        names[i] = items[i].Item1;
+      }
+      foreach (Tuple<PropertyInfo, TypeConverter> setter in this.settableConverters)
+      {
+        setter.Item1.SetValue(poco, AgensGraphHelpers.DbValueReaders.ReadRecordField(config, recordFields, names, setter.Item1, setter.Item2));
+      }
+      return LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<T>(poco);
+    }
+
     /// <summary>
     /// Accepts either an array of name/value tuples or a JSON record. Any other value throws a
     /// TypeConverterException that names the value and T.

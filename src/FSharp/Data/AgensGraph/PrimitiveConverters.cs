@@ -118,7 +118,7 @@ namespace FSharp.Data.AgensGraph
   }
 
   /// <summary>
-  /// No ToJson or ToDbValue override here, so those come from the base converter.
+  /// No ToDbValue override here, so that comes from the base converter.
   /// </summary>
   [Serializable]
   public class UInt64Converter : TypeConverter<ulong>
@@ -142,11 +142,33 @@ namespace FSharp.Data.AgensGraph
     }
 
     public override string Write(ulong value, TypeConverterConfiguration config) => value.ToString(CultureInfo.InvariantCulture);
+    /// <summary>
+    /// A Long while the value fits one, so that Read takes it back; a Number above that.
+    /// </summary>
+    public override Json.JsonValue ToJson(ulong value, TypeConverterConfiguration config) =>
+      value <= long.MaxValue ? Json.JsonValue.NewLong((long)value) : Json.JsonValue.NewNumber(value);
   }
 
   [Serializable]
   public class StringConverter : TypeConverter<string>
   {
+    /// <summary>
+    /// Text and JSON strings read as themselves, and both null forms as null. Any other value,
+    /// including other JSON kinds, raises TypeConverterException.
+    /// </summary>
+    public override string Read(object value, TypeConverterConfiguration config)
+    {
+      var text = DbValuePatterns.DbValue.MatchString(value);
+      if (text != null)
+        return text.Value;
+      var json = DbValuePatterns.DbValue.MatchJsonValue(value);
+      if (json != null && json.Value.IsString)
+        return ((Json.JsonValue.String)json.Value).Item;
+      if (DbValuePatterns.DbValue.MatchNull(value) != null || (json != null && json.Value.IsNull))
+        return null;
+      throw new TypeConverterException(FSharpFunc<object, string>.InvokeFast<string>(new AgensGraphHelpers.DbValueReaders.ObjectTransform9(PrintfModule.PrintFormatToStringThen<FSharpFunc<object, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<object, FSharpFunc<string, string>>, Unit, string, string, Tuple<object, string>>("Cannot convert DbValue %A to type '%s'"))), value, typeof(string).Name));
+    }
+
     public override string Write(string value, TypeConverterConfiguration config) => "'" + value + "'";
     public override Json.JsonValue ToJson(string value, TypeConverterConfiguration config) => Json.JsonValue.NewString(value);
     // Null string values are converted to DbNull

@@ -318,9 +318,9 @@ namespace FSharp.Data.AgensGraph
             GraphLabelRegistration<a> arg10)
         {
             if (arg10 is GraphLabelRegistration<a>.LabelAndTypeConfiguration labelAndType)
-                return labelAndType.Item2.Value;
+                return labelAndType.Item2.Name;
             if (arg10 is GraphLabelRegistration<a>.LabelOnly labelOnly)
-                return labelOnly.Item.Value;
+                return labelOnly.Item.Name;
             return "unknown";
         }
         /// <summary>
@@ -801,6 +801,20 @@ namespace FSharp.Data.AgensGraph
             internal string label;
             internal GraphId id;
             internal Lazy<T> attr;
+            internal VertexImpl(GraphId id, Tid tid, JsonValue properties, string label, TypeConverter<T> typeConverter, TypeConverterConfiguration config)
+            {
+                this.id = id;
+                this.tid = tid;
+                this.properties = properties;
+                this.label = label;
+                // Converted on first access and cached from then on.
+                this.attr = new Lazy<T>(() => typeConverter.Read(properties, config));
+            }
+            internal string Display => ToString();
+            GraphId Entity.Id => id;
+            Tid Entity.Tid => tid;
+            JsonValue Entity.Properties => properties;
+            T Entity<T>.Properties => attr.Value;
             /// <summary>
             /// Renders as label[id]properties with compact JSON, e.g. Person[&lt;id&gt;]{"age":3},
             /// where &lt;id&gt; is the GraphId's own ToString text.
@@ -836,6 +850,15 @@ namespace FSharp.Data.AgensGraph
                     return false;
                 }
                 return false;
+            }
+            /// <summary>
+            /// Same scheme as the edge hash: hash(Id) ^ (hash(Properties) * 397), which converts
+            /// the properties.
+            /// </summary>
+            public override int GetHashCode()
+            {
+                Vertex<T> arg20 = this;
+                return arg20.Id.GetHashCode() ^ LanguagePrimitives.HashCompare.GenericHashIntrinsic(arg20.Properties) * 397;
             }
 
             /// <summary>
@@ -910,6 +933,17 @@ namespace FSharp.Data.AgensGraph
             internal JsonValue properties;
             internal string label;
             internal GraphId id;
+            internal VertexImpl(GraphId id, Tid tid, JsonValue properties, string label)
+            {
+                this.id = id;
+                this.tid = tid;
+                this.properties = properties;
+                this.label = label;
+            }
+            internal string Display => ToString();
+            GraphId Entity.Id => id;
+            Tid Entity.Tid => tid;
+            JsonValue Entity.Properties => properties;
             public override string ToString()
             {
                 string arg30 = properties.ToString(JsonSaveOptions.DisableFormatting);
@@ -1022,6 +1056,16 @@ namespace FSharp.Data.AgensGraph
             internal GraphId id;
             internal GraphId endId;
             internal Lazy<T> attr;
+            internal EdgeImpl(GraphId id, Tid tid, JsonValue properties, GraphId startId, GraphId endId, string label, TypeConverter<T> typeConverter, TypeConverterConfiguration config)
+            {
+                this.id = id;
+                this.tid = tid;
+                this.properties = properties;
+                this.startId = startId;
+                this.endId = endId;
+                this.label = label;
+                this.attr = LazyExtensions.Create(new LazyEdgePropertiesReader<T> { @this = this, converter = typeConverter, config = config });
+            }
             /// <summary>
             /// Renders as label[id][start,end]properties with compact JSON.
             /// </summary>
@@ -1106,6 +1150,19 @@ namespace FSharp.Data.AgensGraph
             public override T Invoke(Unit unitVar1) =>
                 converter.Read(this.@this.properties, config);
         }
+        /// <summary>
+        /// An edge whose start and end vertices are typed; it is an EdgeImpl&lt;T&gt; in every other
+        /// respect.
+        /// </summary>
+        [StructuredFormatDisplay("{Display}")]
+        [CompilationMapping(SourceConstructFlags.ObjectType)]
+        internal class EdgeImpl<VS, T, VE> : EdgeImpl<T>, Edge<VS, T, VE> where VS : Vertex where VE : Vertex
+        {
+            internal EdgeImpl(GraphId id, Tid tid, JsonValue properties, GraphId startId, GraphId endId, string label, TypeConverter<T> typeConverter, TypeConverterConfiguration config)
+                : base(id, tid, properties, startId, endId, label, typeConverter, config)
+            {
+            }
+        }
         internal sealed class ValueFunctionAdapter : FSharpFunc<string, string>
         {
             public FSharpFunc<string, string> clo5;
@@ -1184,6 +1241,15 @@ namespace FSharp.Data.AgensGraph
             internal string label;
             internal GraphId id;
             internal GraphId endId;
+            internal EdgeImpl(GraphId id, Tid tid, JsonValue properties, GraphId startId, GraphId endId, string label)
+            {
+                this.id = id;
+                this.tid = tid;
+                this.properties = properties;
+                this.startId = startId;
+                this.endId = endId;
+                this.label = label;
+            }
             public override string ToString()
             {
                 string value = properties.ToString(JsonSaveOptions.DisableFormatting);
@@ -1321,6 +1387,12 @@ namespace FSharp.Data.AgensGraph
             internal IEnumerable<Entity> path;
             internal IEnumerable<Edge> edges;
             internal IEnumerable<Vertex> vertices;
+            internal PathImpl(IEnumerable<Edge> edges, IEnumerable<Vertex> vertices)
+            {
+                this.edges = edges;
+                this.vertices = vertices;
+                this.path = new PathEntityEnumerator(this, null, null, 0, null);
+            }
             /// <summary>
             /// Each entity is formatted with %A, and the results are joined by commas inside
             /// brackets, e.g. [v0,e0,v1]. Enumerating path converts every entity again.
@@ -1401,6 +1473,14 @@ namespace FSharp.Data.AgensGraph
             public IEnumerator<Vertex> vertexEnumerator;
             public int pc;
             public Entity current;
+            public PathEntityEnumerator(TypeHelpers.PathImpl @this, IEnumerator<Edge> edgeEnumerator, IEnumerator<Vertex> vertexEnumerator, int pc, Entity current)
+            {
+                this.@this = @this;
+                this.edgeEnumerator = edgeEnumerator;
+                this.vertexEnumerator = vertexEnumerator;
+                this.pc = pc;
+                this.current = current;
+            }
             /// <summary>
             /// Yields the path as alternating entities, starting with a vertex. For a path with
             /// three vertices and two edges the order is v0, e0, v1, e1, v2. pc 0 means not
@@ -1542,6 +1622,19 @@ namespace FSharp.Data.AgensGraph
         internal class RowsImpl<T> : Rows<T>, IEnumerable, IEnumerable<T>
         {
             internal IEnumerable<T> results;
+            /// <summary>
+            /// Reads every remaining row of the reader now, so the rows outlive it. Only the
+            /// visible columns are read, a one-column row is read as its value, and the read mode
+            /// of the configuration is applied to the rows.
+            /// </summary>
+            internal RowsImpl(NpgsqlDataReader reader, TypeConverter<T> typeConverter, TypeConverterConfiguration config)
+            {
+                int actualFieldCount = getVisibleDataReaderFieldCount(reader);
+                FSharpFunc<Unit, Tuple<string, object>>[] fields = SeqModule.ToArray(new ColumnReaderEnumerator(reader, actualFieldCount, null, 0, null));
+                TypeConverter<T> valueReader = new TypeConverterWrapper<T> { typeConverter = typeConverter };
+                T[] rows = SeqModule.ToArray(new RowEnumerator<T>(reader, config, actualFieldCount, fields, valueReader, new Tuple<string, object>[actualFieldCount], null, 0, default(T)));
+                this.results = validateReadBehaviourResults(config, valueReader, rows);
+            }
             IEnumerator<T> IEnumerable<T>.GetEnumerator() => results.GetEnumerator();
             IEnumerator IEnumerable.GetEnumerator() => ((IEnumerable)results).GetEnumerator();
         }
@@ -1912,6 +2005,10 @@ namespace FSharp.Data.AgensGraph
         internal class EventImpl : Event
         {
             internal RawEvent rawEvent;
+            internal EventImpl(RawEvent rawEvent)
+            {
+                this.rawEvent = rawEvent;
+            }
             /// <summary>
             /// Parsed again on every access, so a malformed document throws here and not when the
             /// event is built.
@@ -1953,6 +2050,21 @@ namespace FSharp.Data.AgensGraph
             DateTime Event.Time => rawEvent.time;
         }
         /// <summary>
+        /// An event whose data is converted to T on every access.
+        /// </summary>
+        [CompilationMapping(SourceConstructFlags.ObjectType)]
+        internal class EventImpl<T> : EventImpl, Event<T>
+        {
+            internal TypeConverter<T> typeConverter;
+            internal TypeConverterConfiguration config;
+            internal EventImpl(RawEvent rawEvent, TypeConverter<T> typeConverter, TypeConverterConfiguration config) : base(rawEvent)
+            {
+                this.typeConverter = typeConverter;
+                this.config = config;
+            }
+            T Event<T>.Data => typeConverter.Read(RawData, config);
+        }
+        /// <summary>
         /// An in-memory Source. Every execute form ignores the connection and returns the same
         /// items, and Store always throws.
         /// </summary>
@@ -1960,6 +2072,10 @@ namespace FSharp.Data.AgensGraph
         internal class LocalSource<T> : IEnumerable, IEnumerable<T>, Source<T>
         {
             internal IEnumerable<T> items;
+            internal LocalSource(IEnumerable<T> items)
+            {
+                this.items = items;
+            }
             Store Source.Store => throw new InvalidOperationException("Local source not associated with store");
             IEnumerable<T> Source<T>.Execute(FSharpOption<Connection> connection) => items;
             FSharpAsync<IEnumerable<T>> Source<T>.AsyncExecute(FSharpOption<Connection> connection)
@@ -2033,6 +2149,10 @@ namespace FSharp.Data.AgensGraph
             {
                 this.label = label;
             }
+            public override GraphLabelRegistration<VertexConfiguration> Invoke(Graph graph)
+            {
+                return graph.GetVertexRegistration(this.label);
+            }
         }
         internal sealed partial class EdgeRegistrationLookup : FSharpFunc<Graph, GraphLabelRegistration<EdgeConfiguration>>
         {
@@ -2040,6 +2160,10 @@ namespace FSharp.Data.AgensGraph
             internal EdgeRegistrationLookup(ushort label)
             {
                 this.label = label;
+            }
+            public override GraphLabelRegistration<EdgeConfiguration> Invoke(Graph graph)
+            {
+                return graph.GetEdgeRegistration(this.label);
             }
         }
         internal sealed class SuffixFunctionAdapter : FSharpFunc<string, string>

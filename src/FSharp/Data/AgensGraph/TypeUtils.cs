@@ -593,6 +593,26 @@ namespace FSharp.Data.AgensGraph
             /// </summary>
             internal ThreadLocal<TypeShape_Utils.TypeGenerationContext> context;
 
+            internal TypeManagerImpl(TypeShape_Utils.TypeCache cache)
+            {
+                this.context = new ThreadLocal<TypeShape_Utils.TypeGenerationContext>(new GenerationContextFactory(cache).Invoke);
+            }
+
+            TypeConverter<T> TypeManager.GetConverter<T>()
+            {
+                return createManager().GetConverter<T>();
+            }
+
+            TypeConverter TypeManager.GetConverterUntyped(System.Type typ)
+            {
+                return createManager().GetConverterUntyped(typ);
+            }
+
+            void IDisposable.Dispose()
+            {
+                this.context.Dispose();
+            }
+
             /// <summary>
             /// The scope refers back to this instance and reads its per-thread context on every
             /// lookup.

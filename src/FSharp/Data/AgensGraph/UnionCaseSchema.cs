@@ -20,6 +20,12 @@ namespace FSharp.Data.AgensGraph
 
 		internal UnionConstructor ctor;
 
+		internal UnionCaseSchema(UnionCaseInfo caseInfo, FieldMetadata[] fields) {
+			this.caseInfo = caseInfo;
+			this.fields = fields;
+			this.ctor = Microsoft.FSharp.Reflection.FSharpValue.PreComputeUnionConstructor(caseInfo, Microsoft.FSharp.Core.FSharpOption<System.Reflection.BindingFlags>.Some(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic));
+		}
+
 		/// <summary>
 		/// Field metadata is worked out here, so getValues only has to look values up.
 		/// </summary>

@@ -18,6 +18,11 @@ namespace FSharp.Data.AgensGraph
     /// </summary>
     internal TypeConverter<T> typeConverter;
 
+    public VertexConverter(TypeConverter<T> typeConverter)
+    {
+      this.typeConverter = typeConverter;
+    }
+
     public override string GardareneTypeName { get { return "vertex"; } }
 
     public override Vertex<T> Read(object value, TypeConverterConfiguration config) => TypeHelpers.mkTypedVertex<T>(value, config, typeConverter);
@@ -48,6 +53,11 @@ namespace FSharp.Data.AgensGraph
     /// Must be set before Read, which passes it to mkUntypedVertex.
     /// </summary>
     internal TypeManager manager;
+
+    public VertexConverter(TypeManager manager)
+    {
+      this.manager = manager;
+    }
 
     public override string GardareneTypeName { get { return "vertex"; } }
 
