@@ -118,7 +118,8 @@ namespace FSharp.Data.AgensGraph
   }
 
   /// <summary>
-  /// No ToDbValue override here, so that comes from the base converter.
+  /// Outgoing values are widened to decimal, since the driver writes numeric from decimal but not
+  /// from ulong.
   /// </summary>
   [Serializable]
   public class UInt64Converter : TypeConverter<ulong>
@@ -147,6 +148,14 @@ namespace FSharp.Data.AgensGraph
     /// </summary>
     public override Json.JsonValue ToJson(ulong value, TypeConverterConfiguration config) =>
       value <= long.MaxValue ? Json.JsonValue.NewLong((long)value) : Json.JsonValue.NewNumber(value);
+    public override object ToDbValue(ulong value, TypeConverterConfiguration config) => (decimal)value;
+    public override System.Collections.IEnumerable ToDbValueArray(IEnumerable<ulong> values, TypeConverterConfiguration config)
+    {
+      var ulongs = SeqModule.ToArray(values);
+      var decimals = new decimal[ulongs.Length];
+      for (int i = 0; i < decimals.Length; i++) decimals[i] = ulongs[i];
+      return decimals;
+    }
   }
 
   [Serializable]

@@ -1840,6 +1840,8 @@ namespace FSharp.Data.AgensGraph
             { return typeConverter.ToJson(value, config); }
             public override object ToDbValue(T value, TypeConverterConfiguration config)
             { return typeConverter.ToDbValue(value, config); }
+            public override IEnumerable ToDbValueArray(IEnumerable<T> values, TypeConverterConfiguration config)
+            { return typeConverter.ToDbValueArray(values, config); }
             public override T Read(object value, TypeConverterConfiguration config)
             {
                 // A row with exactly one (name, value) pair is read as its value alone, and the

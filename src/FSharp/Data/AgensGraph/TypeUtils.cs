@@ -575,6 +575,11 @@ namespace FSharp.Data.AgensGraph
             {
                 return cell.Value.ToDbValue(value, config);
             }
+
+            public override System.Collections.IEnumerable ToDbValueArray(IEnumerable<T> values, TypeConverterConfiguration config)
+            {
+                return cell.Value.ToDbValueArray(values, config);
+            }
         }
 
         internal sealed class DeferredConverterFactory<T> : FSharpFunc<TypeShape_Utils.Cell<TypeConverter<T>>, TypeConverter<T>>
