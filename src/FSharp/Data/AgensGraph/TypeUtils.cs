@@ -575,6 +575,11 @@ namespace FSharp.Data.AgensGraph
             {
                 return cell.Value.ToDbValue(value, config);
             }
+
+            public override System.Collections.IEnumerable ToDbValueArray(IEnumerable<T> values, TypeConverterConfiguration config)
+            {
+                return cell.Value.ToDbValueArray(values, config);
+            }
         }
 
         internal sealed class DeferredConverterFactory<T> : FSharpFunc<TypeShape_Utils.Cell<TypeConverter<T>>, TypeConverter<T>>
@@ -592,6 +597,26 @@ namespace FSharp.Data.AgensGraph
             /// recursive types is never shared between threads.
             /// </summary>
             internal ThreadLocal<TypeShape_Utils.TypeGenerationContext> context;
+
+            internal TypeManagerImpl(TypeShape_Utils.TypeCache cache)
+            {
+                this.context = new ThreadLocal<TypeShape_Utils.TypeGenerationContext>(new GenerationContextFactory(cache).Invoke);
+            }
+
+            TypeConverter<T> TypeManager.GetConverter<T>()
+            {
+                return createManager().GetConverter<T>();
+            }
+
+            TypeConverter TypeManager.GetConverterUntyped(System.Type typ)
+            {
+                return createManager().GetConverterUntyped(typ);
+            }
+
+            void IDisposable.Dispose()
+            {
+                this.context.Dispose();
+            }
 
             /// <summary>
             /// The scope refers back to this instance and reads its per-thread context on every
