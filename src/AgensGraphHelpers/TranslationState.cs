@@ -31,7 +31,7 @@ namespace AgensGraphHelpers
 		/// the empty intermediate query, and the flag false.
 		/// </summary>
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		internal static readonly FSharp.Data.AgensGraph.Environment EmptyEnvironment = new FSharp.Data.AgensGraph.Environment(EnvironmentModule.cab, SetModule.Empty<FSharpVar>(), EnvironmentModule.cad, EnvironmentModule.cac, IntermQueryModule.empty, ReadBehaviour.All, FSharpList<Tuple<AstNode, Variable>>.Empty, MapModule.Empty<FSharpVar, AstNode>(), MapModule.Empty<string, Tuple<Type, object>>(), false, null);
+		internal static readonly FSharp.Data.AgensGraph.Environment EmptyEnvironment = new FSharp.Data.AgensGraph.Environment(EmptyVariableScopes, SetModule.Empty<FSharpVar>(), NoGraph, EmptyQueries, IntermQueryModule.empty, ReadBehaviour.All, FSharpList<Tuple<AstNode, Variable>>.Empty, MapModule.Empty<FSharpVar, AstNode>(), MapModule.Empty<string, Tuple<Type, object>>(), false, null);
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		internal static readonly GraphQueryBuilder GraphBuilder = new GraphQueryBuilder();

@@ -110,7 +110,16 @@ namespace FSharp.Data.AgensGraph
         internal sealed partial class SourceMapFoldFunc : OptimizedClosures.FSharpFunc<FSharpMap<FSharpVar, Tuple<int, SourceContainer>>, FSharpVar, Tuple<int, SourceContainer>, FSharpMap<FSharpVar, Tuple<int, SourceContainer>>> {
             internal SourceMapFoldFunc() {
             }
+            public override FSharpMap<FSharpVar, Tuple<int, SourceContainer>> Invoke(FSharpMap<FSharpVar, Tuple<int, SourceContainer>> acc, FSharpVar key, Tuple<int, SourceContainer> value) =>
+                acc.Add(key, value);
         }
+
+        /// <summary>
+        /// Merges the graph of every source into the environment's graph; a source from another
+        /// graph throws QueryTranslationException.
+        /// </summary>
+        internal static Environment validateGraphContext(Environment env) =>
+            MapModule.Fold(CreateSourceUpdater<int>(), env, env.sourceMap);
     }
     /// <summary>
     /// Contains functions for reasoning about intermediate queries
@@ -132,6 +141,8 @@ namespace FSharp.Data.AgensGraph
             internal QueryEnvironmentThunk(Environment query) {
                 this.query = query;
             }
+            public override Tuple<FSharpExpr, FSharpList<FSharpVar>> Invoke(Unit unitVar) =>
+                ProjectionHelper.getYield(query.intermQuery.queryProjections);
         }
     }
 }

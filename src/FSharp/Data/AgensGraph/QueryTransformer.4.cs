@@ -22,7 +22,7 @@ namespace FSharp.Data.AgensGraph
                 {
                     break;
                 }
-                FSharpOption<Tuple<FSharpExpr, int>> fSharpOption2 = bfx<FSharpExpr>(var, fSharpOption.Value.Item2);
+                FSharpOption<Tuple<FSharpExpr, int>> fSharpOption2 = TryMatchTupleGet<FSharpExpr>(var, fSharpOption.Value.Item2);
                 if (fSharpOption2 == null)
                 {
                     break;
@@ -74,14 +74,14 @@ namespace FSharp.Data.AgensGraph
                 {
                     // A let whose bound value matches bfx is not emitted. Its variable is mapped
                     // to the context entry at the returned index, and only the body goes on.
-                    FSharpOption<Tuple<FSharpExpr, int>> fSharpOption4 = bfx<FSharpExpr>(var, fSharpOption3.Value.Item2);
+                    FSharpOption<Tuple<FSharpExpr, int>> fSharpOption4 = TryMatchTupleGet<FSharpExpr>(var, fSharpOption3.Value.Item2);
                     if (fSharpOption4 != null)
                     {
                         item = fSharpOption3.Value.Item1;
                         int item3 = fSharpOption4.Value.Item2;
                         item2 = fSharpOption4.Value.Item1;
                         FSharpExpr item4 = fSharpOption3.Value.Item3;
-                        FSharpVar x = ctx.axx[item3];
+                        FSharpVar x = ctx.varList[item3];
                         ctx = bec(ctx, item, x);
                         _arg36 = item4;
                         continue;
@@ -95,7 +95,7 @@ namespace FSharp.Data.AgensGraph
                     item = fSharpOption5.Value.Item1;
                     item2 = fSharpOption5.Value.Item3;
                     FSharpExpr item5 = fSharpOption5.Value.Item2;
-                    ctx = bee(ctx, item, item5);
+                    ctx = BindVariable(ctx, item, item5);
                     _arg36 = item2;
                     continue;
                 }

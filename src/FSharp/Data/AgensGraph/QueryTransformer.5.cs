@@ -43,7 +43,7 @@ namespace FSharp.Data.AgensGraph
                         int index = tupleGetMatch.Value.Item2;
                         FSharpExpr value = tupleGetMatch.Value.Item1;
                         FSharpExpr body = letMatch.Value.Item3;
-                        FSharpVar resolvedVar = QueryTransformer.ResolveVar(ctx, boundVar);
+                        FSharpVar resolvedVar = QueryTransformer.ResolveAlias(ctx, boundVar);
                         // sources is indexed by the tuple position, so index must be less than the
                         // number of sources. Each new pair is consed onto the front, so s holds
                         // the innermost binding first.
@@ -58,7 +58,7 @@ namespace FSharp.Data.AgensGraph
                     FSharpVar boundVar = otherLetMatch.Value.Item1;
                     FSharpExpr body = otherLetMatch.Value.Item3;
                     FSharpExpr value = otherLetMatch.Value.Item2;
-                    ctx = QueryTransformer.BindVar(ctx, boundVar, value);
+                    ctx = QueryTransformer.BindVariable(ctx, boundVar, value);
                     expr = body;
                     continue;
                 }
@@ -126,7 +126,7 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal static Tuple<TransContext, FSharpList<TransSource>> TranslateSources(TransContext ctx, FSharpExpr expr)
         {
-            FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpFunc<FSharpExpr, FSharpExpr>>> nestedQueryMatch = QueryTransformer.TryMatchNestedQuery<FSharpExpr>(expr);
+            FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpFunc<FSharpExpr, FSharpExpr>>> nestedQueryMatch = QueryTransformer.MatchLambdaCallApplication<FSharpExpr>(expr);
             Tuple<TransContext, FSharpList<TransExpr>> tuple;
             FSharpList<TransExpr> translations;
             if (nestedQueryMatch != null)
@@ -138,7 +138,7 @@ namespace FSharp.Data.AgensGraph
                 // wrapped as an inline source.
                 return new Tuple<TransContext, FSharpList<TransSource>>(tuple.Item1, FSharpList<TransSource>.Cons(TransSource.NewInlineSource(ListModule.Reverse<TransExpr>(translations)), FSharpList<TransSource>.Empty));
             }
-            FSharpOption<FSharpExpr> pathMatch = QueryTransformer.TryMatchPathSource<FSharpExpr>(expr);
+            FSharpOption<FSharpExpr> pathMatch = QueryTransformer.AsQueryOperator<FSharpExpr>(expr);
             if (pathMatch != null)
             {
                 FSharpExpr path = pathMatch.Value;

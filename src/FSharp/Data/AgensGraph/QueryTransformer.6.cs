@@ -29,7 +29,7 @@ namespace FSharp.Data.AgensGraph
                 var item = fSharpOption.Value;
                 var fSharpExpr = item.Item1;
                 var fSharpExpr2 = item.Item2;
-                var tuple = bgo(fSharpExpr, ctx, fSharpExpr2);
+                var tuple = TransformExpr(fSharpExpr, ctx, fSharpExpr2);
                 var transContext = tuple.Item1;
                 var fSharpExpr3 = tuple.Item2;
                 return parameterize(transContext, expand(transContext, fSharpExpr3));
@@ -144,7 +144,7 @@ namespace FSharp.Data.AgensGraph
                 }
                 var fSharpChoice2 = ExprShapeModule.ShapePattern(expr);
                 if (fSharpChoice2 is FSharpChoice<FSharpVar, Tuple<FSharpVar, QExpr>, Tuple<object, FSharpList<QExpr>>>.Choice1Of3) return vars;
-                var fSharpOption = QueryOperators.Patterns.bmu(expr);
+                var fSharpOption = QueryOperators.Patterns.TryGetPathArgument(expr);
                 if (fSharpOption != null)
                 {
                     // Only the part bmu extracts is searched further. From here on, every variable
@@ -197,7 +197,7 @@ namespace FSharp.Data.AgensGraph
                 var fSharpChoice2 = ExprShapeModule.ShapePattern(expr);
                 if (fSharpChoice2 is FSharpChoice<FSharpVar, Tuple<FSharpVar, QExpr>, Tuple<object, FSharpList<QExpr>>>.Choice1Of3) return vars;
                 var fSharpOption =
-                    QueryOperators.Patterns.bnc(expr);
+                    QueryOperators.Patterns.TryGetCollectOrAggregate(expr);
                 if (fSharpOption != null)
                 {
                     // Only the second item of the bnc match is searched, with the flag forced to

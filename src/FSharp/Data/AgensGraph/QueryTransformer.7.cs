@@ -15,53 +15,10 @@ namespace FSharp.Data.AgensGraph
     /// </summary>
     internal static FSharpSet<FSharpVar> usagesInAggregateFunction(FSharpExpr expr)
     {
-      FSharpFunc<FSharpList<FSharpVar>, FSharpFunc<bool, FSharpFunc<FSharpExpr, FSharpList<FSharpVar>>>> loop = new QueryTransformer.AggregateUsageCollector2();
+      FSharpFunc<FSharpList<FSharpVar>, FSharpFunc<bool, FSharpFunc<FSharpExpr, FSharpList<FSharpVar>>>> loop = new QueryTransformer.AggregateUsageCollector();
       // The curried collector starts with an empty accumulator and the flag set to false.
       var found = FSharpFunc<FSharpList<FSharpVar>, bool>.InvokeFast(loop, FSharpList<FSharpVar>.Empty, false).Invoke(expr);
       return new FSharpSet<FSharpVar>(found);
-    }
-    /// <summary>
-    /// Passes through only the seven cases tested below; any other tag yields None, which is null
-    /// in the F# option representation.
-    /// </summary>
-    internal static FSharpOption<TransExpr> TryAsTransExpr(TransExpr transExpr)
-    {
-      if (transExpr.Tag == TransExpr.Tags.TAggregate)
-      {
-        TransExpr e = transExpr;
-        return FSharpOption<TransExpr>.Some(e);
-      }
-      if (transExpr.Tag == TransExpr.Tags.TArray)
-      {
-        TransExpr e = transExpr;
-        return FSharpOption<TransExpr>.Some(e);
-      }
-      if (transExpr.Tag == TransExpr.Tags.TCond)
-      {
-        TransExpr e = transExpr;
-        return FSharpOption<TransExpr>.Some(e);
-      }
-      if (transExpr.Tag == TransExpr.Tags.TProperty)
-      {
-        TransExpr e = transExpr;
-        return FSharpOption<TransExpr>.Some(e);
-      }
-      if (transExpr.Tag == TransExpr.Tags.TUnary)
-      {
-        TransExpr e = transExpr;
-        return FSharpOption<TransExpr>.Some(e);
-      }
-      if (transExpr.Tag == TransExpr.Tags.TVariable)
-      {
-        TransExpr e = transExpr;
-        return FSharpOption<TransExpr>.Some(e);
-      }
-      if (transExpr.Tag == TransExpr.Tags.TVertex)
-      {
-        TransExpr e = transExpr;
-        return FSharpOption<TransExpr>.Some(e);
-      }
-      return null;
     }
     internal static Tuple<FSharpExpr, FSharpSet<FSharpVar>> PairWithUsages(FSharpExpr expr)
     {
@@ -95,7 +52,7 @@ namespace FSharp.Data.AgensGraph
     {
       var tableAlias = graph.GetLabel(config.Name);
       PatternExpr expr;
-      var labelName = LabelName.NewLabelName(tableAlias.ats);
+      var labelName = LabelName.NewLabelName(tableAlias.Name);
       PatternElement element = null;
       element = PatternElement.NewVertexPattern(FSharpOption<LabelName>.Some(labelName), FSharpOption<AstNode>.Some(@var), null);
       expr = new PatternExpr(FSharpList<PatternElement>.Cons(element, FSharpList<PatternElement>.Empty));
@@ -128,13 +85,13 @@ namespace FSharp.Data.AgensGraph
       var startAlias = graph.GetLabel(config.StartVertexConfiguration.Name);
       var endAlias = graph.GetLabel(config.EndVertexConfiguration.Name);
       var edgeAlias = graph.GetLabel(config.Name);
-      var labelName = LabelName.NewLabelName(startAlias.ats);
+      var labelName = LabelName.NewLabelName(startAlias.Name);
       var head = PatternElement.NewVertexPattern(FSharpOption<LabelName>.Some(labelName), null, null);
-      labelName = LabelName.NewLabelName(endAlias.ats);
+      labelName = LabelName.NewLabelName(endAlias.Name);
       var last = PatternElement.NewVertexPattern(FSharpOption<LabelName>.Some(labelName), null, null);
       // A bidirectional edge matches in either direction, so it must not be forced outbound.
       var direction = config.Bidirectional ? EdgeDirection.Unbound : EdgeDirection.Outbound;
-      labelName = LabelName.NewLabelName(edgeAlias.ats);
+      labelName = LabelName.NewLabelName(edgeAlias.Name);
       // A range of None leaves the edge pattern without a length, which is the case for plain edge
       // sources.
       var mid = PatternElement.NewEdgePattern(FSharpOption<LabelName>.Some(labelName), FSharpOption<AstNode>.Some(@var), null, direction, OptionModule.Map<EdgeRange, EdgeLength>(new QueryTransformer.EdgeRangeConverter(), range));

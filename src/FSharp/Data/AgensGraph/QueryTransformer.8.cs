@@ -110,8 +110,8 @@ namespace FSharp.Data.AgensGraph
         }
         internal static FSharpSet<FSharpVar> downstreamUsages(FSharpList<TransExpr> translations)
         {
-            FSharpSet<FSharpVar> first = new FSharpSet<Microsoft.FSharp.Quotations.FSharpVar>(Microsoft.FSharp.Collections.SeqModule.Collect(new QueryTransformer.TransExprVarSetSelector(), translations));
-            FSharpSet<FSharpVar> second = new FSharpSet<Microsoft.FSharp.Quotations.FSharpVar>(Microsoft.FSharp.Collections.SeqModule.Concat(Microsoft.FSharp.Collections.SeqModule.Choose(new QueryTransformer.ForSelectVarsSelector(), translations)));
+            FSharpSet<FSharpVar> first = new FSharpSet<Microsoft.FSharp.Quotations.FSharpVar>(Microsoft.FSharp.Collections.SeqModule.Collect<TransExpr, FSharpSet<FSharpVar>, FSharpVar>(new QueryTransformer.TransExprVarSetSelector(), translations));
+            FSharpSet<FSharpVar> second = new FSharpSet<Microsoft.FSharp.Quotations.FSharpVar>(Microsoft.FSharp.Collections.SeqModule.Concat<FSharpList<FSharpVar>, FSharpVar>(Microsoft.FSharp.Collections.SeqModule.Choose(new QueryTransformer.ForSelectVarsSelector(), translations)));
             // A variable the first selector collects is dropped if any translation yields it
             // through the second, wherever that translation sits in the list. Sets also collapse
             // duplicates, and an empty list gives an empty set.

@@ -413,7 +413,7 @@ namespace FSharp.Data.AgensGraph
             // current TableBuilder.
             get
             {
-                return Converters.TranslationState.TableBuilder;
+                return AgensGraphHelpers.TranslationState.TableBuilder;
             }
         }
     }
@@ -428,7 +428,7 @@ namespace FSharp.Data.AgensGraph
             // current GraphBuilder.
             get
             {
-                return Converters.TranslationState.GraphBuilder;
+                return AgensGraphHelpers.TranslationState.GraphBuilder;
             }
         }
     }

@@ -40,7 +40,7 @@ namespace FSharp.Data.AgensGraph
         
         // The into-variables are added as one retupled expression, so they count as used by the
         // Select step.
-        return FSharpList<FSharpExpr>.Cons(body, FSharpList<FSharpExpr>.Cons(retupleVars(intoVars), FSharpList<FSharpExpr>.Empty));
+        return FSharpList<FSharpExpr>.Cons(body, FSharpList<FSharpExpr>.Cons(ProjectionHelper.rebuildExpr(intoVars), FSharpList<FSharpExpr>.Empty));
       }
       else if (a.Tag == 3)
       {
@@ -87,7 +87,7 @@ namespace FSharp.Data.AgensGraph
       {
         TransExpr.Yield _yield = (TransExpr.Yield) a;
         FSharpList<FSharpVar> item = _yield.item;
-        return FSharpList<FSharpExpr>.Cons(retupleVars(item), FSharpList<FSharpExpr>.Empty);
+        return FSharpList<FSharpExpr>.Cons(ProjectionHelper.rebuildExpr(item), FSharpList<FSharpExpr>.Empty);
       }
       else if (a.Tag == 12)
       {

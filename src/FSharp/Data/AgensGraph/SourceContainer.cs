@@ -216,6 +216,15 @@ namespace FSharp.Data.AgensGraph
         }
 
         /// <summary>
+        /// The step that binds a variable to this source: a For over the container, with the
+        /// variable itself as the expression the step reads.
+        /// </summary>
+        internal TransExpr AddVar(global::Microsoft.FSharp.Quotations.FSharpVar v)
+        {
+            return TransExpr.NewFor(this, v, global::Microsoft.FSharp.Quotations.FSharpExpr.Var(v));
+        }
+
+        /// <summary>
         /// Two containers are equal only when they are the same case, their item1 values are equal,
         /// and their optional flags match. A null argument gives false.
         /// </summary>
