@@ -496,6 +496,9 @@ sealed class Translator
         {
             case "id":
                 return new V(a0.K == K.Vertex || a0.K == K.Edge ? Field(a0, "id") : "(" + a0.S + ").id", K.Gid);
+            case "to_json":
+                // In AgensGraph a value made JSON is jsonb, which is what the reader parses.
+                return new V(Json(a0), K.Json);
             case "count":
                 sawAgg = true;
                 return new V("count(" + a0.S + ")", K.Sql);

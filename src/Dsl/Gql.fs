@@ -1,0 +1,65 @@
+namespace FSharp.Data.AgensGraph
+
+open System.Collections.Generic
+
+/// The gql { } custom operations and the query operators. F# takes custom operations and
+/// operators only from F# code, so they are declared here over the C# builder and markers;
+/// the quotations still call the builder's own members, which the translator binds.
+/// The functions of QueryOperators (count, collect, exists, shortestPath, parameter, ...) are
+/// used as they are: open type QueryOperators.
+[<AutoOpen>]
+module GraphQueryOperations =
+
+    type GraphQueryBuilder with
+        [<CustomOperation("where", MaintainsVariableSpace = true)>]
+        member this.Where(source: Source<'T>, [<ProjectionParameter>] predicate: 'T -> bool) : Source<'T> =
+            this.Where(source, predicate)
+
+        [<CustomOperation("select")>]
+        member this.Select(source: Source<'T>, [<ProjectionParameter>] projection: 'T -> 'R) : Source<'R> =
+            this.Select(source, projection)
+
+        [<CustomOperation("constrain", MaintainsVariableSpace = true)>]
+        member this.Constrain(source: Source<'T>, [<ProjectionParameter>] pattern: 'T -> Pattern<'R>) : Source<'T> =
+            this.Constrain(source, pattern)
+
+        [<CustomOperation("skip", MaintainsVariableSpace = true)>]
+        member this.Skip(source: Source<'T>, count: int) : Source<'T> = this.Skip(source, count)
+
+        [<CustomOperation("limit", MaintainsVariableSpace = true)>]
+        member this.Limit(source: Source<'T>, count: int) : Source<'T> = this.Limit(source, count)
+
+        [<CustomOperation("orderBy", MaintainsVariableSpace = true)>]
+        member this.OrderBy(source: Source<'T>, [<ProjectionParameter>] key: 'T -> 'K) : Source<'T> =
+            this.OrderBy(source, key)
+
+        [<CustomOperation("orderByDesc", MaintainsVariableSpace = true)>]
+        member this.OrderByDesc(source: Source<'T>, [<ProjectionParameter>] key: 'T -> 'K) : Source<'T> =
+            this.OrderByDesc(source, key)
+
+        [<CustomOperation("distinct", MaintainsVariableSpace = true)>]
+        member this.Distinct(source: Source<'T>) : Source<'T> = this.Distinct(source)
+
+    /// The query builder: gql { for v in people do where (...) select ... }.
+    let gql = Dsl.gql
+
+    // Path patterns: a --> b, a <-- b, a -- b (an edge of any label), and
+    // a -| e |-> b, a <-| e |- b, a -| e |- b (through the edge e).
+    let (-->) (a: 'a) (b: 'b) : Pattern<'a * 'b> = QueryOperators.unreachable ()
+    let (<--) (a: 'a) (b: 'b) : Pattern<'a * 'b> = QueryOperators.unreachable ()
+    let (--) (a: 'a) (b: 'b) : Pattern<'a * 'b> = QueryOperators.unreachable ()
+    let ( -| ) (a: 'a) (edge: 'e) : PartialPattern<'a * 'e> = QueryOperators.unreachable ()
+    let ( <-| ) (a: 'a) (edge: 'e) : PartialPattern<'a * 'e> = QueryOperators.unreachable ()
+    let ( |-> ) (p: PartialPattern<'p>) (b: 'b) : Pattern<'p * 'b> = QueryOperators.unreachable ()
+    let ( |- ) (p: PartialPattern<'p>) (b: 'b) : Pattern<'p * 'b> = QueryOperators.unreachable ()
+
+    /// x |=| list: x IN list.
+    let ( |=| ) (a: 'T) (s: seq<'T>) : bool = QueryOperators.op_BarEqualsBar (a, s)
+    /// s =~ regex: the whole of s matches the regular expression.
+    let (=~) (subject: string) (regex: string) : bool = QueryOperators.op_EqualsTwiddle (subject, regex)
+    /// s =% filter: s matches the LIKE filter.
+    let (=%) (subject: string) (filter: string) : bool = QueryOperators.op_EqualsPercent (subject, filter)
+    /// toTsVector x @@ toTsQuery q: full-text match.
+    let (@@) (vector: TsVector) (query: TsQuery) : bool = QueryOperators.op_AtAt (vector, query)
+    /// !? source: an OPTIONAL MATCH over the source.
+    let (!?) (source: GraphSource<'T>) : GraphSource<'T option> = QueryOperators.op_BangQmark source
