@@ -497,7 +497,9 @@ sealed class Translator
             case "id":
                 return new V(a0.K == K.Vertex || a0.K == K.Edge ? Field(a0, "id") : "(" + a0.S + ").id", K.Gid);
             case "to_json":
-                // In AgensGraph a value made JSON is jsonb, which is what the reader parses.
+                // In AgensGraph a value made JSON is jsonb, which is what the reader parses; a
+                // graphid becomes its text "labid.locid".
+                if (a0.K == K.Gid) return new V("to_jsonb((" + a0.S + ").labid::text || '.' || (" + a0.S + ").locid::text)", K.Json);
                 return new V(Json(a0), K.Json);
             case "count":
                 sawAgg = true;

@@ -183,9 +183,12 @@ namespace FSharp.Data.AgensGraph
         // ---- expressions left to the later steps ----
 
         /// <summary>
-        /// Path functions keep their pattern untouched.
+        /// Path functions keep their pattern untouched, and so do the calls of inline operators
+        /// that carry their witnesses (such as + on ints): a witness is a lambda, which
+        /// TransformExpr would reduce to its body.
         /// </summary>
-        internal static FSharpOption<FSharpExpr> bfe(FSharpExpr e) => AsQueryOperator(e);
+        internal static FSharpOption<FSharpExpr> bfe(FSharpExpr e) =>
+            AsQueryOperator(e) ?? (PatternsModule.CallWithWitnessesPattern(e) != null ? FSharpOption<FSharpExpr>.Some(e) : null);
 
         /// <summary>
         /// Pairs and edge patterns are left as they are.

@@ -102,8 +102,10 @@ namespace FSharp.Data.AgensGraph
             Tuple<TransContext, FSharpList<TransSource>> sources;
             if (IsBuilderCall(source))
             {
+                // Each for of the earlier part ended in a yield of the variables so far; the last
+                // one holds them all, and it is the one the variables of this for are paired with.
                 var inline = TranslateQuery(ctx, source);
-                sources = new Tuple<TransContext, FSharpList<TransSource>>(inline.Item1, FSharpList<TransSource>.Cons(TransSource.NewInlineSource(ListModule.Reverse(inline.Item2)), FSharpList<TransSource>.Empty));
+                sources = new Tuple<TransContext, FSharpList<TransSource>>(inline.Item1, FSharpList<TransSource>.Cons(TransSource.NewInlineSource(KeepLastYield(ListModule.Reverse(inline.Item2))), FSharpList<TransSource>.Empty));
             }
             else if (source.Type.IsGenericType && source.Type.GetGenericTypeDefinition() == typeof(Pattern<>))
             {
@@ -135,6 +137,12 @@ namespace FSharp.Data.AgensGraph
             }
             var rest = TranslateQuery(c, matched.Value.Item3);
             return new Tuple<TransContext, FSharpList<TransExpr>>(rest.Item1, ListModule.Append(rest.Item2, bindingSteps));
+        }
+
+        static FSharpList<TransExpr> KeepLastYield(FSharpList<TransExpr> steps)
+        {
+            var last = ListModule.TryFindBack(FSharpFunc<TransExpr, bool>.FromConverter(t => t is TransExpr.Yield), steps);
+            return last == null ? steps : ListModule.Filter(FSharpFunc<TransExpr, bool>.FromConverter(t => !(t is TransExpr.Yield) || ReferenceEquals(t, last.Value)), steps);
         }
 
         /// <summary>
@@ -781,7 +789,11 @@ namespace FSharp.Data.AgensGraph
                 }
             }
             var merged = ListModule.Reverse(ListModule.Fold(new WhereClauseMerger(), FSharpList<Clause>.Empty, ListModule.OfSeq(clauses)));
-            var subclauses = ListModule.OfSeq(projections);
+            var subclauses = KeepLastYield(ListModule.OfSeq(projections));
+            // A part that ends in a skip, limit or order but yields nothing itself carries on the
+            // variables defined so far.
+            if (!subclauses.IsEmpty && !ListModule.Exists(FSharpFunc<TransExpr, bool>.FromConverter(s => s is TransExpr.Select || s is TransExpr.Yield), subclauses))
+                subclauses = FSharpList<TransExpr>.Cons(TransExpr.NewYield(SetModule.ToList(env.definedVarSet)), subclauses);
             if (ListModule.Exists(FSharpFunc<TransExpr, bool>.FromConverter(s => s is TransExpr.Select || s is TransExpr.Yield), subclauses))
                 merged = ListModule.Append(merged, FSharpList<Clause>.Cons(ProjectionClause.NewReturnClause(mkProjection(env, subclauses)), FSharpList<Clause>.Empty));
             var query = new Query(merged);
