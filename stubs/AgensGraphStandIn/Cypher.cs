@@ -104,7 +104,10 @@ sealed class Star : Expr { }
 // Patterns.
 sealed class NodeP { public string Var, Label; public Expr Props; }
 sealed class RelP { public string Var, Label; public Expr Props; public int Dir; public bool Vle; public int Min; public int? Max; }
-sealed class PathP { public string Var; public List<NodeP> Nodes = new(); public List<RelP> Rels = new(); }
+// Fn is shortestpath or allshortestpaths for p = shortestpath(...), else null.
+sealed class PathP { public string Var, Fn; public List<NodeP> Nodes = new(); public List<RelP> Rels = new(); }
+// A pattern given as an argument: exists(pattern), shortestpath(pattern), ...
+sealed class PatE : Expr { public PathP Path; }
 
 // Clauses.
 abstract class Clause { }
@@ -251,6 +254,16 @@ sealed class Parser
     {
         var path = new PathP();
         if ((Peek().Kind == T.Ident || Peek().Kind == T.QIdent) && IsSym("=", 1)) { path.Var = Name(); p++; }
+        if ((IsKw("shortestpath") || IsKw("allshortestpaths")) && IsSym("(", 1))
+        {
+            string fn = t[p].Text.ToLowerInvariant();
+            p += 2;
+            var inner = Path();
+            ExpectSym(")");
+            inner.Var = path.Var;
+            inner.Fn = fn;
+            return inner;
+        }
         path.Nodes.Add(Node());
         while (IsSym("-") || IsSym("<"))
         {
@@ -461,6 +474,17 @@ sealed class Parser
                 if (AcceptSym("("))
                 {
                     var call = new Call { Name = k.Text, Args = new() };
+                    // The path functions take a pattern first.
+                    if (new[] { "exists", "shortestpath", "allshortestpaths", "dijkstra" }.Contains(k.Text.ToLowerInvariant()))
+                    {
+                        int ps = p;
+                        call.Args.Add(Keyed(ps, new PatE { Path = Path() }));
+                        if (!AcceptSym(","))
+                        {
+                            ExpectSym(")");
+                            return Keyed(s, call);
+                        }
+                    }
                     if (!IsSym(")"))
                         do call.Args.Add(IsSym("*") && IsSym(")", 1) ? Keyed(p++, new Star()) : Expr()); while (AcceptSym(","));
                     ExpectSym(")");

@@ -152,6 +152,24 @@ sealed class Translator
     {
         string a = Alias("s");
         var sc = ScopeOf(st, a);
+        var (inner, outs) = MatchQuery(m, sc);
+        string ma = Alias("m");
+        var ns = new Stage
+        {
+            Sql = "SELECT " + Join(ColList(st, a), string.Join(", ", outs.Select(o => ma + "." + Sql.Q(o) + " AS " + Sql.Q(o))))
+                + " FROM (" + st.Sql + ") AS " + a + (m.Optional ? " LEFT" : "") + " JOIN LATERAL (" + inner + ") AS " + ma + " ON true"
+        };
+        ns.Cols.AddRange(st.Cols);
+        ns.Cols.AddRange(outs.Select(o => (o, sc[o].K)));
+        return ns;
+    }
+
+    // The rows of a MATCH pattern as one SELECT over the label tables, correlated with the
+    // variables of sc (which gains the pattern's new variables); outs are its columns. A path
+    // given as shortestpath(...) keeps one shortest path for each pair of end vertices,
+    // allshortestpaths(...) every path of the shortest length.
+    (string Sql, List<string> Outs) MatchQuery(MatchC m, Dictionary<string, V> sc)
+    {
         var from = new List<string>();
         var conds = new List<string>();
         var outs = new List<string>();
@@ -242,15 +260,20 @@ sealed class Translator
         string inner = "SELECT " + string.Join(", ", outs.Select(o => sc[o].S + " AS " + Sql.Q(o)))
             + (from.Count > 0 ? " FROM " + string.Join(", ", from) : "")
             + (conds.Count > 0 ? " WHERE " + string.Join(" AND ", conds) : "");
-        string ma = Alias("m");
-        var ns = new Stage
+        var shortest = m.Paths.FirstOrDefault(x => x.Fn != null);
+        if (shortest != null)
         {
-            Sql = "SELECT " + Join(ColList(st, a), string.Join(", ", outs.Select(o => ma + "." + Sql.Q(o) + " AS " + Sql.Q(o))))
-                + " FROM (" + st.Sql + ") AS " + a + (m.Optional ? " LEFT" : "") + " JOIN LATERAL (" + inner + ") AS " + ma + " ON true"
-        };
-        ns.Cols.AddRange(st.Cols);
-        ns.Cols.AddRange(outs.Select(o => (o, sc[o].K)));
-        return ns;
+            if (m.Paths.Count > 1 || shortest.Var == null) throw new Exception("cypher: " + shortest.Fn + " must be the one named path of its MATCH");
+            string pv = sc[shortest.Var].S, z = Alias("z"), r = Alias("r");
+            string Cols(string t) => string.Join(", ", outs.Select(o => t + "." + Sql.Q(o) + " AS " + Sql.Q(o)));
+            string body = "SELECT " + string.Join(", ", outs.Select(o => sc[o].S + " AS " + Sql.Q(o)))
+                + ", ((" + pv + ").vertices[1]).id AS \" s\", ((" + pv + ").vertices[cardinality((" + pv + ").vertices)]).id AS \" e\", cardinality((" + pv + ").edges) AS \" n\""
+                + (from.Count > 0 ? " FROM " + string.Join(", ", from) : "") + (conds.Count > 0 ? " WHERE " + string.Join(" AND ", conds) : "");
+            inner = shortest.Fn == "shortestpath"
+                ? "SELECT DISTINCT ON (" + z + ".\" s\", " + z + ".\" e\") " + Cols(z) + " FROM (" + body + ") AS " + z + " ORDER BY " + z + ".\" s\", " + z + ".\" e\", " + z + ".\" n\""
+                : "SELECT " + Cols(r) + " FROM (SELECT " + z + ".*, rank() OVER (PARTITION BY " + z + ".\" s\", " + z + ".\" e\" ORDER BY " + z + ".\" n\") AS \" rank\" FROM (" + body + ") AS " + z + ") AS " + r + " WHERE " + r + ".\" rank\" = 1";
+        }
+        return (inner, outs);
     }
 
     IEnumerable<string> PropConds(string props, Expr map, Dictionary<string, V> sc)
@@ -490,12 +513,58 @@ sealed class Translator
     V Call(Call c, Dictionary<string, V> sc)
     {
         string name = c.Name.ToLowerInvariant();
+        if (c.Args.Count > 0 && c.Args[0] is PatE pe)
+        {
+            // A pattern as an expression: a correlated subquery over a copy of the scope.
+            var path = pe.Path;
+            switch (name)
+            {
+                case "exists":
+                {
+                    var (q, _) = MatchQuery(new MatchC { Paths = new List<PathP> { path } }, new Dictionary<string, V>(sc));
+                    return new V("EXISTS (" + q + ")", K.Bool);
+                }
+                case "shortestpath":
+                case "allshortestpaths":
+                {
+                    string pv = " path" + (++n);
+                    var named = new PathP { Var = pv, Fn = name, Nodes = path.Nodes, Rels = path.Rels };
+                    var (q, _) = MatchQuery(new MatchC { Paths = new List<PathP> { named } }, new Dictionary<string, V>(sc));
+                    string x = Alias("x");
+                    return name == "shortestpath"
+                        ? new V("(SELECT " + x + "." + Sql.Q(pv) + " FROM (" + q + ") AS " + x + " LIMIT 1)", K.Path)
+                        : new V("ARRAY(SELECT " + x + "." + Sql.Q(pv) + " FROM (" + q + ") AS " + x + ")", K.Sql);
+                }
+            }
+            throw new Exception("cypher: " + c.Name + " of a pattern is not supported");
+        }
         var args = c.Args.Select(a => E(a, sc)).ToList();
         var a0 = args.Count > 0 ? args[0] : null;
         switch (name)
         {
             case "id":
                 return new V(a0.K == K.Vertex || a0.K == K.Edge ? Field(a0, "id") : "(" + a0.S + ").id", K.Gid);
+            case "nodes":
+                return new V("(" + a0.S + ").vertices", K.Sql);
+            case "relationships":
+                return new V("(" + a0.S + ").edges", K.Sql);
+            case "startnode":
+            case "endnode":
+            {
+                string x = Alias("x");
+                return new V("(SELECT " + VertexRow(x) + " FROM ag_vertex AS " + x + " WHERE " + x + ".id = " + Field(a0, name == "startnode" ? "start" : "end") + ")", K.Vertex);
+            }
+            case "label":
+            case "labels":
+            {
+                string label = "(SELECT l.labname::text FROM public.ag_label AS l JOIN public.ag_graph AS g ON g.oid = l.graphid WHERE g.graphname = current_schema() AND l.labid = (" + Field(a0, "id") + ").labid)";
+                return name == "label" ? new V(label, K.Sql) : new V("jsonb_build_array(" + label + ")", K.Json);
+            }
+            case "textlike":
+                return new V("(" + Text(a0) + " LIKE " + Text(args[1]) + ")", K.Bool);
+            case "ltrim":
+            case "rtrim":
+                return new V("to_jsonb(" + name + "(" + Text(a0) + "))", K.Json);
             case "to_json":
                 // In AgensGraph a value made JSON is jsonb, which is what the reader parses; a
                 // graphid becomes its text "labid.locid".
@@ -508,12 +577,13 @@ sealed class Translator
             {
                 sawAgg = true;
                 string fn = name == "stdev" ? "stddev_samp" : name == "stdevp" ? "stddev_pop" : name;
-                return a0.K == K.Json ? new V("to_jsonb(" + fn + "((" + a0.S + ")::numeric))", K.Json) : new V(fn + "(" + a0.S + ")", K.Sql);
+                // A null property (jsonb null) is left out, as SQL NULL is.
+                return a0.K == K.Json ? new V("to_jsonb(" + fn + "(nullif(" + a0.S + ", 'null'::jsonb)::numeric))", K.Json) : new V(fn + "(" + a0.S + ")", K.Sql);
             }
             case "min": case "max":
                 sawAgg = true;
                 if (a0.K == K.Json)
-                    return new V("(array_agg(" + a0.S + " ORDER BY " + a0.S + (name == "max" ? " DESC" : "") + ") FILTER (WHERE " + a0.S + " IS NOT NULL))[1]", K.Json);
+                    return new V("(array_agg(" + a0.S + " ORDER BY " + a0.S + (name == "max" ? " DESC" : "") + ") FILTER (WHERE nullif(" + a0.S + ", 'null'::jsonb) IS NOT NULL))[1]", K.Json);
                 return new V(name + "(" + a0.S + ")", a0.K == K.Any ? K.Sql : a0.K);
             case "collect":
                 sawAgg = true;

@@ -276,9 +276,9 @@ namespace FSharp.Data.AgensGraph
         {
             get
             {
-                // PostgreSQL names an array type by prefixing the element type name with an
-                // underscore, for example "graphid" gives "_graphid".
-                return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string,string>,Microsoft.FSharp.Core.Unit,string,string,string>(@"_%s")).Invoke(this.typeConverter.GardareneTypeName);
+                // The array of the element type, as Npgsql names it for a parameter: "graphid"
+                // gives "graphid[]" (Npgsql 6 does not resolve the catalog's "_graphid").
+                return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string,string>,Microsoft.FSharp.Core.Unit,string,string,string>(@"%s[]")).Invoke(this.typeConverter.GardareneTypeName);
             }
         }
 

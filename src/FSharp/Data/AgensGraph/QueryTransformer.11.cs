@@ -64,6 +64,7 @@ namespace FSharp.Data.AgensGraph
                     if (TryMatchPairCall(e) == null) throw Untranslatable("Unsupported select", e);
                     step = TranslateLambdaStep(ref c, args.Head, body => TransExpr.NewSelect(body, FSharpList<FSharpVar>.Empty));
                     c = SelectVars(c, ((TransExpr.Select)step)._body);
+                    step = TransExpr.NewSelect(((TransExpr.Select)step)._body, c.varList);
                     break;
                 case "Constrain":
                     if (TryMatchTypedPairCall(e) == null) throw Untranslatable("Unsupported constrain", e);
@@ -160,7 +161,8 @@ namespace FSharp.Data.AgensGraph
                 {
                     var selected = TranslateTopLevel(ctx, x);
                     var body = NormalizeExpr(selected.Item2);
-                    return new Tuple<TransContext, FSharpList<TransExpr>>(SelectVars(selected.Item1, body), FSharpList<TransExpr>.Cons(TransExpr.NewSelect(body, FSharpList<FSharpVar>.Empty), FSharpList<TransExpr>.Empty));
+                    var selectCtx = SelectVars(selected.Item1, body);
+                    return new Tuple<TransContext, FSharpList<TransExpr>>(selectCtx, FSharpList<TransExpr>.Cons(TransExpr.NewSelect(body, selectCtx.varList), FSharpList<TransExpr>.Empty));
                 }
                 vars = FSharpList<FSharpVar>.Cons(ResolveAlias(ctx, v.Value), vars);
             }
@@ -368,6 +370,21 @@ namespace FSharp.Data.AgensGraph
             ["op_LogicalNot"] = UnaryOperator.BitwiseNotExpr,
         };
 
+        /// <summary>
+        /// The QueryOperators functions that are Cypher functions of the same arguments.
+        /// </summary>
+        static readonly Dictionary<string, string> QueryFunctions = new Dictionary<string, string>
+        {
+            ["startVertex"] = "startnode",
+            ["endVertex"] = "endnode",
+            ["label"] = "label",
+            ["labels"] = "labels",
+            ["toTsVector"] = "to_tsvector",
+            ["toTsQuery"] = "to_tsquery",
+        };
+
+        static FunctionCall Function(string name, AstNode arg) => new FunctionCall(name, FSharpList<AstNode>.Cons(arg, FSharpList<AstNode>.Empty));
+
         static readonly Dictionary<string, BinaryOperator> StringOperators = new Dictionary<string, BinaryOperator>
         {
             ["StartsWith"] = BinaryOperator.StartsWithExpr,
@@ -390,6 +407,8 @@ namespace FSharp.Data.AgensGraph
                 return Value.NewParam(parameter.Value);
             if (QueryOperators.TryGetNow(e) != null)
                 return now;
+            if (QueryOperators.TryGetUtcNow(e) != null)
+                return new FunctionCall("timezone", FSharpList<AstNode>.Cons(Value.NewLiteral("UTC"), FSharpList<AstNode>.Cons(now, FSharpList<AstNode>.Empty)));
             if (QueryOperators.TryGetGuidField(e) != null)
                 return emptyGuid;
 
@@ -494,9 +513,41 @@ namespace FSharp.Data.AgensGraph
                     return translate.Invoke(erased.Value);
                 var aggregate = QueryOperators.Patterns.TryGetCollectOrAggregate(e);
                 if (aggregate != null)
-                    return new FunctionCall(aggregate.Value.Item1, ListModule.Map(translate, aggregate.Value.Item2));
+                {
+                    // An aggregate computed by an earlier WITH is read by its alias.
+                    AstNode node = new FunctionCall(aggregate.Value.Item1, ListModule.Map(translate, aggregate.Value.Item2));
+                    foreach (var pair in env.projectionPairs)
+                        if (pair.Item1.Equals(node))
+                            return pair.Item2;
+                    return node;
+                }
+                var exists = QueryOperators.Patterns.TryGetExistsArgument(e);
+                if (exists != null)
+                    return Function("exists", mkPattern(env, exists.Value));
+                var shortestPath = QueryOperators.Patterns.TryGetShortestPathArgument(e) ?? QueryOperators.Patterns.TryGetShortestPathOrNoneArgument(e);
+                if (shortestPath != null)
+                    return Function("shortestpath", mkPattern(env, shortestPath.Value));
+                var allShortestPaths = QueryOperators.Patterns.TryGetAllShortestPathsArgument(e);
+                if (allShortestPaths != null)
+                    return Function("allshortestpaths", mkPattern(env, allShortestPaths.Value));
+                var dijkstra = QueryOperators.Patterns.TryGetDijkstraArguments(e);
+                if (dijkstra != null)
+                    return new FunctionCall("dijkstra", FSharpList<AstNode>.Cons(mkPattern(env, dijkstra.Value.Item1), FSharpList<AstNode>.Cons(translate.Invoke(dijkstra.Value.Item2), ListModule.Map(translate, dijkstra.Value.Item3))));
+                if (QueryOperators.TryGetNewGuid(e) != null)
+                    return new FunctionCall("gen_random_uuid", FSharpList<AstNode>.Empty);
+                var trimStart = QueryOperators.TryGetTrimStartArgument(e);
+                if (trimStart != null)
+                    return Function("ltrim", translate.Invoke(trimStart.Value));
+                var trimEnd = QueryOperators.TryGetTrimEndArgument(e);
+                if (trimEnd != null)
+                    return Function("rtrim", translate.Invoke(trimEnd.Value));
+                if (method.DeclaringType == typeof(QueryOperators) && QueryFunctions.TryGetValue(method.Name, out var function))
+                    return new FunctionCall(function, ListModule.Map(translate, args));
                 if (call.Value.Item1 == null)
                 {
+                    // s =% filter: the LIKE of PostgreSQL.
+                    if (args.Length == 2 && method.Name == "op_EqualsPercent")
+                        return new FunctionCall("textlike", ListModule.Map(translate, args));
                     if (args.Length == 2 && BinaryOperators.TryGetValue(method.Name, out var binary))
                         return new BinaryExpr(translate.Invoke(args.Head), translate.Invoke(args.Tail.Head), binary);
                     if (args.Length == 1 && UnaryOperators.TryGetValue(method.Name, out var unary))
@@ -534,8 +585,33 @@ namespace FSharp.Data.AgensGraph
 
         // ---- patterns ----
 
+        /// <summary>
+        /// A source written in a pattern in place of a variable (a -| knows |-> b): its labelled
+        /// element, bound to no variable.
+        /// </summary>
+        static PatternElement TrySourceElement(FSharpExpr e)
+        {
+            e = StripCoerce(e);
+            if (!typeof(Source).IsAssignableFrom(e.Type) || PatternsModule.VarPattern(e) != null)
+                return null;
+            var named = PatternsModule.ValueWithNamePattern(e);
+            var source = (named != null ? named.Value.Item1 : Microsoft.FSharp.Linq.RuntimeHelpers.LeafExpressionConverter.EvaluateQuotation(e)) as Source;
+            if (source == null)
+                return null;
+            var transSource = WrapSource(false, source) as TransSource.GraphSource;
+            if (transSource == null)
+                return null;
+            var element = SourceElement(new FSharpVar("_", typeof(object), null), transSource.item);
+            return element is PatternElement.EdgePattern edge
+                ? PatternElement.NewEdgePattern(edge.item1, null, null, edge.item4, edge.item5)
+                : PatternElement.NewVertexPattern(((PatternElement.VertexPattern)element).item1, null, null);
+        }
+
         static PatternElement VertexElement(Environment env, FSharpExpr e)
         {
+            var fromSource = TrySourceElement(e);
+            if (fromSource != null)
+                return fromSource;
             var v = TryResolveVar(env, e);
             if (v == null)
                 throw Untranslatable("Expected a vertex variable in a pattern", e);
@@ -547,6 +623,9 @@ namespace FSharp.Data.AgensGraph
 
         static PatternElement EdgeElement(Environment env, FSharpExpr e, EdgeDirection direction)
         {
+            var fromSource = TrySourceElement(e) as PatternElement.EdgePattern;
+            if (fromSource != null)
+                return PatternElement.NewEdgePattern(fromSource.item1, null, null, direction, fromSource.item5);
             var v = TryResolveVar(env, e);
             if (v == null)
                 throw Untranslatable("Expected an edge variable in a pattern", e);
@@ -688,15 +767,9 @@ namespace FSharp.Data.AgensGraph
         static Projection mkProjection(Environment env, FSharpList<TransExpr> subclauses)
         {
             var selected = ProjectionHelper.getSelectOrDefaultYield(subclauses);
+            // The items are returned without aliases, so an order key equal to an item is ordered
+            // by the expression itself.
             var aliases = new List<Tuple<FSharpExpr, FSharpVar>>();
-            var intoVars = selected.Item2;
-            if (ProjectionHelper.hasSelect(subclauses))
-                foreach (var item in detuple(selected.Item1))
-                {
-                    if (intoVars.IsEmpty) break;
-                    aliases.Add(new Tuple<FSharpExpr, FSharpVar>(item, intoVars.Head));
-                    intoVars = intoVars.Tail;
-                }
             var factory = new ProjectionFactory(
                 env,
                 FSharpFunc<FSharpList<TransExpr>, bool>.FromConverter(steps => ListModule.Exists(FSharpFunc<TransExpr, bool>.FromConverter(t => t.IsDistinct), steps)),
@@ -708,8 +781,80 @@ namespace FSharp.Data.AgensGraph
 
         // ---- steps -> clauses ----
 
-        static Environment Update(Environment env, FSharpSet<FSharpVar> defined = null, FSharpList<Query> queries = null, IntermQuery query = null, ReadBehaviour readMode = null, FSharpMap<FSharpVar, AstNode> records = null) =>
-            new Environment(env.sourceMap, defined ?? env.definedVarSet, env.optionalGraph, queries ?? env.queryList, query ?? env.intermQuery, readMode ?? env.readMode, env.projectionPairs, records ?? env.patternRecordMap, env.parameterMap, env.isDeleteFlag, env.optionalContext);
+        static Environment Update(Environment env, FSharpSet<FSharpVar> defined = null, FSharpList<Query> queries = null, IntermQuery query = null, ReadBehaviour readMode = null, FSharpMap<FSharpVar, AstNode> records = null, FSharpList<Tuple<AstNode, Variable>> projectionPairs = null) =>
+            new Environment(env.sourceMap, defined ?? env.definedVarSet, env.optionalGraph, queries ?? env.queryList, query ?? env.intermQuery, readMode ?? env.readMode, projectionPairs ?? env.projectionPairs, records ?? env.patternRecordMap, env.parameterMap, env.isDeleteFlag, env.optionalContext);
+
+        /// <summary>
+        /// The aggregate calls of a select, and the variables it reads outside them (the
+        /// grouping keys).
+        /// </summary>
+        static void CollectAggregates(Environment env, FSharpExpr e, List<FSharpExpr> aggregates, List<FSharpVar> keys)
+        {
+            e = StripCoerce(e);
+            if (QueryOperators.Patterns.TryGetCollectOrAggregate(e) != null)
+            {
+                aggregates.Add(e);
+                return;
+            }
+            var shape = ExprShapeModule.ShapePattern(e);
+            switch (shape)
+            {
+                case FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice1Of3 variable:
+                {
+                    var v = variable.Item;
+                    if (env.optionalContext != null)
+                    {
+                        v = ResolveAlias(env.optionalContext.Value, v);
+                        var bound = env.optionalContext.Value.exprMap.TryFind(v);
+                        if (bound != null)
+                        {
+                            CollectAggregates(env, bound.Value, aggregates, keys);
+                            return;
+                        }
+                    }
+                    if (!keys.Exists(k => k.Name == v.Name))
+                        keys.Add(v);
+                    return;
+                }
+                case FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice2Of3 lambda:
+                    CollectAggregates(env, lambda.Item.Item2, aggregates, keys);
+                    return;
+                default:
+                    foreach (var child in ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice3Of3)shape).Item.Item2)
+                        CollectAggregates(env, child, aggregates, keys);
+                    return;
+            }
+        }
+
+        /// <summary>
+        /// A select with aggregates first computes them in a WITH, next to the variables it
+        /// groups by, each aggregate under an alias ret_n; the RETURN reads the aliases.
+        /// </summary>
+        static Environment CarryAggregates(Environment env, FSharpList<Clause> clauses, FSharpList<TransExpr> subclauses)
+        {
+            var aggregates = new List<FSharpExpr>();
+            var keys = new List<FSharpVar>();
+            CollectAggregates(env, ProjectionHelper.getSelectOrDefaultYield(subclauses).Item1, aggregates, keys);
+            foreach (var t in subclauses)
+                if (t is TransExpr.OrderBy order)
+                    CollectAggregates(env, order._expr, aggregates, keys);
+            var items = new List<ReturnItem>();
+            foreach (var key in keys)
+                items.Add(ReturnItem.NewReturnItem(Variable.NewVariable(key.Name), null));
+            var pairs = new List<Tuple<AstNode, Variable>>();
+            foreach (var aggregate in aggregates)
+            {
+                var node = bif(env, NowNode, EmptyGuidNode, aggregate);
+                if (pairs.Exists(pair => pair.Item1.Equals(node)))
+                    continue;
+                var alias = Variable.NewVariable("ret_" + pairs.Count);
+                pairs.Add(new Tuple<AstNode, Variable>(node, alias));
+                items.Add(ReturnItem.NewReturnItem(node, FSharpOption<Variable>.Some(alias)));
+            }
+            var with = ProjectionClause.NewReturnClause(Node.Projection(ListModule.OfSeq(items), null, null, null, null));
+            var query = new Query(ListModule.Append(clauses, FSharpList<Clause>.Cons(with, FSharpList<Clause>.Empty)));
+            return Update(env, queries: FSharpList<Query>.Cons(query, env.queryList), projectionPairs: ListModule.OfSeq(pairs));
+        }
 
         /// <summary>
         /// The pattern element a variable's own MATCH would have had, kept for the pattern that
@@ -734,6 +879,10 @@ namespace FSharp.Data.AgensGraph
             var clauses = new List<Clause>();
             var projections = new List<TransExpr>();
             var eliminated = new Dictionary<string, bool>();
+            var optionalVars = new HashSet<string>();
+            foreach (var t in translations)
+                if (t is TransExpr.For optionalFor && IsOptionalSource(optionalFor.item1))
+                    optionalVars.Add(optionalFor.item2.Name);
             for (var rest = translations; !rest.IsEmpty; rest = rest.Tail)
             {
                 var t = rest.Head;
@@ -747,6 +896,13 @@ namespace FSharp.Data.AgensGraph
                         env = EnvironmentModule.withSources(MapModule.OfList(FSharpList<Tuple<FSharpVar, Tuple<int, SourceContainer>>>.Cons(new Tuple<FSharpVar, Tuple<int, SourceContainer>>(v, new Tuple<int, SourceContainer>(scope, source)), FSharpList<Tuple<FSharpVar, Tuple<int, SourceContainer>>>.Empty)), env);
                         env = Update(env, defined: env.definedVarSet.Add(v));
                         bool eliminate = source is SourceContainer.VertexSource ? canEliminateMatch(v, later) : canEliminateEdgeMatch(v, source, later);
+                        // A variable that must match is not left to an OPTIONAL MATCH.
+                        if (eliminate && !IsOptionalSource(source))
+                        {
+                            var decider = ListModule.Find(FSharpFunc<TransExpr, bool>.FromConverter(step => DecideElimination(v, step) != null), later);
+                            var body = decider is TransExpr.Constrain dc ? dc._body : ((TransExpr.Path)decider)._body;
+                            eliminate = !usages(body).Any(u => optionalVars.Contains(u.Name));
+                        }
                         if (eliminate)
                         {
                             env = Update(env, records: env.patternRecordMap.Add(v, SourceElement(v, source)));
@@ -760,9 +916,15 @@ namespace FSharp.Data.AgensGraph
                         break;
                     }
                     case TransExpr.Unwind u:
+                    {
+                        // UNWIND ends with WITH of its variable alone, so a list that reads no
+                        // variable is unwound before the first part's MATCHes.
+                        bool independent = scope == 0 && !usages(u._body).Any(v => env.definedVarSet.Contains(v));
                         env = Update(env, defined: env.definedVarSet.Add(u._var));
-                        clauses.Add(new UnwindClause(Variable.NewVariable(u._var.Name), bif(env, NowNode, EmptyGuidNode, u._body)));
+                        var unwind = new UnwindClause(Variable.NewVariable(u._var.Name), bif(env, NowNode, EmptyGuidNode, u._body));
+                        clauses.Insert(independent ? clauses.TakeWhile(c => c is UnwindClause).Count() : clauses.Count, unwind);
                         break;
+                    }
                     case TransExpr.Path p:
                     {
                         env = Update(env, defined: env.definedVarSet.Add(p._var));
@@ -794,10 +956,22 @@ namespace FSharp.Data.AgensGraph
             // variables defined so far.
             if (!subclauses.IsEmpty && !ListModule.Exists(FSharpFunc<TransExpr, bool>.FromConverter(s => s is TransExpr.Select || s is TransExpr.Yield), subclauses))
                 subclauses = FSharpList<TransExpr>.Cons(TransExpr.NewYield(SetModule.ToList(env.definedVarSet)), subclauses);
+            if (ProjectionHelper.hasSelect(subclauses) && HasAggregate(ProjectionHelper.getSelectOrDefaultYield(subclauses).Item1))
+            {
+                env = CarryAggregates(env, merged, subclauses);
+                merged = FSharpList<Clause>.Empty;
+            }
             if (ListModule.Exists(FSharpFunc<TransExpr, bool>.FromConverter(s => s is TransExpr.Select || s is TransExpr.Yield), subclauses))
                 merged = ListModule.Append(merged, FSharpList<Clause>.Cons(ProjectionClause.NewReturnClause(mkProjection(env, subclauses)), FSharpList<Clause>.Empty));
             var query = new Query(merged);
             return Update(env, queries: FSharpList<Query>.Cons(query, env.queryList), query: new IntermQuery("", merged, subclauses));
+        }
+
+        static bool HasAggregate(FSharpExpr e)
+        {
+            var aggregates = new List<FSharpExpr>();
+            CollectAggregates(EnvironmentModule.empty, e, aggregates, new List<FSharpVar>());
+            return aggregates.Count > 0;
         }
 
         static bool IsOptionalPattern(FSharpExpr body, Dictionary<string, bool> eliminated)
