@@ -299,7 +299,7 @@ namespace FSharp.Data.AgensGraph
         /// Prints node into a new StringBuilder. Omitted options take the values of
         /// PrintOptionExtensions.DefaultPrintOptions().
         /// </summary>
-        public static string ToString(AstNode node, [OptionalArgument] FSharpOption<bool> prettyPrint, [OptionalArgument] FSharpOption<FSharpFunc<object, string>> printValue)
+        public static string ToString(AstNode node, [OptionalArgument] FSharpOption<bool> prettyPrint = null, [OptionalArgument] FSharpOption<FSharpFunc<object, string>> printValue = null)
         {
             PrintOptions defaults = PrintOptionExtensions.DefaultPrintOptions();
             PrintOptions options = new PrintOptions(Microsoft.FSharp.Core.Operators.DefaultArg(prettyPrint, defaults.PrettyPrint), Microsoft.FSharp.Core.Operators.DefaultArg(printValue, defaults.PrintValue));

@@ -6,7 +6,6 @@ using Microsoft.FSharp.Core;
 namespace FSharp.Data.AgensGraph
 {
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.SumType)]
     public sealed class NullOrdering : IEquatable<NullOrdering>, IStructuralEquatable
     {
         readonly int tag;
@@ -115,7 +114,6 @@ namespace FSharp.Data.AgensGraph
     /// ComparisonHelpers.
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class PropertyIndex : IComparable, IStructuralComparable, IStructuralEquatable
     {
         internal string atc;
@@ -148,7 +146,6 @@ namespace FSharp.Data.AgensGraph
     /// properties' type, and an untyped vertex stands for every vertex (ag_vertex).
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class VertexConfigurationDefinition<V> : VertexConfiguration<V>
     {
         internal FSharpOption<string> name;
@@ -176,7 +173,6 @@ namespace FSharp.Data.AgensGraph
     /// vertices.
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class EdgeConfigurationDefinition<E> : EdgeConfiguration<E>, IStructuralEquatable where E : Edge
     {
         internal FSharpOption<string> axg;
@@ -219,7 +215,6 @@ namespace FSharp.Data.AgensGraph
     /// An event type declared with event. Without a name the event is named after its data type.
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class EventConfigurationDefinition<T> : EventConfiguration<T>
     {
         internal FSharpOption<string> name;
@@ -308,22 +303,22 @@ namespace FSharp.Data.AgensGraph
     /// </summary>
     public sealed class VertexConfigurationBuilder
     {
-        public VertexConfigurationDefinition<V> Yield<V>(Unit unit)
+        public VertexConfigurationDefinition<V> Zero<V>()
             => new VertexConfigurationDefinition<V>(null, FSharpList<IndexDefinition>.Empty, false, FSharpList<VertexConfiguration>.Empty);
 
-        [CustomOperation("name")]
+        
         public VertexConfigurationDefinition<V> Name<V>(VertexConfigurationDefinition<V> config, string name)
             => new VertexConfigurationDefinition<V>(FSharpOption<string>.Some(name), config.indexes, config.createIfNotExists, config.inherits);
 
-        [CustomOperation("createIfNotExists")]
+        
         public VertexConfigurationDefinition<V> CreateIfNotExists<V>(VertexConfigurationDefinition<V> config)
             => new VertexConfigurationDefinition<V>(config.name, config.indexes, true, config.inherits);
 
-        [CustomOperation("inherits")]
+        
         public VertexConfigurationDefinition<V> Inherits<V>(VertexConfigurationDefinition<V> config, VertexConfiguration parent)
             => new VertexConfigurationDefinition<V>(config.name, config.indexes, config.createIfNotExists, ListModule.Append(config.inherits, FSharpList<VertexConfiguration>.Cons(parent, FSharpList<VertexConfiguration>.Empty)));
 
-        [CustomOperation("index")]
+        
         public VertexConfigurationDefinition<V> Index<V>(VertexConfigurationDefinition<V> config, IndexConfiguration<V> index)
             => new VertexConfigurationDefinition<V>(config.name, ListModule.Append(config.indexes, FSharpList<IndexDefinition>.Cons(new AgensGraphHelpers.EdgeConfigurationEquality.IndexDefinitionSelector<V>().Invoke(index), FSharpList<IndexDefinition>.Empty)), config.createIfNotExists, config.inherits);
 
@@ -338,33 +333,33 @@ namespace FSharp.Data.AgensGraph
         static EdgeConfigurationDefinition<E> With<E>(EdgeConfigurationDefinition<E> c, FSharpOption<string> name = null, FSharpOption<VertexConfiguration> start = null, FSharpOption<VertexConfiguration> end = null, bool? bidirectional = null, FSharpList<IndexDefinition> indexes = null, bool? createIfNotExists = null, FSharpList<EdgeConfiguration> inherits = null) where E : Edge
             => new EdgeConfigurationDefinition<E>(name ?? c.axg, start ?? c.axh, end ?? c.axi, bidirectional ?? c.axj, indexes ?? c.axk, createIfNotExists ?? c.axl, inherits ?? c.axm);
 
-        public EdgeConfigurationDefinition<E> Yield<E>(Unit unit) where E : Edge => EdgeConfigurationExtensions.startEdge<E>(null);
+        public EdgeConfigurationDefinition<E> Zero<E>() where E : Edge => EdgeConfigurationExtensions.startEdge<E>(null);
 
-        [CustomOperation("name")]
+        
         public EdgeConfigurationDefinition<E> Name<E>(EdgeConfigurationDefinition<E> config, string name) where E : Edge
             => With(config, name: FSharpOption<string>.Some(name));
 
-        [CustomOperation("startVertex")]
+        
         public EdgeConfigurationDefinition<E> StartVertex<E>(EdgeConfigurationDefinition<E> config, VertexConfiguration vertex) where E : Edge
             => With(config, start: FSharpOption<VertexConfiguration>.Some(vertex));
 
-        [CustomOperation("endVertex")]
+        
         public EdgeConfigurationDefinition<E> EndVertex<E>(EdgeConfigurationDefinition<E> config, VertexConfiguration vertex) where E : Edge
             => With(config, end: FSharpOption<VertexConfiguration>.Some(vertex));
 
-        [CustomOperation("bidirectional")]
+        
         public EdgeConfigurationDefinition<E> Bidirectional<E>(EdgeConfigurationDefinition<E> config) where E : Edge
             => With(config, bidirectional: true);
 
-        [CustomOperation("createIfNotExists")]
+        
         public EdgeConfigurationDefinition<E> CreateIfNotExists<E>(EdgeConfigurationDefinition<E> config) where E : Edge
             => With(config, createIfNotExists: true);
 
-        [CustomOperation("inherits")]
+        
         public EdgeConfigurationDefinition<E> Inherits<E>(EdgeConfigurationDefinition<E> config, EdgeConfiguration parent) where E : Edge
             => With(config, inherits: ListModule.Append(config.axm, FSharpList<EdgeConfiguration>.Cons(parent, FSharpList<EdgeConfiguration>.Empty)));
 
-        [CustomOperation("index")]
+        
         public EdgeConfigurationDefinition<E> Index<E>(EdgeConfigurationDefinition<E> config, IndexConfiguration<E> index) where E : Edge
             => With(config, indexes: ListModule.Append(config.axk, FSharpList<IndexDefinition>.Cons(new AgensGraphHelpers.EdgeConfigurationEquality.IndexDefinitionProjection<E>().Invoke(index), FSharpList<IndexDefinition>.Empty)));
 
@@ -376,9 +371,9 @@ namespace FSharp.Data.AgensGraph
     /// </summary>
     public sealed class EventConfigurationBuilder
     {
-        public EventConfigurationDefinition<T> Yield<T>(Unit unit) => new EventConfigurationDefinition<T>(null);
+        public EventConfigurationDefinition<T> Zero<T>() => new EventConfigurationDefinition<T>(null);
 
-        [CustomOperation("name")]
+        
         public EventConfigurationDefinition<T> Name<T>(EventConfigurationDefinition<T> config, string name)
             => new EventConfigurationDefinition<T>(FSharpOption<string>.Some(name));
 
@@ -393,28 +388,28 @@ namespace FSharp.Data.AgensGraph
         static IndexConfiguration<T> MapParts<T>(IndexConfiguration<T> config, FSharpFunc<IndexDefinitionPart, IndexDefinitionPart> f)
             => new IndexConfiguration<T>(new IndexDefinition(ListModule.Map(f, config.axb.parts), config.axb.unique));
 
-        public IndexConfiguration<T> Yield<T>(Unit unit) => new IndexConfiguration<T>(new IndexDefinition(FSharpList<IndexDefinitionPart>.Empty, false));
+        public IndexConfiguration<T> Zero<T>() => new IndexConfiguration<T>(new IndexDefinition(FSharpList<IndexDefinitionPart>.Empty, false));
 
-        [CustomOperation("on")]
+        
         public IndexConfiguration<T> On<T>(IndexConfiguration<T> config, string property)
             => new IndexConfiguration<T>(new IndexDefinition(ListModule.Append(config.axb.parts, FSharpList<IndexDefinitionPart>.Cons(new IndexDefinitionPart(property, null, null, null), FSharpList<IndexDefinitionPart>.Empty)), config.axb.unique));
 
-        [CustomOperation("unique")]
+        
         public IndexConfiguration<T> Unique<T>(IndexConfiguration<T> config) => new IndexConfiguration<T>(new IndexDefinition(config.axb.parts, true));
 
-        [CustomOperation("nullsFirst")]
+        
         public IndexConfiguration<T> NullsFirst<T>(IndexConfiguration<T> config) => MapParts(config, new AgensGraphHelpers.EdgeConfigurationEquality.IndexPartNullsFirst());
 
-        [CustomOperation("nullsLast")]
+        
         public IndexConfiguration<T> NullsLast<T>(IndexConfiguration<T> config) => MapParts(config, new AgensGraphHelpers.EdgeConfigurationEquality.IndexPartNullsLast());
 
-        [CustomOperation("ascending")]
+        
         public IndexConfiguration<T> Ascending<T>(IndexConfiguration<T> config) => MapParts(config, new AgensGraphHelpers.EdgeConfigurationEquality.IndexPartAscending());
 
-        [CustomOperation("descending")]
+        
         public IndexConfiguration<T> Descending<T>(IndexConfiguration<T> config) => MapParts(config, new AgensGraphHelpers.EdgeConfigurationEquality.IndexPartDescending());
 
-        [CustomOperation("language")]
+        
         public IndexConfiguration<T> Language<T>(IndexConfiguration<T> config, string language) => MapParts(config, new AgensGraphHelpers.EdgeConfigurationEquality.IndexPartLanguage(language));
 
         public IndexConfiguration<T> Run<T>(IndexConfiguration<T> config) => config;

@@ -51,9 +51,9 @@ namespace FSharp.Data.AgensGraph
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public interface GraphManager
     {
-        Graph GetGraph(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists);
-        Task<Graph> GetGraphAsync(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists, [OptionalArgument] FSharpOption<CancellationToken> ct);
-        FSharpAsync<Graph> AsyncGetGraph(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists);
+        Graph GetGraph(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists = null);
+        Task<Graph> GetGraphAsync(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists = null, [OptionalArgument] FSharpOption<CancellationToken> ct = null);
+        FSharpAsync<Graph> AsyncGetGraph(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists = null);
         Graph this[string name] { get; }
     }
 
@@ -67,26 +67,26 @@ namespace FSharp.Data.AgensGraph
         TypedEvents<T> Bind<T>(EventConfiguration<Event<T>> configuration);
         FSharpOption<EventConfiguration> TryGetConfiguration(string name);
         EventConfiguration GetConfiguration(string name);
-        IEnumerable<Event> GetStreamEvents(string streamName, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size, [OptionalArgument] FSharpOption<Connection> connection);
-        IEnumerable<Event> GetCategoryEvents(string category, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size, [OptionalArgument] FSharpOption<Connection> connection);
-        Event GetLastEvent(string streamName, [OptionalArgument] FSharpOption<Connection> connection);
-        FSharpAsync<IEnumerable<Event>> AsyncGetStreamEvents(string streamName, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size, [OptionalArgument] FSharpOption<Connection> connection);
-        FSharpAsync<IEnumerable<Event>> AsyncGetCategoryEvents(string category, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size, [OptionalArgument] FSharpOption<Connection> connection);
-        FSharpAsync<Event> AsyncGetLastEvent(string streamName, [OptionalArgument] FSharpOption<Connection> connection);
-        Task<IEnumerable<Event>> GetStreamEventsAsync(string streamName, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size, [OptionalArgument] FSharpOption<Connection> connection, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken);
-        Task<IEnumerable<Event>> GetCategoryEventsAsync(string category, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size, [OptionalArgument] FSharpOption<Connection> connection, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken);
-        Task<Event> GetLastEventAsync(string streamName, [OptionalArgument] FSharpOption<Connection> connection, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken);
-        long Append<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<JsonValue> metadata, [OptionalArgument] FSharpOption<long> expectedVersion, [OptionalArgument] FSharpOption<Connection> connection);
-        FSharpAsync<long> AsyncAppend<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<JsonValue> metadata, [OptionalArgument] FSharpOption<long> expectedVersion, [OptionalArgument] FSharpOption<Connection> connection);
-        Task<long> AppendAsync<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<JsonValue> metadata, [OptionalArgument] FSharpOption<long> expectedVersion, [OptionalArgument] FSharpOption<Connection> connection, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken);
+        IEnumerable<Event> GetStreamEvents(string streamName, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null, [OptionalArgument] FSharpOption<Connection> connection = null);
+        IEnumerable<Event> GetCategoryEvents(string category, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null, [OptionalArgument] FSharpOption<Connection> connection = null);
+        Event GetLastEvent(string streamName, [OptionalArgument] FSharpOption<Connection> connection = null);
+        FSharpAsync<IEnumerable<Event>> AsyncGetStreamEvents(string streamName, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null, [OptionalArgument] FSharpOption<Connection> connection = null);
+        FSharpAsync<IEnumerable<Event>> AsyncGetCategoryEvents(string category, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null, [OptionalArgument] FSharpOption<Connection> connection = null);
+        FSharpAsync<Event> AsyncGetLastEvent(string streamName, [OptionalArgument] FSharpOption<Connection> connection = null);
+        Task<IEnumerable<Event>> GetStreamEventsAsync(string streamName, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null, [OptionalArgument] FSharpOption<Connection> connection = null, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken = null);
+        Task<IEnumerable<Event>> GetCategoryEventsAsync(string category, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null, [OptionalArgument] FSharpOption<Connection> connection = null, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken = null);
+        Task<Event> GetLastEventAsync(string streamName, [OptionalArgument] FSharpOption<Connection> connection = null, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken = null);
+        long Append<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<JsonValue> metadata = null, [OptionalArgument] FSharpOption<long> expectedVersion = null, [OptionalArgument] FSharpOption<Connection> connection = null);
+        FSharpAsync<long> AsyncAppend<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<JsonValue> metadata = null, [OptionalArgument] FSharpOption<long> expectedVersion = null, [OptionalArgument] FSharpOption<Connection> connection = null);
+        Task<long> AppendAsync<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<JsonValue> metadata = null, [OptionalArgument] FSharpOption<long> expectedVersion = null, [OptionalArgument] FSharpOption<Connection> connection = null, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken = null);
     }
 
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public interface EventStoreManager
     {
-        EventStore GetEventStore(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists);
-        Task<EventStore> GetEventStoreAsync(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken);
-        FSharpAsync<EventStore> AsyncGetEventStore(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists);
+        EventStore GetEventStore(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists = null);
+        Task<EventStore> GetEventStoreAsync(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists = null, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken = null);
+        FSharpAsync<EventStore> AsyncGetEventStore(string name, [OptionalArgument] FSharpOption<bool> createIfNotExists = null);
         EventStore this[string name] { get; }
     }
 
@@ -97,9 +97,9 @@ namespace FSharp.Data.AgensGraph
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public interface Connection : IDisposable
     {
-        T Execute<T>(string commandText, IEnumerable<Parameter> parameters, [OptionalArgument] FSharpOption<TypeConverterConfiguration> configuration);
-        FSharpAsync<T> AsyncExecute<T>(string commandText, IEnumerable<Parameter> parameters, [OptionalArgument] FSharpOption<TypeConverterConfiguration> configuration);
-        Task<T> ExecuteAsync<T>(string commandText, IEnumerable<Parameter> parameters, [OptionalArgument] FSharpOption<TypeConverterConfiguration> configuration, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken);
+        T Execute<T>(string commandText, IEnumerable<Parameter> parameters, [OptionalArgument] FSharpOption<TypeConverterConfiguration> configuration = null);
+        FSharpAsync<T> AsyncExecute<T>(string commandText, IEnumerable<Parameter> parameters, [OptionalArgument] FSharpOption<TypeConverterConfiguration> configuration = null);
+        Task<T> ExecuteAsync<T>(string commandText, IEnumerable<Parameter> parameters, [OptionalArgument] FSharpOption<TypeConverterConfiguration> configuration = null, [OptionalArgument] FSharpOption<CancellationToken> cancellationToken = null);
     }
 
     [CompilationMapping(SourceConstructFlags.ObjectType)]

@@ -79,7 +79,7 @@ namespace FSharp.Data.AgensGraph
 {
     public interface AstNode
     {
-        void Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options);
+        void Print(StringBuilder builder, [OptionalArgument] FSharpOption<PrintOptions> options = null);
     }
 }
 
@@ -114,22 +114,22 @@ namespace FSharp.Data.AgensGraph
     /// </summary>
     public interface RootEvents : Source<Event>
     {
-        IEnumerable<Event> GetStreamEvents(string streamName, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size);
-        IEnumerable<Event> GetCategoryEvents(string streamName, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size);
+        IEnumerable<Event> GetStreamEvents(string streamName, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null);
+        IEnumerable<Event> GetCategoryEvents(string streamName, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null);
         Event GetLastEvent(string streamName);
-        FSharpAsync<IEnumerable<Event>> AsyncGetStreamEvents(string streamName, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size);
-        FSharpAsync<IEnumerable<Event>> AsyncGetCategoryEvents(string streamName, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size);
+        FSharpAsync<IEnumerable<Event>> AsyncGetStreamEvents(string streamName, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null);
+        FSharpAsync<IEnumerable<Event>> AsyncGetCategoryEvents(string streamName, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null);
         FSharpAsync<Event> AsyncGetLastEvent(string streamName);
-        Task<IEnumerable<Event>> GetStreamEventsAsync(string streamName, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size);
-        Task<IEnumerable<Event>> GetCategoryEventsAsync(string streamName, [OptionalArgument] FSharpOption<long> position, [OptionalArgument] FSharpOption<long> size);
+        Task<IEnumerable<Event>> GetStreamEventsAsync(string streamName, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null);
+        Task<IEnumerable<Event>> GetCategoryEventsAsync(string streamName, [OptionalArgument] FSharpOption<long> position = null, [OptionalArgument] FSharpOption<long> size = null);
         Task<Event> GetLastEventAsync(string streamName);
         /// <summary>
         /// Returns a long, which a caller can pass back as expectedVersion; expectedVersion is
         /// optional so appends can skip the version check.
         /// </summary>
-        long Append<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<Json.JsonValue> metadata, [OptionalArgument] FSharpOption<long> expectedVersion);
-        FSharpAsync<long> AsyncAppend<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<Json.JsonValue> metadata, [OptionalArgument] FSharpOption<long> expectedVersion);
-        Task<long> AppendAsync<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<Json.JsonValue> metadata, [OptionalArgument] FSharpOption<long> expectedVersion);
+        long Append<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<Json.JsonValue> metadata = null, [OptionalArgument] FSharpOption<long> expectedVersion = null);
+        FSharpAsync<long> AsyncAppend<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<Json.JsonValue> metadata = null, [OptionalArgument] FSharpOption<long> expectedVersion = null);
+        Task<long> AppendAsync<T>(string streamName, T data, string eventType, [OptionalArgument] FSharpOption<Json.JsonValue> metadata = null, [OptionalArgument] FSharpOption<long> expectedVersion = null);
     }
 }
 

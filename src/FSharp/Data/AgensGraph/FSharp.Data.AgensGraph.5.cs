@@ -25,13 +25,13 @@ namespace FSharp.Data.AgensGraph
     /// Each operation comes in three forms: F# Async, blocking, and Task with an optional
     /// CancellationToken. Keep all three in step when one changes.
     /// </summary>
-    Microsoft.FSharp.Control.FSharpAsync<System.Collections.Generic.IEnumerable<T>> AsyncExecute([Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection);
+    Microsoft.FSharp.Control.FSharpAsync<System.Collections.Generic.IEnumerable<T>> AsyncExecute([Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection = null);
     /// <summary>
     /// With no connection given, the implementation is left to get its own. Pass one to run the
     /// query on a connection the caller already holds.
     /// </summary>
-    System.Collections.Generic.IEnumerable<T> Execute([Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection);
-    System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<T>> ExecuteAsync([Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken);
+    System.Collections.Generic.IEnumerable<T> Execute([Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection = null);
+    System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<T>> ExecuteAsync([Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection = null, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken = null);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public interface Store
@@ -43,7 +43,7 @@ namespace FSharp.Data.AgensGraph
     FSharp.Data.AgensGraph.EventStoreManager EventStores { get; }
     FSharp.Data.AgensGraph.Connection OpenConnection();
     Microsoft.FSharp.Control.FSharpAsync<FSharp.Data.AgensGraph.Connection> AsyncOpenConnection();
-    System.Threading.Tasks.Task<FSharp.Data.AgensGraph.Connection> OpenConnectionAsync([Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken);
+    System.Threading.Tasks.Task<FSharp.Data.AgensGraph.Connection> OpenConnectionAsync([Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken = null);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public interface TableConfiguration : FSharp.Data.AgensGraph.RootConfiguration
@@ -114,9 +114,9 @@ namespace FSharp.Data.AgensGraph
     /// The start and end vertices are typed VS and VE, so an edge can only join vertices of the
     /// kinds its type names.
     /// </summary>
-    FSharp.Data.AgensGraph.Edge<VS, E, VE> Create(E properties, VS start, VE end, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection);
-    Microsoft.FSharp.Control.FSharpAsync<FSharp.Data.AgensGraph.Edge<VS, E, VE>> AsyncCreate(E properties, VS start, VE end, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection);
-    System.Threading.Tasks.Task<FSharp.Data.AgensGraph.Edge<VS, E, VE>> CreateAsync(E properties, VS start, VE end, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken);
+    FSharp.Data.AgensGraph.Edge<VS, E, VE> Create(E properties, VS start, VE end, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection = null);
+    Microsoft.FSharp.Control.FSharpAsync<FSharp.Data.AgensGraph.Edge<VS, E, VE>> AsyncCreate(E properties, VS start, VE end, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection = null);
+    System.Threading.Tasks.Task<FSharp.Data.AgensGraph.Edge<VS, E, VE>> CreateAsync(E properties, VS start, VE end, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection = null, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken = null);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public interface TypedEvents<T> : FSharp.Data.AgensGraph.Events<FSharp.Data.AgensGraph.Event<T>>
@@ -125,16 +125,16 @@ namespace FSharp.Data.AgensGraph
     /// Returns a long, which the signature fixes as the result of an append. When an expected
     /// version is given, it is the value the append is checked against.
     /// </summary>
-    long Append(string streamName, T data, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<Json.JsonValue> metadata, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<long> expectedVersion);
-    Microsoft.FSharp.Control.FSharpAsync<long> AsyncAppend(string streamName, T data, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<Json.JsonValue> metadata, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<long> expectedVersion);
-    System.Threading.Tasks.Task<long> AppendAsync(string streamName, T data, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<Json.JsonValue> metadata, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<long> expectedVersion, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken);
+    long Append(string streamName, T data, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<Json.JsonValue> metadata = null, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<long> expectedVersion = null);
+    Microsoft.FSharp.Control.FSharpAsync<long> AsyncAppend(string streamName, T data, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<Json.JsonValue> metadata = null, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<long> expectedVersion = null);
+    System.Threading.Tasks.Task<long> AppendAsync(string streamName, T data, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<Json.JsonValue> metadata = null, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<long> expectedVersion = null, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken = null);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public interface TypedVertices<V> : FSharp.Data.AgensGraph.Vertices<FSharp.Data.AgensGraph.Vertex<V>>
   {
-    FSharp.Data.AgensGraph.Vertex<V> Create(V properties, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection);
-    Microsoft.FSharp.Control.FSharpAsync<FSharp.Data.AgensGraph.Vertex<V>> AsyncCreate(V properties, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection);
-    System.Threading.Tasks.Task<FSharp.Data.AgensGraph.Vertex<V>> CreateAsync(V properties, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken);
+    FSharp.Data.AgensGraph.Vertex<V> Create(V properties, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection = null);
+    Microsoft.FSharp.Control.FSharpAsync<FSharp.Data.AgensGraph.Vertex<V>> AsyncCreate(V properties, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection = null);
+    System.Threading.Tasks.Task<FSharp.Data.AgensGraph.Vertex<V>> CreateAsync(V properties, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<FSharp.Data.AgensGraph.Connection> connection = null, [Microsoft.FSharp.Core.OptionalArgument]Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> cancellationToken = null);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public interface VariableLengthEdgeConfiguration : FSharp.Data.AgensGraph.EdgeConfiguration

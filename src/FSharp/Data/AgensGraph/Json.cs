@@ -18,7 +18,6 @@ namespace FSharp.Data.AgensGraph.Json
     /// Null 8). Integers keep their size: Int when they fit 32 bits, Long when they fit 64 bits.
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.SumType)]
     public abstract class JsonValue : IEquatable<JsonValue>, IStructuralEquatable, IComparable<JsonValue>, IComparable, IStructuralComparable
     {
         public static class Tags

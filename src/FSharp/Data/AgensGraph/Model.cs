@@ -13,7 +13,6 @@ namespace FSharp.Data.AgensGraph
     /// "label.local", the form ParseGraphId reads back.
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.SumType)]
     public sealed class GraphId : IEquatable<GraphId>, IStructuralEquatable, IComparable<GraphId>, IComparable, IStructuralComparable
     {
         internal readonly ushort item1;
@@ -52,7 +51,6 @@ namespace FSharp.Data.AgensGraph
     /// The physical row position of an entity: block number and offset.
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.SumType)]
     public sealed class Tid : IEquatable<Tid>, IStructuralEquatable, IComparable<Tid>, IComparable, IStructuralComparable
     {
         internal readonly uint item1;
@@ -88,7 +86,6 @@ namespace FSharp.Data.AgensGraph
     }
 
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.SumType)]
     public sealed class LabelKind : IEquatable<LabelKind>, IStructuralEquatable, IComparable<LabelKind>, IComparable, IStructuralComparable
     {
         public static class Tags
@@ -236,7 +233,6 @@ namespace FSharp.Data.AgensGraph
     /// more, or the first if any.
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.SumType)]
     public sealed class ReadBehaviour : IEquatable<ReadBehaviour>, IStructuralEquatable, IComparable<ReadBehaviour>, IComparable, IStructuralComparable
     {
         public static class Tags
@@ -351,7 +347,7 @@ namespace FSharp.Data.AgensGraph
     {
         internal new T value;
 
-        public Parameter(string name, T value, [OptionalArgument] FSharpOption<bool> coerceAsJson)
+        public Parameter(string name, T value, [OptionalArgument] FSharpOption<bool> coerceAsJson = null)
             : base(name, value, typeof(T), coerceAsJson)
         {
             this.value = value;
@@ -364,7 +360,6 @@ namespace FSharp.Data.AgensGraph
     /// The serializable form of a parameter's value.
     /// </summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.SumType)]
     public abstract class SurrogateParameterValue : IEquatable<SurrogateParameterValue>, IStructuralEquatable
     {
         public static class Tags

@@ -20,7 +20,7 @@ namespace FSharp.Data.AgensGraph
     /// </summary>
     public static class StoreFactory
     {
-        public static Store Create(string connectionString, [OptionalArgument] FSharpOption<StoreConfiguration> configuration, [OptionalArgument] FSharpOption<FSharpList<Assembly>> assemblies)
+        public static Store Create(string connectionString, [OptionalArgument] FSharpOption<StoreConfiguration> configuration = null, [OptionalArgument] FSharpOption<FSharpList<Assembly>> assemblies = null)
         {
             FSharpList<Assembly> scanned = Microsoft.FSharp.Core.Operators.DefaultArg(assemblies, FSharpList<Assembly>.Empty);
             var store = new StoreImpl(connectionString, Microsoft.FSharp.Core.Operators.DefaultArg(configuration, StoreConfiguration.Default), ReaderClosures.DefaultTypeManager, false);

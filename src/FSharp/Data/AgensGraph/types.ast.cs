@@ -290,7 +290,7 @@ namespace FSharp.Data.AgensGraph
         /// never receives an option. The same composed mapper is used for both the ON CREATE and ON
         /// MATCH lists.
         /// </summary>
-        public static MergeClause Merge<c>(PatternExpr pattern, [OptionalArgument] FSharpOption<c> onCreateSet, [OptionalArgument] FSharpOption<c> onMatchSet) where c : System.Collections.Generic.IEnumerable<AssignmentStmt>
+        public static MergeClause Merge<c>(PatternExpr pattern, [OptionalArgument] FSharpOption<c> onCreateSet = null, [OptionalArgument] FSharpOption<c> onMatchSet = null) where c : System.Collections.Generic.IEnumerable<AssignmentStmt>
         {
             FSharpFunc<FSharpOption<c>, FSharpOption<FSharpList<AssignmentStmt>>> toListOption = new AgensGraphHelpers.CypherPrinter.OptionListMapper<c>(new AgensGraphHelpers.CypherPrinter.ToListConverter<c>());
             FSharpFunc<FSharpOption<FSharpList<AssignmentStmt>>, FSharpList<AssignmentStmt>> defaultToEmpty = new AgensGraphHelpers.CypherPrinter.OptionListDefaultProvider(new AgensGraphHelpers.CypherPrinter.EmptyListProvider());
@@ -302,7 +302,7 @@ namespace FSharp.Data.AgensGraph
         /// Builds a projection. An omitted distinct flag means false and an omitted ordering means
         /// no ORDER BY; skip and limit stay as given.
         /// </summary>
-        public static Projection Projection(FSharpList<ReturnItem> returnItems, [OptionalArgument] FSharpOption<bool> distinct, [OptionalArgument] FSharpOption<AstNode> skip, [OptionalArgument] FSharpOption<AstNode> limit, [OptionalArgument] FSharpOption<FSharpList<OrderByItem>> orderBy)
+        public static Projection Projection(FSharpList<ReturnItem> returnItems, [OptionalArgument] FSharpOption<bool> distinct = null, [OptionalArgument] FSharpOption<AstNode> skip = null, [OptionalArgument] FSharpOption<AstNode> limit = null, [OptionalArgument] FSharpOption<FSharpList<OrderByItem>> orderBy = null)
         {
             return new Projection(Microsoft.FSharp.Core.Operators.DefaultArg(distinct, false), returnItems, skip, limit, Microsoft.FSharp.Core.Operators.DefaultArg(orderBy, FSharpList<OrderByItem>.Empty));
         }
