@@ -37,13 +37,11 @@ namespace FSharp.Data.AgensGraph
             this.collectionsByName = new ConcurrentDictionary<string, Source>();
             this.collectionsById = new ConcurrentDictionary<ushort, Source>();
             this.typeConverterConfiguration = store.Configuration.ConverterConfiguration;
-            foreach (RootConfiguration root in roots)
-            {
-                if (root is EdgeConfiguration edge)
-                    this.createELabelRecursively(edge, this, null);
-                else
-                    this.createVLabelRecursively((VertexConfiguration)root, this, null);
-            }
+            // Vertex labels first: an edge collection's query names the labels of its ends.
+            foreach (VertexConfiguration vertex in roots.OfType<VertexConfiguration>())
+                this.createVLabelRecursively(vertex, this, null);
+            foreach (EdgeConfiguration edge in roots.OfType<EdgeConfiguration>())
+                this.createELabelRecursively(edge, this, null);
         }
 
         string DataContext.Name
