@@ -35,6 +35,19 @@ let ``a record parameter goes as jsonb with camel-case keys, through the async f
     } |> Async.RunSynchronously
 
 [<Fact>]
+let ``options go as values or NULL and read back as Some or None`` () =
+    let store = StoreFactory.Create(postgres ())
+    use connection = store.OpenConnection()
+    let read = connection.Execute<Rows<int option>>("select @a union all select @b", [ Parameter<int option>("a", Some 7); Parameter<int option>("b", None) ])
+    Assert.Equal<int option list>([ Some 7; None ], List.ofSeq read)
+
+[<Fact>]
+let ``a column read into a type it can't hold gives the library's error`` () =
+    let store = StoreFactory.Create(postgres ())
+    use connection = store.OpenConnection()
+    Assert.Throws<TypeConverterException>(fun () -> connection.Execute<Rows<int>>("select 'text'", []) |> ignore) |> ignore
+
+[<Fact>]
 let ``a failing command raises the server's error`` () =
     let store = StoreFactory.Create(postgres ())
     use connection = store.OpenConnection()
@@ -52,3 +65,14 @@ let ``JSON numbers keep their size and text round-trips`` () =
               "s", JsonValue.Tags.String; "n", JsonValue.Tags.Null; "b", JsonValue.Tags.Boolean ], kinds)
         Assert.Equal("""{"i":1,"l":3000000000,"d":1.5,"s":"a\"b","n":null,"b":true}""", r.ToString(JsonSaveOptions.DisableFormatting))
     | other -> failwithf "not a record: %O" other
+
+type Shape = Circle of radius: float | Square of side: float | Empty
+type Box = { Label: string; Items: int list; Note: string option; Shape: Shape }
+
+[<Fact>]
+let ``the type manager writes records, lists, options and unions as JSON and reads them back`` () =
+    let converter = (StoreFactory.Create(postgres ())).TypeManager.GetConverter<Box>()
+    let box = { Label = "a"; Items = [ 1; 2 ]; Note = None; Shape = Square 2.5 }
+    let json = converter.ToJson(box, TypeConverterConfiguration.Default)
+    Assert.Equal("""{"label":"a","items":[1,2],"note":null,"shape":{"side":2.5,"type":"Square"}}""", json.ToString(JsonSaveOptions.DisableFormatting))
+    Assert.Equal(box, converter.Read(json, TypeConverterConfiguration.Default))
