@@ -40,6 +40,33 @@ module GraphQueryOperations =
         [<CustomOperation("distinct", MaintainsVariableSpace = true)>]
         member this.Distinct(source: Source<'T>) : Source<'T> = this.Distinct(source)
 
+        [<CustomOperation("set", MaintainsVariableSpace = true)>]
+        member this.Set(source: Source<'T>, [<ProjectionParameter>] key: 'T -> 'R, [<ProjectionParameter>] value: 'T -> 'R) : Source<'T> =
+            this.Set(source, key, value)
+
+        [<CustomOperation("delete", MaintainsVariableSpace = true)>]
+        member this.Delete(source: Source<'T>, [<ProjectionParameter>] item: 'T -> 'R) : Source<'T> = this.Delete(source, item)
+
+        [<CustomOperation("detachDelete", MaintainsVariableSpace = true)>]
+        member this.DetachDelete(source: Source<'T>, [<ProjectionParameter>] item: 'T -> 'R) : Source<'T> =
+            this.DetachDelete(source, item)
+
+        [<CustomOperation("relate", MaintainsVariableSpace = true)>]
+        member this.Relate(source: Source<'T>, [<ProjectionParameter>] pattern: 'T -> Pattern<'R>) : Source<'T> =
+            this.Relate(source, pattern)
+
+        [<CustomOperation("exactlyOne", MaintainsVariableSpace = true)>]
+        member this.ExactlyOne(source: Source<'T>) : Source<'T> = this.ExactlyOne(source)
+
+        [<CustomOperation("exactlyOneOrNone")>]
+        member this.ExactlyOneOrNone(source: Source<'T>) : Source<'T option> = this.ExactlyOneOrNone(source)
+
+        [<CustomOperation("first", MaintainsVariableSpace = true)>]
+        member this.First(source: Source<'T>) : Source<'T> = this.First(source)
+
+        [<CustomOperation("firstOrNone")>]
+        member this.FirstOrNone(source: Source<'T>) : Source<'T option> = this.FirstOrNone(source)
+
     /// The query builder: gql { for v in people do where (...) select ... }.
     let gql = Dsl.gql
 

@@ -62,6 +62,37 @@ namespace FSharp.Data.AgensGraph
 
         public Source<T> Distinct<T>(Source<T> source) => QueryOperators.unreachable<Source<T>>();
 
+        /// <summary>
+        /// set key value: SET key = value, where key is a property of a vertex or an edge, or
+        /// its Properties as a whole.
+        /// </summary>
         public Source<T> Set<T, R>(Source<T> source, FSharpFunc<T, R> key, FSharpFunc<T, R> value) => QueryOperators.unreachable<Source<T>>();
+
+        /// <summary>
+        /// delete x: DELETE of a vertex or an edge.
+        /// </summary>
+        public Source<T> Delete<T, R>(Source<T> source, FSharpFunc<T, R> item) => QueryOperators.unreachable<Source<T>>();
+
+        /// <summary>
+        /// detachDelete x: DETACH DELETE of a vertex with its edges.
+        /// </summary>
+        public Source<T> DetachDelete<T, R>(Source<T> source, FSharpFunc<T, R> item) => QueryOperators.unreachable<Source<T>>();
+
+        /// <summary>
+        /// relate (a -| e |-> b): CREATE of the edges of the pattern between bound vertices.
+        /// </summary>
+        public Source<T> Relate<T, R>(Source<T> source, FSharpFunc<T, Pattern<R>> pattern) => QueryOperators.unreachable<Source<T>>();
+
+        /// <summary>
+        /// The read modes: the rows must be exactly one, or at most one (read as an option), or
+        /// only the first is read (an option when there may be none).
+        /// </summary>
+        public Source<T> ExactlyOne<T>(Source<T> source) => QueryOperators.unreachable<Source<T>>();
+
+        public Source<FSharpOption<T>> ExactlyOneOrNone<T>(Source<T> source) => QueryOperators.unreachable<Source<FSharpOption<T>>>();
+
+        public Source<T> First<T>(Source<T> source) => QueryOperators.unreachable<Source<T>>();
+
+        public Source<FSharpOption<T>> FirstOrNone<T>(Source<T> source) => QueryOperators.unreachable<Source<FSharpOption<T>>>();
     }
 }

@@ -169,6 +169,14 @@ namespace FSharp.Data.AgensGraph
             throw new System.InvalidOperationException("Query expression methods can not be called directly");
         }
         /// <summary>
+        /// let v = create (source, properties) in a query: CREATE of a vertex (or, for an edge
+        /// source, an edge to put in a relate pattern) with these properties, bound to v.
+        /// </summary>
+        public static T create<T, P>(GraphSource<T> source, P properties) where T : Entity<P>
+        {
+            throw new System.InvalidOperationException("Query expression methods can not be called directly");
+        }
+        /// <summary>
         /// Text-search placeholders. toTsVector accepts any value, while toTsQuery accepts only a
         /// string. The two results are combined by the @@ operator.
         /// </summary>

@@ -33,6 +33,17 @@ namespace FSharp.Data.AgensGraph
         {
             e = StripCoerce(e);
             var let = PatternsModule.LetPattern(e);
+            if (let != null && TryMatchCreate(let.Value.Item2) != null)
+            {
+                // let v = create (source, properties): the new vertex or edge is v.
+                var create = TryMatchCreate(let.Value.Item2).Value;
+                var created = evaluateSource(expand(ctx, create.Item1)) as TransSource.GraphSource;
+                if (created == null)
+                    throw Untranslatable("Expected a vertex or edge source to create in", create.Item1);
+                var properties = TranslateTopLevel(ctx, create.Item2);
+                var rest = TranslateQuery(properties.Item1, let.Value.Item3);
+                return new Tuple<TransContext, FSharpList<TransExpr>>(rest.Item1, ListModule.Append(rest.Item2, FSharpList<TransExpr>.Cons(TransExpr.NewCreate(let.Value.Item1, created.item, NormalizeExpr(properties.Item2)), FSharpList<TransExpr>.Empty)));
+            }
             if (let != null)
             {
                 var value = TranslateTopLevel(ctx, let.Value.Item2);
@@ -86,10 +97,49 @@ namespace FSharp.Data.AgensGraph
                 case "Distinct":
                     step = TransExpr.Distinct;
                     break;
+                case "Set":
+                {
+                    if (TryMatchTripleCall(e) == null) throw Untranslatable("Unsupported set", e);
+                    var key = TranslateLambdaStep(ref c, args.Head, body => TransExpr.NewWhere(body));
+                    step = TranslateLambdaStep(ref c, args.Tail.Head, body => TransExpr.NewSet(((TransExpr.Where)key)._body, body));
+                    break;
+                }
+                case "Delete":
+                    step = TranslateLambdaStep(ref c, args.Head, body => TransExpr.NewDelete(body, false));
+                    break;
+                case "DetachDelete":
+                    step = TranslateLambdaStep(ref c, args.Head, body => TransExpr.NewDelete(body, true));
+                    break;
+                case "Relate":
+                    step = TranslateLambdaStep(ref c, args.Head, body => TransExpr.NewRelate(body));
+                    break;
+                case "ExactlyOne":
+                    step = TransExpr.NewReadBehaviour(ReadBehaviour.ExactlyOne);
+                    break;
+                case "ExactlyOneOrNone":
+                    step = TransExpr.NewReadBehaviour(ReadBehaviour.ExactlyOneOrNone);
+                    break;
+                case "First":
+                    step = TransExpr.NewReadBehaviour(ReadBehaviour.First);
+                    break;
+                case "FirstOrNone":
+                    step = TransExpr.NewReadBehaviour(ReadBehaviour.FirstOrNone);
+                    break;
                 default:
                     throw Untranslatable("Unsupported query operation " + call.Value.Item2.Name, e);
             }
             return new Tuple<TransContext, FSharpList<TransExpr>>(c, FSharpList<TransExpr>.Cons(step, steps));
+        }
+
+        /// <summary>
+        /// create (source, properties): the source and the properties.
+        /// </summary>
+        static FSharpOption<Tuple<FSharpExpr, FSharpExpr>> TryMatchCreate(FSharpExpr e)
+        {
+            var call = PatternsModule.CallPattern(StripCoerce(e));
+            if (call != null && call.Value.Item1 == null && call.Value.Item2.DeclaringType == typeof(QueryOperators) && call.Value.Item2.Name == "create" && call.Value.Item3.Length == 2)
+                return FSharpOption<Tuple<FSharpExpr, FSharpExpr>>.Some(new Tuple<FSharpExpr, FSharpExpr>(call.Value.Item3.Head, call.Value.Item3.Tail.Head));
+            return null;
         }
 
         /// <summary>
@@ -632,7 +682,7 @@ namespace FSharp.Data.AgensGraph
             var binding = FSharpOption<AstNode>.Some(Variable.NewVariable(v.Value.Name));
             var record = TryFindRecord(env, v.Value);
             if (record != null && record.Value is PatternElement.EdgePattern edge)
-                return PatternElement.NewEdgePattern(edge.item1, binding, null, direction, edge.item5);
+                return PatternElement.NewEdgePattern(edge.item1, binding, edge.item3, direction, edge.item5);
             return PatternElement.NewEdgePattern(null, binding, null, direction, null);
         }
 
@@ -781,8 +831,8 @@ namespace FSharp.Data.AgensGraph
 
         // ---- steps -> clauses ----
 
-        static Environment Update(Environment env, FSharpSet<FSharpVar> defined = null, FSharpList<Query> queries = null, IntermQuery query = null, ReadBehaviour readMode = null, FSharpMap<FSharpVar, AstNode> records = null, FSharpList<Tuple<AstNode, Variable>> projectionPairs = null) =>
-            new Environment(env.sourceMap, defined ?? env.definedVarSet, env.optionalGraph, queries ?? env.queryList, query ?? env.intermQuery, readMode ?? env.readMode, projectionPairs ?? env.projectionPairs, records ?? env.patternRecordMap, env.parameterMap, env.isDeleteFlag, env.optionalContext);
+        static Environment Update(Environment env, FSharpSet<FSharpVar> defined = null, FSharpList<Query> queries = null, IntermQuery query = null, ReadBehaviour readMode = null, FSharpMap<FSharpVar, AstNode> records = null, FSharpList<Tuple<AstNode, Variable>> projectionPairs = null, bool? isDelete = null) =>
+            new Environment(env.sourceMap, defined ?? env.definedVarSet, env.optionalGraph, queries ?? env.queryList, query ?? env.intermQuery, readMode ?? env.readMode, projectionPairs ?? env.projectionPairs, records ?? env.patternRecordMap, env.parameterMap, isDelete ?? env.isDeleteFlag, env.optionalContext);
 
         /// <summary>
         /// The aggregate calls of a select, and the variables it reads outside them (the
@@ -939,6 +989,37 @@ namespace FSharp.Data.AgensGraph
                     case TransExpr.Where w:
                         clauses.Add(new WhereClause(bif(env, NowNode, EmptyGuidNode, w._body)));
                         break;
+                    case TransExpr.Create create:
+                    {
+                        // A vertex is created where it stands; an edge is created by the relate
+                        // pattern that puts it between two vertices.
+                        env = EnvironmentModule.withSources(MapModule.OfList(FSharpList<Tuple<FSharpVar, Tuple<int, SourceContainer>>>.Cons(new Tuple<FSharpVar, Tuple<int, SourceContainer>>(create._var, new Tuple<int, SourceContainer>(scope, create._source)), FSharpList<Tuple<FSharpVar, Tuple<int, SourceContainer>>>.Empty)), env);
+                        env = Update(env, defined: env.definedVarSet.Add(create._var));
+                        var element = SourceElement(create._var, create._source);
+                        var properties = FSharpOption<AstNode>.Some(bif(env, NowNode, EmptyGuidNode, create._properties));
+                        if (element is PatternElement.EdgePattern edge)
+                            env = Update(env, records: env.patternRecordMap.Add(create._var, PatternElement.NewEdgePattern(edge.item1, edge.item2, properties, edge.item4, edge.item5)));
+                        else
+                            clauses.Add(new CreateClause(new PatternExpr(FSharpList<PatternElement>.Cons(PatternElement.NewVertexPattern(((PatternElement.VertexPattern)element).item1, ((PatternElement.VertexPattern)element).item2, properties), FSharpList<PatternElement>.Empty))));
+                        break;
+                    }
+                    case TransExpr.Relate relate:
+                        clauses.Add(new CreateClause(mkPattern(env, relate._body)));
+                        break;
+                    case TransExpr.Set set:
+                    {
+                        // The Properties of a vertex or an edge as a whole replace all its
+                        // properties.
+                        var whole = WritePropertyPattern.Invoke(StripCoerce(set._keyExpr));
+                        var target = bif(env, NowNode, EmptyGuidNode, whole != null ? whole.Value.Item1 : set._keyExpr);
+                        var assignment = new AssignmentStmt(AssignmentOperator.Assign, target, bif(env, NowNode, EmptyGuidNode, set._valueExpr));
+                        clauses.Add(new SetClause(FSharpList<AssignmentStmt>.Cons(assignment, FSharpList<AssignmentStmt>.Empty)));
+                        break;
+                    }
+                    case TransExpr.Delete delete:
+                        env = Update(env, isDelete: true);
+                        clauses.Add(new DeleteClause(delete._detach, bif(env, NowNode, EmptyGuidNode, delete._expr)));
+                        break;
                     case TransExpr.ReadBehaviour r:
                         env = Update(env, readMode: r.item);
                         projections.Add(t);
@@ -961,7 +1042,9 @@ namespace FSharp.Data.AgensGraph
                 env = CarryAggregates(env, merged, subclauses);
                 merged = FSharpList<Clause>.Empty;
             }
-            if (ListModule.Exists(FSharpFunc<TransExpr, bool>.FromConverter(s => s is TransExpr.Select || s is TransExpr.Yield), subclauses))
+            // A query that deletes returns nothing unless it selects.
+            bool returns = env.isDeleteFlag ? ProjectionHelper.hasSelect(subclauses) : ListModule.Exists(FSharpFunc<TransExpr, bool>.FromConverter(s => s is TransExpr.Select || s is TransExpr.Yield), subclauses);
+            if (returns)
                 merged = ListModule.Append(merged, FSharpList<Clause>.Cons(ProjectionClause.NewReturnClause(mkProjection(env, subclauses)), FSharpList<Clause>.Empty));
             var query = new Query(merged);
             return Update(env, queries: FSharpList<Query>.Cons(query, env.queryList), query: new IntermQuery("", merged, subclauses));
@@ -1003,7 +1086,15 @@ namespace FSharp.Data.AgensGraph
             var parameters = new List<Parameter>();
             foreach (var entry in env.parameterMap)
                 parameters.Add((Parameter)Activator.CreateInstance(typeof(Parameter<>).MakeGenericType(entry.Value.Item1), entry.Key, entry.Value.Item2, null));
-            return new Query<T>(env.optionalGraph.Value, query, parameters, expr);
+            var result = new Query<T>(env.optionalGraph.Value, query, parameters, expr);
+            if (env.readMode.Tag != ReadBehaviour.Tags.All)
+            {
+                // The read mode applies to the rows as they are read.
+                var config = env.optionalGraph.Value.ConverterConfiguration;
+                config = new TypeConverterConfiguration(config.graphOption, config.eventStoreOption, config.unnestEnabled, env.readMode, config.coerceJsonEnabled, config.valuePrinterOption);
+                result.commandExecutor = new GraphCommandExecutor(env.optionalGraph.Value, result.commandExecutor.text, parameters, FSharpOption<TypeConverterConfiguration>.Some(config));
+            }
+            return result;
         }
 
         /// <summary>
