@@ -40,4 +40,10 @@ let main _ =
     knows.Create({ Since = 2020 }, ann, bob) |> ignore
     for v in people do printfn "vertex %O: %s" v.Id v.Properties.Name
     for e in knows do printfn "edge %O -> %O since %d" e.Start e.End e.Properties.Since
+    // A typed query: the people of 18 and over, oldest first.
+    let adults = gql { for p in people do
+                       where (p.Properties.Age >= 18)
+                       orderByDesc p.Properties.Age
+                       select (p.Properties.Name, p.Properties.Age) }
+    for name, age in adults do printfn "%s is %d" name age
     0
