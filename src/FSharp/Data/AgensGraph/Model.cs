@@ -386,26 +386,26 @@ namespace FSharp.Data.AgensGraph
 
         internal SurrogateParameterValue() { }
         public abstract int Tag { get; }
-        internal abstract object Item { get; }
+        internal abstract object Boxed { get; }
 
-        [Serializable] public sealed class Boolean : SurrogateParameterValue { internal readonly bool item; internal Boolean(bool item) { this.item = item; } public override int Tag => Tags.Boolean; internal override object Item => item; }
-        [Serializable] public sealed class Byte : SurrogateParameterValue { internal readonly byte item; internal Byte(byte item) { this.item = item; } public override int Tag => Tags.Byte; internal override object Item => item; }
-        [Serializable] public sealed class Char : SurrogateParameterValue { internal readonly char item; internal Char(char item) { this.item = item; } public override int Tag => Tags.Char; internal override object Item => item; }
-        [Serializable] public sealed class DateTime : SurrogateParameterValue { internal readonly System.DateTime item; internal DateTime(System.DateTime item) { this.item = item; } public override int Tag => Tags.DateTime; internal override object Item => item; }
-        [Serializable] public sealed class Decimal : SurrogateParameterValue { internal readonly decimal item; internal Decimal(decimal item) { this.item = item; } public override int Tag => Tags.Decimal; internal override object Item => item; }
-        [Serializable] public sealed class Double : SurrogateParameterValue { internal readonly double item; internal Double(double item) { this.item = item; } public override int Tag => Tags.Double; internal override object Item => item; }
-        [Serializable] public sealed class GraphId : SurrogateParameterValue { internal readonly AgensGraph.GraphId item; internal GraphId(AgensGraph.GraphId item) { this.item = item; } public override int Tag => Tags.GraphId; internal override object Item => item; }
-        [Serializable] public sealed class Guid : SurrogateParameterValue { internal readonly System.Guid item; internal Guid(System.Guid item) { this.item = item; } public override int Tag => Tags.Guid; internal override object Item => item; }
-        [Serializable] public sealed class Int : SurrogateParameterValue { internal readonly int item; internal Int(int item) { this.item = item; } public override int Tag => Tags.Int; internal override object Item => item; }
-        [Serializable] public sealed class Int16 : SurrogateParameterValue { internal readonly short item; internal Int16(short item) { this.item = item; } public override int Tag => Tags.Int16; internal override object Item => item; }
-        [Serializable] public sealed class Int64 : SurrogateParameterValue { internal readonly long item; internal Int64(long item) { this.item = item; } public override int Tag => Tags.Int64; internal override object Item => item; }
-        [Serializable] public sealed class Single : SurrogateParameterValue { internal readonly float item; internal Single(float item) { this.item = item; } public override int Tag => Tags.Single; internal override object Item => item; }
-        [Serializable] public sealed class TimeSpan : SurrogateParameterValue { internal readonly System.TimeSpan item; internal TimeSpan(System.TimeSpan item) { this.item = item; } public override int Tag => Tags.TimeSpan; internal override object Item => item; }
-        [Serializable] public sealed class UInt : SurrogateParameterValue { internal readonly uint item; internal UInt(uint item) { this.item = item; } public override int Tag => Tags.UInt; internal override object Item => item; }
-        [Serializable] public sealed class UInt16 : SurrogateParameterValue { internal readonly ushort item; internal UInt16(ushort item) { this.item = item; } public override int Tag => Tags.UInt16; internal override object Item => item; }
-        [Serializable] public sealed class UInt64 : SurrogateParameterValue { internal readonly ulong item; internal UInt64(ulong item) { this.item = item; } public override int Tag => Tags.UInt64; internal override object Item => item; }
-        [Serializable] public sealed class Json : SurrogateParameterValue { internal readonly JsonValue item; internal Json(JsonValue item) { this.item = item; } public override int Tag => Tags.Json; internal override object Item => item; }
-        [Serializable] public sealed class String : SurrogateParameterValue { internal readonly string item; internal String(string item) { this.item = item; } public override int Tag => Tags.String; internal override object Item => item; }
+        [Serializable] public sealed class Boolean : SurrogateParameterValue { internal readonly bool item; internal Boolean(bool item) { this.item = item; } public bool Item => item; public override int Tag => Tags.Boolean; internal override object Boxed => item; }
+        [Serializable] public sealed class Byte : SurrogateParameterValue { internal readonly byte item; internal Byte(byte item) { this.item = item; } public byte Item => item; public override int Tag => Tags.Byte; internal override object Boxed => item; }
+        [Serializable] public sealed class Char : SurrogateParameterValue { internal readonly char item; internal Char(char item) { this.item = item; } public char Item => item; public override int Tag => Tags.Char; internal override object Boxed => item; }
+        [Serializable] public sealed class DateTime : SurrogateParameterValue { internal readonly System.DateTime item; internal DateTime(System.DateTime item) { this.item = item; } public System.DateTime Item => item; public override int Tag => Tags.DateTime; internal override object Boxed => item; }
+        [Serializable] public sealed class Decimal : SurrogateParameterValue { internal readonly decimal item; internal Decimal(decimal item) { this.item = item; } public decimal Item => item; public override int Tag => Tags.Decimal; internal override object Boxed => item; }
+        [Serializable] public sealed class Double : SurrogateParameterValue { internal readonly double item; internal Double(double item) { this.item = item; } public double Item => item; public override int Tag => Tags.Double; internal override object Boxed => item; }
+        [Serializable] public sealed class GraphId : SurrogateParameterValue { internal readonly AgensGraph.GraphId item; internal GraphId(AgensGraph.GraphId item) { this.item = item; } public AgensGraph.GraphId Item => item; public override int Tag => Tags.GraphId; internal override object Boxed => item; }
+        [Serializable] public sealed class Guid : SurrogateParameterValue { internal readonly System.Guid item; internal Guid(System.Guid item) { this.item = item; } public System.Guid Item => item; public override int Tag => Tags.Guid; internal override object Boxed => item; }
+        [Serializable] public sealed class Int : SurrogateParameterValue { internal readonly int item; internal Int(int item) { this.item = item; } public int Item => item; public override int Tag => Tags.Int; internal override object Boxed => item; }
+        [Serializable] public sealed class Int16 : SurrogateParameterValue { internal readonly short item; internal Int16(short item) { this.item = item; } public short Item => item; public override int Tag => Tags.Int16; internal override object Boxed => item; }
+        [Serializable] public sealed class Int64 : SurrogateParameterValue { internal readonly long item; internal Int64(long item) { this.item = item; } public long Item => item; public override int Tag => Tags.Int64; internal override object Boxed => item; }
+        [Serializable] public sealed class Single : SurrogateParameterValue { internal readonly float item; internal Single(float item) { this.item = item; } public float Item => item; public override int Tag => Tags.Single; internal override object Boxed => item; }
+        [Serializable] public sealed class TimeSpan : SurrogateParameterValue { internal readonly System.TimeSpan item; internal TimeSpan(System.TimeSpan item) { this.item = item; } public System.TimeSpan Item => item; public override int Tag => Tags.TimeSpan; internal override object Boxed => item; }
+        [Serializable] public sealed class UInt : SurrogateParameterValue { internal readonly uint item; internal UInt(uint item) { this.item = item; } public uint Item => item; public override int Tag => Tags.UInt; internal override object Boxed => item; }
+        [Serializable] public sealed class UInt16 : SurrogateParameterValue { internal readonly ushort item; internal UInt16(ushort item) { this.item = item; } public ushort Item => item; public override int Tag => Tags.UInt16; internal override object Boxed => item; }
+        [Serializable] public sealed class UInt64 : SurrogateParameterValue { internal readonly ulong item; internal UInt64(ulong item) { this.item = item; } public ulong Item => item; public override int Tag => Tags.UInt64; internal override object Boxed => item; }
+        [Serializable] public sealed class Json : SurrogateParameterValue { internal readonly JsonValue item; internal Json(JsonValue item) { this.item = item; } public JsonValue Item => item; public override int Tag => Tags.Json; internal override object Boxed => item; }
+        [Serializable] public sealed class String : SurrogateParameterValue { internal readonly string item; internal String(string item) { this.item = item; } public string Item => item; public override int Tag => Tags.String; internal override object Boxed => item; }
 
         public static SurrogateParameterValue NewBoolean(bool item) => new Boolean(item);
         public static SurrogateParameterValue NewByte(byte item) => new Byte(item);
@@ -430,12 +430,12 @@ namespace FSharp.Data.AgensGraph
         {
             var other = obj as SurrogateParameterValue;
             return other != null && Tag == other.Tag
-                && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, Item, other.Item);
+                && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, Boxed, other.Boxed);
         }
 
         public bool Equals(SurrogateParameterValue other) => Equals(other, LanguagePrimitives.GenericEqualityERComparer);
         public override bool Equals(object obj) => Equals(obj as SurrogateParameterValue);
-        public int GetHashCode(IEqualityComparer comp) => Tag * 31 + LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, Item);
+        public int GetHashCode(IEqualityComparer comp) => Tag * 31 + LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, Boxed);
         public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
     }
 
