@@ -61,7 +61,7 @@ namespace AgensGraphHelpers
         internal static readonly MethodInfo MinOptionalInfo = Operator("minOptional");
         internal static readonly MethodInfo StdevOptionalInfo = Operator("stdevOptional");
         internal static readonly MethodInfo StdevPopOptionalInfo = Operator("stdevpOptional");
-        internal static readonly MethodInfo DijkstraInfo = Operator("dijkstra");
+        internal static readonly MethodInfo DijkstraInfo = typeof(QueryOperators).GetMethod("dijkstra", BindingFlags.Static | BindingFlags.NonPublic);
 
         static FSharpList<MethodInfo> Both(MethodInfo plain, MethodInfo optional) =>
             FSharpList<MethodInfo>.Cons(plain, FSharpList<MethodInfo>.Cons(optional, FSharpList<MethodInfo>.Empty));

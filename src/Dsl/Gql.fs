@@ -90,3 +90,6 @@ module GraphQueryOperations =
     let (@@) (vector: TsVector) (query: TsQuery) : bool = QueryOperators.op_AtAt (vector, query)
     /// !? source: an OPTIONAL MATCH over the source.
     let (!?) (source: GraphSource<'T>) : GraphSource<'T option> = QueryOperators.op_BangQmark source
+    /// for (p, w) in dijkstra (a -| e |-> b) e.Properties.Weight do: the paths of the pattern in
+    /// order of their total weight, each with that weight.
+    let dijkstra (pattern: Pattern<'T>) (weight: 'Weight) : (Path * 'Weight) list = QueryOperators.unreachable ()

@@ -104,8 +104,9 @@ sealed class Star : Expr { }
 // Patterns.
 sealed class NodeP { public string Var, Label; public Expr Props; }
 sealed class RelP { public string Var, Label; public Expr Props; public int Dir; public bool Vle; public int Min; public int? Max; }
-// Fn is shortestpath or allshortestpaths for p = shortestpath(...), else null.
-sealed class PathP { public string Var, Fn; public List<NodeP> Nodes = new(); public List<RelP> Rels = new(); }
+// Fn is shortestpath or allshortestpaths for p = shortestpath(...), dijkstra for
+// p, w = dijkstra(pattern, weight) (WeightVar w, Weight the weight of an edge), else null.
+sealed class PathP { public string Var, Fn, WeightVar; public Expr Weight; public List<NodeP> Nodes = new(); public List<RelP> Rels = new(); }
 // A pattern given as an argument: exists(pattern), shortestpath(pattern), ...
 sealed class PatE : Expr { public PathP Path; }
 
@@ -253,14 +254,24 @@ sealed class Parser
     PathP Path()
     {
         var path = new PathP();
-        if ((Peek().Kind == T.Ident || Peek().Kind == T.QIdent) && IsSym("=", 1)) { path.Var = Name(); p++; }
-        if ((IsKw("shortestpath") || IsKw("allshortestpaths")) && IsSym("(", 1))
+        bool named = Peek().Kind == T.Ident || Peek().Kind == T.QIdent;
+        if (named && IsSym("=", 1)) { path.Var = Name(); p++; }
+        else if (named && IsSym(",", 1) && (Peek(2).Kind == T.Ident || Peek(2).Kind == T.QIdent) && IsSym("=", 3))
+        {
+            path.Var = Name();
+            p++;
+            path.WeightVar = Name();
+            p++;
+        }
+        if ((IsKw("shortestpath") || IsKw("allshortestpaths") || IsKw("dijkstra")) && IsSym("(", 1))
         {
             string fn = t[p].Text.ToLowerInvariant();
             p += 2;
             var inner = Path();
+            if (fn == "dijkstra") { ExpectSym(","); inner.Weight = Expr(); }
             ExpectSym(")");
             inner.Var = path.Var;
+            inner.WeightVar = path.WeightVar;
             inner.Fn = fn;
             return inner;
         }

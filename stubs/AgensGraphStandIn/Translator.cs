@@ -167,13 +167,16 @@ sealed class Translator
     // The rows of a MATCH pattern as one SELECT over the label tables, correlated with the
     // variables of sc (which gains the pattern's new variables); outs are its columns. A path
     // given as shortestpath(...) keeps one shortest path for each pair of end vertices,
-    // allshortestpaths(...) every path of the shortest length.
+    // allshortestpaths(...) every path of the shortest length. In dijkstra(...) each edge of the
+    // pattern stands for paths of such edges; the paths come with their total weight (the weight
+    // expression summed over their edges), lightest first.
     (string Sql, List<string> Outs) MatchQuery(MatchC m, Dictionary<string, V> sc)
     {
         var from = new List<string>();
         var conds = new List<string>();
         var outs = new List<string>();
         var edges = new List<string>();
+        var order = new List<string>();
 
         V Node(NodeP np)
         {
@@ -197,6 +200,8 @@ sealed class Translator
 
         foreach (var path in m.Paths)
         {
+            bool dijkstra = path.Fn == "dijkstra";
+            var weights = new List<string>();
             var prev = Node(path.Nodes[0]);
             var verts = new List<string> { "ARRAY[" + prev.S + "]::public.vertex[]" };
             var es = new List<string> { "ARRAY[]::public.edge[]" };
@@ -205,7 +210,7 @@ sealed class Translator
                 var r = path.Rels[i];
                 var next = Node(path.Nodes[i + 1]);
                 string p = Field(prev, "id"), q = Field(next, "id");
-                if (!r.Vle)
+                if (!r.Vle && !dijkstra)
                 {
                     V b;
                     if (r.Var != null && sc.TryGetValue(r.Var, out b))
@@ -237,11 +242,22 @@ sealed class Translator
                     string nxt = r.Dir > 0 ? "x.\"end\"" : r.Dir < 0 ? "x.start" : "CASE WHEN x.start = w.cur THEN x.\"end\" ELSE x.start END";
                     string extra = (r.Max != null ? " AND cardinality(w.ids) < " + r.Max : "")
                         + (r.Props != null ? " AND " + string.Join(" AND ", PropConds("x.properties", r.Props, sc)) : "");
-                    from.Add("LATERAL (WITH RECURSIVE w(cur, ids, vids, es) AS (SELECT " + p
-                        + ", ARRAY[]::public.graphid[], ARRAY[]::public.graphid[], ARRAY[]::public.edge[] UNION ALL SELECT " + nxt
-                        + ", w.ids || x.id, w.vids || " + nxt + ", w.es || " + EdgeRow("x") + " FROM w JOIN " + Sql.Q(r.Label ?? "ag_edge")
+                    // The weight of a dijkstra path adds the weight of each edge x, read as the
+                    // pattern's edge variable.
+                    string wt = "w.wt";
+                    if (dijkstra)
+                    {
+                        var xs = new Dictionary<string, V>(sc);
+                        if (r.Var != null) xs[r.Var] = new V(EdgeRow("x"), K.Edge, null, "x");
+                        var v = E(path.Weight, xs);
+                        wt = "w.wt + " + (v.K == K.Json ? "(" + v.S + ")::numeric" : v.S);
+                        weights.Add(w + ".wt");
+                    }
+                    from.Add("LATERAL (WITH RECURSIVE w(cur, ids, vids, es, wt) AS (SELECT " + p
+                        + ", ARRAY[]::public.graphid[], ARRAY[]::public.graphid[], ARRAY[]::public.edge[], 0::numeric UNION ALL SELECT " + nxt
+                        + ", w.ids || x.id, w.vids || " + nxt + ", w.es || " + EdgeRow("x") + ", " + wt + " FROM w JOIN " + Sql.Q(r.Label ?? "ag_edge")
                         + " AS x ON " + step + " WHERE NOT x.id = ANY(w.ids)" + extra
-                        + ") SELECT w.cur, w.vids, w.es FROM w WHERE cardinality(w.ids) >= " + r.Min + ") AS " + w);
+                        + ") SELECT w.cur, w.vids, w.es, w.wt FROM w WHERE cardinality(w.ids) >= " + (r.Vle ? r.Min : 1) + ") AS " + w);
                     conds.Add(w + ".cur = " + q);
                     if (r.Var != null) { sc[r.Var] = new V(w + ".es", K.Edges); outs.Add(r.Var); }
                     verts.Add("ARRAY(SELECT " + VertexRow("y") + " FROM generate_series(1, cardinality(" + w + ".vids)) AS i JOIN ag_vertex AS y ON y.id = " + w + ".vids[i] ORDER BY i)");
@@ -254,13 +270,19 @@ sealed class Translator
                 sc[path.Var] = new V("ROW(" + string.Join(" || ", verts) + ", " + string.Join(" || ", es) + ")::public.graphpath", K.Path);
                 outs.Add(path.Var);
             }
+            if (dijkstra)
+            {
+                order.Add(string.Join(" + ", weights));
+                if (path.WeightVar != null) { sc[path.WeightVar] = new V("to_jsonb(" + order[^1] + ")", K.Json); outs.Add(path.WeightVar); }
+            }
         }
         if (m.Where != null) conds.Add(Bool(E(m.Where, sc)));
 
         string inner = "SELECT " + string.Join(", ", outs.Select(o => sc[o].S + " AS " + Sql.Q(o)))
             + (from.Count > 0 ? " FROM " + string.Join(", ", from) : "")
-            + (conds.Count > 0 ? " WHERE " + string.Join(" AND ", conds) : "");
-        var shortest = m.Paths.FirstOrDefault(x => x.Fn != null);
+            + (conds.Count > 0 ? " WHERE " + string.Join(" AND ", conds) : "")
+            + (order.Count > 0 ? " ORDER BY " + string.Join(", ", order) : "");
+        var shortest = m.Paths.FirstOrDefault(x => x.Fn is "shortestpath" or "allshortestpaths");
         if (shortest != null)
         {
             if (m.Paths.Count > 1 || shortest.Var == null) throw new Exception("cypher: " + shortest.Fn + " must be the one named path of its MATCH");

@@ -52,10 +52,12 @@ namespace FSharp.Data.AgensGraph
         /// <summary>
         /// Curried operator taking a pattern and then a weight; the argument counts attribute
         /// records that curried shape. TryGetDijkstraArguments takes the call apart again into
-        /// pattern, weight and any remaining arguments.
+        /// pattern, weight and any remaining arguments. F# sees no curried shape in a C# method,
+        /// so F# callers call the dijkstra of src/Dsl, known by this name; this one is internal so
+        /// that open type QueryOperators does not hide it.
         /// </summary>
         [CompilationArgumentCounts(new int[] { 1, 1 })]
-        public static FSharpList<Tuple<Path, Weight>> dijkstra<T, Weight>(Pattern<T> pattern, Weight weight)
+        internal static FSharpList<Tuple<Path, Weight>> dijkstra<T, Weight>(Pattern<T> pattern, Weight weight)
         {
             throw new System.InvalidOperationException("Query expression methods can not be called directly");
         }
@@ -930,7 +932,7 @@ namespace FSharp.Data.AgensGraph
                 }
             }
             /// <summary>
-            /// Only entry in the list that TryGetDijkstraArguments passes to matchAnyMethodInfo.
+            /// The marker whose name TryGetDijkstraArguments looks for.
             /// </summary>
             [CompilationMapping(SourceConstructFlags.Value)]
             internal static MethodInfo dijkstraInfo
@@ -1032,7 +1034,9 @@ namespace FSharp.Data.AgensGraph
             internal static FSharpOption<Tuple<FSharpExpr, FSharpExpr, FSharpList<FSharpExpr>>> TryGetDijkstraArguments(FSharpExpr expr)
             {
                 FSharpOption<FSharpList<FSharpExpr>> patternInput;
-                if ((patternInput = (matchAnyMethodInfo(FSharpList<MethodInfo>.Cons(dijkstraInfo, FSharpList<MethodInfo>.Empty), expr))) != null)
+                var call = PatternsModule.CallPattern(expr);
+                // The curried dijkstra of src/Dsl, like the operators there, is known by its name.
+                if ((patternInput = (call != null && call.Value.Item1 == null && call.Value.Item2.Name == dijkstraInfo.Name ? FSharpOption<FSharpList<FSharpExpr>>.Some(call.Value.Item3) : null)) != null)
                 {
                     if (!(patternInput.Value.IsEmpty))
                     {

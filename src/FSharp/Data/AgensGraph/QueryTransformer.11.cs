@@ -979,8 +979,18 @@ namespace FSharp.Data.AgensGraph
                     {
                         env = Update(env, defined: env.definedVarSet.Add(p._var));
                         var body = StripCoerce(p._body);
+                        AstNode target = Variable.NewVariable(p._var.Name);
+                        // A dijkstra row: its path and its weight are assigned together.
+                        var row = PatternsModule.NewTuplePattern(body);
+                        if (row != null)
+                        {
+                            var weight = PatternsModule.VarPattern(row.Value.Tail.Head).Value;
+                            env = Update(env, defined: env.definedVarSet.Add(weight));
+                            target = new TupleExpr(FSharpList<AstNode>.Cons(target, FSharpList<AstNode>.Cons(Variable.NewVariable(weight.Name), FSharpList<AstNode>.Empty)));
+                            body = row.Value.Head;
+                        }
                         AstNode path = AsQueryOperator(body) != null ? bif(env, NowNode, EmptyGuidNode, body) : mkPattern(env, body);
-                        clauses.Add(new MatchClause(IsOptionalPattern(body, eliminated), new AssignmentStmt(AssignmentOperator.Assign, Variable.NewVariable(p._var.Name), path)));
+                        clauses.Add(new MatchClause(IsOptionalPattern(body, eliminated), new AssignmentStmt(AssignmentOperator.Assign, target, path)));
                         break;
                     }
                     case TransExpr.Constrain c:

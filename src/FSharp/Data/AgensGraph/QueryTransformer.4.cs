@@ -189,15 +189,20 @@ namespace FSharp.Data.AgensGraph
                     if (item is TransSource.PathSource pathSource)
                     {
                         // Path and unwind sources are handled only when they bind exactly one
-                        // variable. Any other count falls through to the failure below.
+                        // variable, or, for the rows of dijkstra, a path and its weight: the body
+                        // then pairs the call with the weight's variable. Any other count falls
+                        // through to the failure below.
                         if (headOrDefault.Item2.TailOrNull != null)
                         {
                             FSharpList<Tuple<FSharpVar, f>> fSharpList2 = headOrDefault.Item2;
-                            if (fSharpList2.TailOrNull.TailOrNull == null)
+                            FSharpList<Tuple<FSharpVar, f>> weight = fSharpList2.TailOrNull;
+                            if (weight.TailOrNull == null || weight.TailOrNull.TailOrNull == null)
                             {
                                 FSharpVar item6 = fSharpList2.HeadOrDefault.Item1;
                                 FSharpExpr item7 = pathSource.item;
                                 FSharpExpr item8 = SubstituteVars(ctx, item7);
+                                if (weight.TailOrNull != null)
+                                    item8 = FSharpExpr.NewTuple(FSharpList<FSharpExpr>.Cons(item8, FSharpList<FSharpExpr>.Cons(FSharpExpr.Var(weight.HeadOrDefault.Item1), FSharpList<FSharpExpr>.Empty)));
                                 FSharpList<TransExpr> item3 = FSharpList<TransExpr>.Cons(TransExpr.NewPath(item6, item8), FSharpList<TransExpr>.Empty);
                                 TransContext ctx4 = ctx;
                                 FSharpList<TransExpr> accum3 = ListModule.Append(accum, item3);
