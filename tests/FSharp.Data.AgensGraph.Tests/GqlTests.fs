@@ -127,19 +127,35 @@ let ``exists in a where, label of a vertex, and an optional match that finds not
     let unknown = [ for (name, b) in optional do if b.IsNone then name ] |> List.sort
     Assert.Equal<string list>([ "Carol"; "Dave" ], unknown)
 
+type City = { Name: string }
+type Road = { Weight: float }
+
 [<Fact>]
-let ``shortest paths with their vertices and edges`` () =
-    let _, _, people, knows = seed ()
-    let far = knows.[1..3]
-    let route = gql { for a in people do
-                      for e in far do
-                      for b in people do
-                      for p in shortestPath (a -| e |-> b) do
-                      where (a.Properties.Name = "Alice" && b.Properties.Name = "Carol")
-                      select (vertices p, edges p) }
-    let vs, es = Seq.exactlyOne route
-    Assert.Equal<string list>([ "Alice"; "Bob"; "Carol" ], [ for v in vs -> (v :?> Vertex<Person>).Properties.Name ])
-    Assert.Equal(2, es.Length)
+let ``shortestPath and dijkstra between two vertices, with the vertices and edges of the path`` () =
+    let graph = (StoreFactory.Create(agensGraph ())).Graphs.GetGraph(uniqueName "roads", Some true)
+    let cities = graph.Bind(vlabel { name "City"; createIfNotExists } : VertexConfiguration<Vertex<City>>)
+    let roads = graph.Bind(elabel { name "road"; createIfNotExists } : EdgeConfiguration<Edge<Vertex<City>, Road, Vertex<City>>>)
+    let city = dict [ for name in [ "A"; "B"; "C"; "D" ] -> name, cities.Create { Name = name } ]
+    for from, to', weight in [ "A", "B", 1.0; "B", "C", 1.5; "A", "C", 5.0; "C", "D", 0.5; "A", "D", 10.0 ] do
+        roads.Create({ Weight = weight }, city.[from], city.[to']) |> ignore
+    let names (vertices: Vertex list) = [ for v in vertices -> (v :?> Vertex<City>).Properties.Name ]
+    let fewestHops = gql { for x in cities do
+                           for e in roads.[1..3] do
+                           for y in cities do
+                           for p in shortestPath (x -| e |-> y) do
+                           where (x.Properties.Name = "A" && y.Properties.Name = "D")
+                           select (vertices p, edges p) }
+    let vs, es = Seq.exactlyOne fewestHops
+    Assert.Equal<string list>([ "A"; "D" ], names vs)
+    Assert.Equal(1, es.Length)
+    let lightest = gql { for x in cities do
+                         for e in roads do
+                         for y in cities do
+                         for (p, w) in dijkstra (x -| e |-> y) e.Properties.Weight do
+                         where (x.Properties.Name = "A" && y.Properties.Name = "D")
+                         select (vertices p, w) }
+    Assert.Equal<(string list * float) list>([ [ "A"; "B"; "C"; "D" ], 3.0; [ "A"; "C"; "D" ], 5.5; [ "A"; "D" ], 10.0 ],
+                                             [ for (vs, w) in lightest -> names vs, w ])
 
 [<Fact>]
 let ``text search, LIKE and regex filters, and unwinding a captured list`` () =
