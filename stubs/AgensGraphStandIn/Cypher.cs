@@ -1,3 +1,4 @@
+// Part of the stand-in for the AgensGraph server (see Program.cs): the parser of the Cypher the library prints.
 using System.Text;
 
 namespace AgensGraphStandIn;

@@ -1,3 +1,4 @@
+// Part of the stand-in for the AgensGraph server (see Program.cs).
 namespace AgensGraphStandIn;
 
 // The objects the stand-in installs into the upstream database before it listens. The script is

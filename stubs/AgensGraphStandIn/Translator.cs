@@ -1,3 +1,4 @@
+// Part of the stand-in for the AgensGraph server (see Program.cs): the rewriting of AgensGraph statements into SQL.
 using System.Text.RegularExpressions;
 
 namespace AgensGraphStandIn;
