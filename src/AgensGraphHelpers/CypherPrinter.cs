@@ -968,7 +968,7 @@ namespace AgensGraphHelpers
                     : op.IsMultExpr ? "*"
                     : op.IsDivExpr ? "/"
                     : op.IsModExpr ? "%"
-                    : op.IsExponExpr ? "|"
+                    : op.IsExponExpr ? "^"
                     : op.IsBitwiseAndExpr ? "&"
                     : op.IsBitwiseXorExpr ? "#"
                     : op.IsBitwiseShiftLeftExpr ? "<<"
