@@ -360,9 +360,9 @@ namespace FSharp.Data.AgensGraph
         return new FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, e>>(new Tuple<a, b, c, d, e>(_arg53.items.Item1, _arg53.items.Item2, _arg54.items.Item1, _arg54.items.Item2, _arg54.items.Item3));
       }
 
-      public static FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, f>> ChainP<a, b, c, d, e, f>(FSharp.Data.AgensGraph.PartialPattern<Tuple<a, b>> _arg55, FSharp.Data.AgensGraph.Pattern<Tuple<c, d, e, f>> _arg56)
+      public static FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, e, f>> ChainP<a, b, c, d, e, f>(FSharp.Data.AgensGraph.PartialPattern<Tuple<a, b>> _arg55, FSharp.Data.AgensGraph.Pattern<Tuple<c, d, e, f>> _arg56)
       {
-        return new FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, f>>(new Tuple<a, b, c, d, f>(_arg55.items.Item1, _arg55.items.Item2, _arg56.items.Item1, _arg56.items.Item2, _arg56.items.Item4));
+        return new FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, e, f>>(new Tuple<a, b, c, d, e, f>(_arg55.items.Item1, _arg55.items.Item2, _arg56.items.Item1, _arg56.items.Item2, _arg56.items.Item3, _arg56.items.Item4));
       }
 
       /// <summary>
@@ -379,9 +379,9 @@ namespace FSharp.Data.AgensGraph
         return new FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, e>>(new Tuple<a, b, c, d, e>(_arg59.items.Item1, _arg59.items.Item2, _arg59.items.Item3, _arg60.items.Item1, _arg60.items.Item2));
       }
 
-      public static FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, f>> ChainP<a, b, c, d, e, f>(FSharp.Data.AgensGraph.Pattern<Tuple<a, b>> _arg61, FSharp.Data.AgensGraph.PartialPattern<Tuple<c, d, e, f>> _arg62)
+      public static FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, e, f>> ChainP<a, b, c, d, e, f>(FSharp.Data.AgensGraph.Pattern<Tuple<a, b>> _arg61, FSharp.Data.AgensGraph.PartialPattern<Tuple<c, d, e, f>> _arg62)
       {
-        return new FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, f>>(new Tuple<a, b, c, d, f>(_arg61.items.Item1, _arg61.items.Item2, _arg62.items.Item1, _arg62.items.Item2, _arg62.items.Item4));
+        return new FSharp.Data.AgensGraph.Pattern<Tuple<a, b, c, d, e, f>>(new Tuple<a, b, c, d, e, f>(_arg61.items.Item1, _arg61.items.Item2, _arg62.items.Item1, _arg62.items.Item2, _arg62.items.Item3, _arg62.items.Item4));
       }
     }
   }
