@@ -178,7 +178,7 @@ namespace FSharp.Data.AgensGraph
       throw new TypeConverterException(FSharpFunc<object, string>.InvokeFast<string>(new AgensGraphHelpers.DbValueReaders.ObjectTransform9(PrintfModule.PrintFormatToStringThen<FSharpFunc<object, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<object, FSharpFunc<string, string>>, Unit, string, string, Tuple<object, string>>("Cannot convert DbValue %A to type '%s'"))), value, typeof(string).Name));
     }
 
-    public override string Write(string value, TypeConverterConfiguration config) => "'" + value + "'";
+    public override string Write(string value, TypeConverterConfiguration config) => "'" + value?.Replace("'", "''") + "'";
     public override Json.JsonValue ToJson(string value, TypeConverterConfiguration config) => Json.JsonValue.NewString(value);
     // Null string values are converted to DbNull
     public override object ToDbValue(string value, TypeConverterConfiguration config)
