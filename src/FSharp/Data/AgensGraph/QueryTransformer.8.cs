@@ -26,10 +26,10 @@ namespace FSharp.Data.AgensGraph
             FSharpOption<FSharpVar> targetVar;
             PropertyInfo varProperty;
             // Second shape: the property is read directly from a variable whose type passes
-            // isOptionDef. Here the whole access is returned, not just the receiver.
+            // isOptionDef. Here the receiver variable is returned, not the whole access.
             if (varGet != null && (varTarget = varGet.Value.Item1) != null && (targetVar = Microsoft.FSharp.Quotations.PatternsModule.VarPattern(varTarget.Value)) != null && string.Equals((varProperty = varGet.Value.Item2).Name, name) && isOptionDef(targetVar.Value.Type))
             {
-                return FSharpOption<Tuple<Microsoft.FSharp.Quotations.FSharpExpr, System.Reflection.PropertyInfo>>.Some(new Tuple<FSharpExpr, PropertyInfo>(expr, varProperty));
+                return FSharpOption<Tuple<Microsoft.FSharp.Quotations.FSharpExpr, System.Reflection.PropertyInfo>>.Some(new Tuple<FSharpExpr, PropertyInfo>(varTarget.Value, varProperty));
             }
             return null;
         }
