@@ -264,8 +264,8 @@ namespace FSharp.Data.AgensGraph
 
         // If the table is empty, Head fails inside the async and the error surfaces when the async
         // is awaited.
-        return mapAsyncResult(connection.ExecuteAsync<Table<long>>(writeEventQuery, @params, FSharpOption<TypeConverterConfiguration>.Some(typeConverterConfiguration)),
-                              q => SeqModule.Head<long>(q));
+        return mapAsyncResult(((RootEvents)@this).AppendAsync<T>(streamName, data, eventType, metadata, expectedVersion),
+                              q => q);
       }));
     }
 
@@ -275,10 +275,18 @@ namespace FSharp.Data.AgensGraph
 
       FSharpList<Parameter> @params = @this.createAppendParameters(streamName, data, eventType, metadata, expectedVersion);
 
-      var tbl =
-        await connection.ExecuteAsync<Table<long>>(writeEventQuery, @params, FSharpOption<TypeConverterConfiguration>.Some(typeConverterConfiguration));
+      try
+      {
+        var tbl =
+          await connection.ExecuteAsync<Table<long>>(writeEventQuery, @params, FSharpOption<TypeConverterConfiguration>.Some(typeConverterConfiguration));
 
-      return SeqModule.Head<long>(tbl);
+        return SeqModule.Head<long>(tbl);
+      }
+      catch (PostgresException pex) when (string.Equals(pex.SqlState, "E0001", StringComparison.Ordinal))
+      {
+        // Concurrency error.
+        throw new OptimisticConcurrencyException(pex.Message);
+      }
     }
 
     /// <summary>
