@@ -1432,8 +1432,8 @@ namespace FSharp.Data.AgensGraph
             }
             public override int GetHashCode()
             {
-                return LanguagePrimitives.HashCompare.GenericHashIntrinsic(edges) ^
-                       LanguagePrimitives.HashCompare.GenericHashIntrinsic(vertices) * 397;
+                return LanguagePrimitives.HashCompare.GenericHashIntrinsic(((Path)this).Edges) ^
+                       LanguagePrimitives.HashCompare.GenericHashIntrinsic(((Path)this).Vertices) * 397;
             }
 
             /// <summary>
@@ -1651,9 +1651,12 @@ namespace FSharp.Data.AgensGraph
             }
             /// <summary>
             /// Reads the column as text and parses it on every invocation, which is once per row.
+            /// A SQL NULL is returned as DBNull.Value without parsing.
             /// </summary>
             public override Tuple<string, object> Invoke(Unit unitVar0)
             {
+                if (reader.IsDBNull(columnIndex))
+                    return new Tuple<string, object>(fieldName, DBNull.Value);
                 JsonValue json;
                 string doc = reader.GetString(columnIndex);
                 FSharpOption<CultureInfo> cultureInfo = null;
