@@ -476,13 +476,26 @@ namespace FSharp.Data.AgensGraph
             }
 
             /// <summary>
-            /// E is the visited collection type, but the converter is built for
-            /// IEnumerable&lt;R&gt;.
+            /// E is the visited collection type, and the converter is built for E.
             /// </summary>
             TypeConverter IEnumerableVisitor<TypeConverter>.Visit<E, R>()
             {
                 TypeConverter<R> conv = manager.GetConverter<R>();
-                return new SequenceConverter<IEnumerable<R>, R>(conv, new IdentitySeqFunc<R>(), SeqModule.Empty<R>());
+                if (typeof(E) == typeof(IEnumerable<R>))
+                    return new SequenceConverter<IEnumerable<R>, R>(conv, new IdentitySeqFunc<R>(), SeqModule.Empty<R>());
+                ToCollectionFunc<E, R> toCollection = new ToCollectionFunc<E, R>();
+                return new SequenceConverter<E, R>(conv, toCollection, toCollection.Invoke(new R[0]));
+            }
+
+            private sealed class ToCollectionFunc<E, R> : FSharpFunc<IEnumerable<R>, E> where E : IEnumerable<R>
+            {
+                public override E Invoke(IEnumerable<R> source)
+                {
+                    R[] items = ArrayModule.OfSeq<R>(source);
+                    if (typeof(E).IsAssignableFrom(typeof(R[])))
+                        return (E)(object)items;
+                    return (E)Activator.CreateInstance(typeof(E), new object[] { items });
+                }
             }
         }
 
