@@ -258,13 +258,8 @@ namespace FSharp.Data.AgensGraph
     {
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<long>>(_ =>
       {
-        var @this = this;
-
-        FSharpList<Parameter> @params = @this.createAppendParameters(streamName, data, eventType, metadata, expectedVersion);
-
-        // If the table is empty, Head fails inside the async and the error surfaces when the async
-        // is awaited.
-        return mapAsyncResult(((RootEvents)@this).AppendAsync<T>(streamName, data, eventType, metadata, expectedVersion),
+        // The Task append turns a version conflict into OptimisticConcurrencyException.
+        return mapAsyncResult(((RootEvents)this).AppendAsync<T>(streamName, data, eventType, metadata, expectedVersion),
                               q => q);
       }));
     }
