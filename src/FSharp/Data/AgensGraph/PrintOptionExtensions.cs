@@ -38,8 +38,8 @@ namespace FSharp.Data.AgensGraph
             if (value is string)
             {
                 string s = (string)value;
-                // The text is wrapped in single quotes as given.
-                return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("'%s'")).Invoke(s);
+                // The text is wrapped in single quotes, each quote inside doubled.
+                return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("'%s'")).Invoke(s.Replace("'", "''"));
             }
             if (value is GraphId)
             {
