@@ -39,6 +39,8 @@ let ``a read query prints as Cypher, pretty and compact`` () =
         "RETURN  DISTINCT \"a\".age::\"numeric\" as \"age\",[1,'x'],{ 'k': true,'n': \"b\".name } as \"m\""
     Assert.Equal(head + "\nORDER BY \"a\".name DESC\nSKIP 2\nLIMIT 10\n\n", print true readQuery)
     Assert.Equal(head + " ORDER BY \"a\".name DESC SKIP 2 LIMIT 10 \n", print false readQuery)
+    Assert.Equal("(2 ^ 3)", print false (BinaryExpr(literal 2, literal 3, BinaryOperator.ExponExpr)))
+    Assert.Equal("'O''Neil'", print false (literal "O'Neil"))
 
 [<Fact>]
 let ``write clauses print as Cypher`` () =

@@ -126,6 +126,12 @@ let ``exists in a where, label of a vertex, and an optional match that finds not
                          select (a.Properties.Name, b) }
     let unknown = [ for (name, b) in optional do if b.IsNone then name ] |> List.sort
     Assert.Equal<string list>([ "Carol"; "Dave" ], unknown)
+    let known = gql { for a in people do
+                      for e in !? knows do
+                      for b in !? people do
+                      constrain (a -| e |-> b)
+                      select (a.Properties.Name, b.Value.Properties.Name) }
+    Assert.Equal<Set<string * string>>(set [ "Alice", "Bob"; "Alice", "Dave"; "Bob", "Carol"; "Carol", null; "Dave", null ], Set.ofSeq known)
 
 type City = { Name: string }
 type Road = { Weight: float }
@@ -168,6 +174,9 @@ let ``text search, LIKE and regex filters, and unwinding a captured list`` () =
                         where (p.Properties.Name =~ "B.*" || p.Properties.Name =% "%av%")
                         select p.Properties.Name }
     Assert.Equal<Set<string>>(set [ "Bob"; "Dave" ], Set.ofSeq matched)
+    Assert.Empty(gql { for p in people do
+                       where (p.Properties.Name = "O'Neil")
+                       select p.Properties.Name })
     let limits = [ 20; 30 ]
     let younger = gql { for n in limits do
                         for p in people do

@@ -22,6 +22,8 @@ let ``SQL text with parameters reads back as records, tuples and JSON`` () =
     Assert.Equal<(string * int64) list>([ ("x", 5L) ], pairs)
     let json = connection.Execute<Rows<JsonValue>>("select '{\"a\": [1, 2.5, \"x\"]}'::jsonb", []) |> Seq.exactlyOne
     Assert.Equal("""{"a":[1,2.5,"x"]}""", json.ToString(JsonSaveOptions.DisableFormatting))
+    Assert.Equal<JsonValue option list>([ None ], connection.Execute<Rows<JsonValue option>>("select null::jsonb", []) |> List.ofSeq)
+    Assert.Equal<int list>([ 1; 2 ], connection.Execute<Rows<ResizeArray<int>>>("select array[1, 2]", []) |> Seq.exactlyOne |> List.ofSeq)
 
 [<Fact>]
 let ``a record parameter goes as jsonb with camel-case keys, through the async forms`` () =
