@@ -67,7 +67,7 @@ namespace AgensGraphHelpers
                 // The expression is written straight into the builder, so it has to be printed
                 // before the direction is yielded.
                 ((AstNode)node._expression).Print(builder, options);
-                // With no direction nothing is appended and the gardarene default applies.
+                // With no direction nothing is appended and the database default applies.
                 if (direction is null) { return stringBuilder.Zero(); }
                 return direction.Value.IsDescending ? stringBuilder.Yield(" DESC") : stringBuilder.Yield(" ASC");
             }

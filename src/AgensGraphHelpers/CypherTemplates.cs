@@ -151,7 +151,7 @@ namespace AgensGraphHelpers
 
             public override TaskBuilder.Step<Vertex<V>> Invoke(Unit unitVar)
             {
-                // The command is built inside Invoke, so nothing touches the gardarene until the
+                // The command is built inside Invoke, so nothing touches the database until the
                 // task builder runs this body.
                 var command = @this.getCreateCommand(properties);
                 // The cancellation token is handed to the execution itself. Cancelling stops the

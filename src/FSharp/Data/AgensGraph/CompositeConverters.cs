@@ -189,7 +189,7 @@ namespace FSharp.Data.AgensGraph
             this.manager = manager;
         }
 
-        public override string GardareneTypeName
+        public override string DatabaseTypeName
         {
             get
             {
@@ -320,7 +320,7 @@ namespace FSharp.Data.AgensGraph
             this.manager = manager;
         }
 
-        public override string GardareneTypeName
+        public override string DatabaseTypeName
         {
             get
             {

@@ -77,7 +77,7 @@ namespace FSharp.Data.AgensGraph
         /// The result is the label query read through the type manager. The connection and the
         /// reader are both closed before the result is delivered.
         /// </summary>
-        internal static global::Microsoft.FSharp.Control.FSharpAsync<global::System.Collections.Generic.IEnumerable<SchemaInfo>> getGardareneSchemasAsync(string connectionString) => global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::System.Collections.Generic.IEnumerable<SchemaInfo>>(new GetGardareneSchemasStep(connectionString));
+        internal static global::Microsoft.FSharp.Control.FSharpAsync<global::System.Collections.Generic.IEnumerable<SchemaInfo>> getDatabaseSchemasAsync(string connectionString) => global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::System.Collections.Generic.IEnumerable<SchemaInfo>>(new GetDatabaseSchemasStep(connectionString));
 
         /// <summary>
         /// Record holding a schema name and whether the schema is a graph. Equality, hashing and
@@ -983,15 +983,15 @@ namespace FSharp.Data.AgensGraph
         }
 
         /// <summary>
-        /// Body of getGardareneSchemasAsync. Open, query and read all happen only when the async is
+        /// Body of getDatabaseSchemasAsync. Open, query and read all happen only when the async is
         /// started.
         /// </summary>
         [global::System.Serializable()]
-        internal sealed class GetGardareneSchemasStep : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::System.Collections.Generic.IEnumerable<SchemaInfo>>>
+        internal sealed class GetDatabaseSchemasStep : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::System.Collections.Generic.IEnumerable<SchemaInfo>>>
         {
             public string connectionString;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal GetGardareneSchemasStep(string connectionString)
+            internal GetDatabaseSchemasStep(string connectionString)
             {
                 this.connectionString = connectionString;
             }

@@ -272,13 +272,13 @@ namespace FSharp.Data.AgensGraph
             this.nullValue = nullValue;
         }
 
-        public override string GardareneTypeName
+        public override string DatabaseTypeName
         {
             get
             {
                 // The array of the element type, as Npgsql names it for a parameter: "graphid"
                 // gives "graphid[]" (Npgsql 6 does not resolve the catalog's "_graphid").
-                return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string,string>,Microsoft.FSharp.Core.Unit,string,string,string>(@"%s[]")).Invoke(this.typeConverter.GardareneTypeName);
+                return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string,string>,Microsoft.FSharp.Core.Unit,string,string,string>(@"%s[]")).Invoke(this.typeConverter.DatabaseTypeName);
             }
         }
 
@@ -318,7 +318,7 @@ namespace FSharp.Data.AgensGraph
                 return this.ctor.Invoke(p);
             }
 
-            // Gardarene null and the JSON value with tag 8 both give nullValue, not an empty
+            // Database null and the JSON value with tag 8 both give nullValue, not an empty
             // sequence built by ctor.
             var matchValue4 = DbValuePatterns.DbValue.MatchNull(value);
 
@@ -363,7 +363,7 @@ namespace FSharp.Data.AgensGraph
 
         public override object ToDbValue(E value, TypeConverterConfiguration config)
         {
-            // The element converter builds the gardarene array, so its rules apply to each item.
+            // The element converter builds the database array, so its rules apply to each item.
             return ((TypeConverter<T>)this.typeConverter).ToDbValueArray((IEnumerable<T>)value, config);
 
         }
@@ -372,7 +372,7 @@ namespace FSharp.Data.AgensGraph
     [Serializable]
     public class JsonConverter : TypeConverter<JsonValue>
     {
-        public override string GardareneTypeName
+        public override string DatabaseTypeName
         {
             get
             {
@@ -381,7 +381,7 @@ namespace FSharp.Data.AgensGraph
         }
 
         /// <summary>
-        /// A JSON value is returned unchanged, and gardarene null becomes JsonValue.Null rather than
+        /// A JSON value is returned unchanged, and database null becomes JsonValue.Null rather than
         /// a .NET null. Every other input throws.
         /// </summary>
         public override JsonValue Read(object value, TypeConverterConfiguration config)
@@ -422,7 +422,7 @@ namespace FSharp.Data.AgensGraph
         }
 
         /// <summary>
-        /// The gardarene value is compact JSON text, the same text that Write produces.
+        /// The database value is compact JSON text, the same text that Write produces.
         /// </summary>
         public override object ToDbValue(JsonValue value, TypeConverterConfiguration config)
         {
@@ -434,7 +434,7 @@ namespace FSharp.Data.AgensGraph
     [Serializable]
     public class GraphIdConverter : TypeConverter<GraphId>
     {
-        public override string GardareneTypeName
+        public override string DatabaseTypeName
         {
             get
             {
@@ -445,7 +445,7 @@ namespace FSharp.Data.AgensGraph
         public override GraphId Read(object value, TypeConverterConfiguration config)
         {
             // A GraphId is returned as it is, and a JSON value goes through ParseGraphId. A JSON
-            // value that fails to parse, or a gardarene null, reaches the error.
+            // value that fails to parse, or a database null, reaches the error.
             var matchValue = DbValuePatterns.DbValue.MatchGraphId(value);
 
             if (matchValue == null)

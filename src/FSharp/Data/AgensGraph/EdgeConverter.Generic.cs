@@ -19,7 +19,7 @@ namespace FSharp.Data.AgensGraph
       this.manager = manager;
     }
 
-    public override string GardareneTypeName 
+    public override string DatabaseTypeName 
         { get { return "edge"; } }
     public override Edge<T> Read(object value, TypeConverterConfiguration config) {
       return TypeHelpers.mkTypedEdge1<T>(value, config, this.manager);

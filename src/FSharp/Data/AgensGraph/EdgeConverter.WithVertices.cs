@@ -24,7 +24,7 @@ namespace FSharp.Data.AgensGraph
       this.typeConverter = typeConverter;
     }
 
-    public override string GardareneTypeName 
+    public override string DatabaseTypeName 
         { get { return "edge"; } }
     public override FSharp.Data.AgensGraph.Edge<VS, Edge, VE> Read(object value, TypeConverterConfiguration config) {
       return TypeHelpers.mkTypedEdge3<VS, Edge, VE>(value, config, this.typeConverter);

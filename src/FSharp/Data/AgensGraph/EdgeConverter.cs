@@ -11,7 +11,7 @@ namespace FSharp.Data.AgensGraph
 {
   /// <summary>
   /// Converter for untyped edges. Edges have no text or JSON form, so Write and ToJson always
-  /// throw. Reading and conversion to gardarene values are supported.
+  /// throw. Reading and conversion to database values are supported.
   /// </summary>
   [Serializable]
   public class EdgeConverter : TypeConverter<Edge>
@@ -22,7 +22,7 @@ namespace FSharp.Data.AgensGraph
       this.manager = manager;
     }
 
-    public override string GardareneTypeName 
+    public override string DatabaseTypeName 
         { get { return "edge"; } }
     public override Edge Read(object value, TypeConverterConfiguration config) {
       return TypeHelpers.mkUntypedEdge(value, config, this.manager);

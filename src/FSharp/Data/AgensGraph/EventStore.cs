@@ -228,7 +228,7 @@ namespace FSharp.Data.AgensGraph
 
         /// <summary>
         /// The parameters are built before any connection is opened, so an argument error surfaces
-        /// without touching the gardarene.
+        /// without touching the database.
         /// </summary>
         long EventStore.Append<T>(string streamName, T data, string eventType, FSharpOption<JsonValue> metadata, FSharpOption<long> expectedVersion, FSharpOption<Connection> connection)
         {

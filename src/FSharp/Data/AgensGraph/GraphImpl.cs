@@ -9,7 +9,7 @@ using System.Linq;
 namespace FSharp.Data.AgensGraph
 {
     /// <summary>
-    /// Represents a AgensGraph instance and a gardarene within.
+    /// Represents a AgensGraph instance and a database within.
     /// </summary>
     [Serializable]
     internal class GraphImpl : Graph

@@ -72,7 +72,7 @@ namespace FSharp.Data.AgensGraph
     /// The PostgreSQL type name of the values this converter writes; by default the type mapper's
     /// name for Type.
     /// </summary>
-    public virtual string GardareneTypeName
+    public virtual string DatabaseTypeName
     {
       get
       {

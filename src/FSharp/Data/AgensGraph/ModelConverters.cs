@@ -17,9 +17,9 @@ namespace FSharp.Data.AgensGraph
     {
 
         /// <summary>
-        /// The gardarene type's name
+        /// The database type's name
         /// </summary>
-        public override string GardareneTypeName
+        public override string DatabaseTypeName
         {
             get
             {
@@ -178,9 +178,9 @@ namespace FSharp.Data.AgensGraph
     {
 
         /// <summary>
-        /// The gardarene type's name
+        /// The database type's name
         /// </summary>
-        public override string GardareneTypeName
+        public override string DatabaseTypeName
         {
             get
             {
@@ -264,7 +264,7 @@ namespace FSharp.Data.AgensGraph
         /// </param>
         public override object ToDbValue(Guid value, TypeConverterConfiguration config)
         {
-            // The Guid is returned unchanged so it reaches the gardarene as a Guid rather than as
+            // The Guid is returned unchanged so it reaches the database as a Guid rather than as
             // text.
             return value;
         }
@@ -291,9 +291,9 @@ namespace FSharp.Data.AgensGraph
         }
 
         /// <summary>
-        /// The gardarene type's name
+        /// The database type's name
         /// </summary>
-        public override string GardareneTypeName
+        public override string DatabaseTypeName
         {
             get
             {
@@ -380,9 +380,9 @@ namespace FSharp.Data.AgensGraph
     {
 
         /// <summary>
-        /// The gardarene type's name
+        /// The database type's name
         /// </summary>
-        public override string GardareneTypeName
+        public override string DatabaseTypeName
         {
             get
             {
@@ -533,7 +533,7 @@ namespace FSharp.Data.AgensGraph
         }
 
         /// <summary>
-        /// Executed the query asynchronously, returning an `IEnumerable`, either using a new connection to the gardarene, when `connection` isn't specified, or using the given `connection`
+        /// Executed the query asynchronously, returning an `IEnumerable`, either using a new connection to the database, when `connection` isn't specified, or using the given `connection`
         /// </summary>
         internal Microsoft.FSharp.Control.FSharpAsync<IEnumerable<T>> AsyncExecute<T>([OptionalArgument] FSharpOption<FSharp.Data.AgensGraph.Connection> connection)
         {
@@ -543,7 +543,7 @@ namespace FSharp.Data.AgensGraph
         }
 
         /// <summary>
-        /// Executed the query asynchronously, returning a `Task` of `IEnumerable`, either using a new connection to the gardarene, when `connection` isn't specified, or using the given `connection`
+        /// Executed the query asynchronously, returning a `Task` of `IEnumerable`, either using a new connection to the database, when `connection` isn't specified, or using the given `connection`
         /// </summary>
         internal System.Threading.Tasks.Task<IEnumerable<T>> ExecuteAsync<T>([OptionalArgument] FSharpOption<FSharp.Data.AgensGraph.Connection> connection, [OptionalArgument] FSharpOption<System.Threading.CancellationToken> cancellationToken)
         {

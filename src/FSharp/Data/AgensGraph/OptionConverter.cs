@@ -7,7 +7,7 @@ namespace FSharp.Data.AgensGraph
   using Microsoft.FSharp.Collections;
 
   /// <summary>
-  /// Wraps another converter and maps F# None, which is null at runtime, to the gardarene or JSON
+  /// Wraps another converter and maps F# None, which is null at runtime, to the database or JSON
   /// null form.
   /// </summary>
   [Serializable]
@@ -24,7 +24,7 @@ namespace FSharp.Data.AgensGraph
     }
 
     public override bool IsOptional { get { return true; } }
-    public override string GardareneTypeName { get { return typeConverter.GardareneTypeName; } }
+    public override string DatabaseTypeName { get { return typeConverter.DatabaseTypeName; } }
 
     public override FSharpOption<T> Read(object value, TypeConverterConfiguration config)
     {

@@ -5,8 +5,8 @@ namespace FSharp.Data.AgensGraph
     internal static class ParameterExtensions
     {
         /// <summary>
-        /// Stands for a gardarene null: the value is always DBNull, so the given type name is its
-        /// only gardarene type information.
+        /// Stands for a database null: the value is always DBNull, so the given type name is its
+        /// only database type information.
         /// </summary>
         internal sealed class NullParameter : Parameter
         {

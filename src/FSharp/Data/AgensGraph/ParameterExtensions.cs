@@ -244,7 +244,7 @@ namespace FSharp.Data.AgensGraph
         )
         {
             // The converter is chosen by the declared parameterType. Every branch below uses it,
-            // either for JSON or for the gardarene value.
+            // either for JSON or for the database value.
             var converter = typeManager.GetConverterUntyped(@this.parameterType);
 
             // coerce-as-json
@@ -277,7 +277,7 @@ namespace FSharp.Data.AgensGraph
             // 通常経路
             var dbValue = converter.ToDbValueUntyped(@this.value, configuration);
 
-            // A converter may still produce JSON as its gardarene value. This check runs before the
+            // A converter may still produce JSON as its database value. This check runs before the
             // array branch, so JSON results always become jsonb.
             var pattern = DbValuePatterns.DbValue.MatchJsonValue(dbValue);
             if (pattern is FSharpOption<JsonValue> jsonPat)
@@ -297,13 +297,13 @@ namespace FSharp.Data.AgensGraph
                 };
             }
 
-            // Scalars carry the converter's gardarene type name, so the server does not have to
+            // Scalars carry the converter's database type name, so the server does not have to
             // guess the type from the CLR value.
             var param = new NpgsqlParameter
             {
                 ParameterName = @this.name,
                 Value = dbValue,
-                DataTypeName = converter.GardareneTypeName
+                DataTypeName = converter.DatabaseTypeName
             };
 
             return param;

@@ -32,7 +32,7 @@ namespace FSharp.Data.AgensGraph
             public override string DbTypeName => "";
 
             /// <summary>
-            /// GetType throws NullReferenceException when the value is null; gardarene nulls take
+            /// GetType throws NullReferenceException when the value is null; database nulls take
             /// NullParameter, which reports DBNull instead.
             /// </summary>
             public override Type Type => value.GetType();

@@ -109,7 +109,7 @@ namespace FSharp.Data.AgensGraph
       return JsonValue.NewRecord(ArrayModule.Choose<Tuple<PropertyInfo, TypeConverter>, Tuple<string, JsonValue>>((FSharpFunc<Tuple<PropertyInfo, TypeConverter>, FSharpOption<Tuple<string, JsonValue>>>) new AgensGraphHelpers.DbValueReaders.PropertyJsonPairer<T>(value, config), fieldConverters));
     }
     public override object ToDbValue(T value, TypeConverterConfiguration config) {
-      // The gardarene value of a POCO is its JSON record form.
+      // The database value of a POCO is its JSON record form.
       return ((TypeConverter<T>)this).ToJson(value, config);
     }
     internal static PocoConverter<Poco> Create<Poco>(IShapePoco shape, TypeManager manager) {

@@ -30,7 +30,7 @@ namespace FSharp.Data.AgensGraph
       var byteValue = DbValuePatterns.DbValue.MatchByte(value);
       if (byteValue != null)
         return TypeHelpers.changeType<byte, long>(byteValue.Value);
-      // A gardarene null reads as 0, so a missing value cannot be told apart from zero here;
+      // A database null reads as 0, so a missing value cannot be told apart from zero here;
       // OptionConverter catches nulls before they reach this method.
       if (DbValuePatterns.DbValue.MatchNull(value) != null)
         return 0L;
@@ -237,7 +237,7 @@ namespace FSharp.Data.AgensGraph
   public class DecimalConverter : TypeConverter<decimal>
   {
     /// <summary>
-    /// Unlike the other readers, this one checks for a gardarene decimal before a JSON value.
+    /// Unlike the other readers, this one checks for a database decimal before a JSON value.
     /// </summary>
     public override decimal Read(object value, TypeConverterConfiguration config)
     {
@@ -258,7 +258,7 @@ namespace FSharp.Data.AgensGraph
   public class SingleConverter : TypeConverter<float>
   {
     /// <summary>
-    /// A JSON float holds a double, so it is narrowed to float, as is a gardarene double.
+    /// A JSON float holds a double, so it is narrowed to float, as is a database double.
     /// </summary>
     public override float Read(object value, TypeConverterConfiguration config)
     {

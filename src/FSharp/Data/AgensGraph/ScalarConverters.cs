@@ -28,7 +28,7 @@ namespace FSharp.Data.AgensGraph
             }
             else if (DbValuePatterns.DbValue.MatchNull(value) is FSharpOption<Unit> isNull)
             {
-                // A gardarene null reads as DateTime.MinValue, not as an error.
+                // A database null reads as DateTime.MinValue, not as an error.
                 return default;
             }
             else

@@ -1835,7 +1835,7 @@ namespace FSharp.Data.AgensGraph
         {
             public TypeConverter<T> typeConverter;
             public override Type Type => ((TypeConverter)typeConverter).Type;
-            public override string GardareneTypeName => ((TypeConverter)typeConverter).GardareneTypeName;
+            public override string DatabaseTypeName => ((TypeConverter)typeConverter).DatabaseTypeName;
             public override bool IsOptional => ((TypeConverter)typeConverter).IsOptional;
             public override string Write(T value, TypeConverterConfiguration config)
             { return typeConverter.Write(value, config); }
@@ -1926,7 +1926,7 @@ namespace FSharp.Data.AgensGraph
                     }
                     // Only ordinals 0..actualFieldCount-1 are read; columns at actualFieldCount or
                     // beyond never are. With actualFieldCount 0 the range is empty, and the
-                    // converter still receives a zero-length row for every gardarene row.
+                    // converter still receives a zero-length row for every database row.
                     @enum = Microsoft.FSharp.Core.Operators.OperatorIntrinsics.RangeInt32(0, 1, (actualFieldCount - 1)).GetEnumerator();
                     pc = 1;
                     while (@enum.MoveNext())

@@ -221,7 +221,7 @@ namespace FSharp.Data.AgensGraph {
 
     /// <summary>
     /// An F# set keeps one copy of equal elements and orders them by comparison, so a read can
-    /// return fewer items, in a different order, than the gardarene value held.
+    /// return fewer items, in a different order, than the database value held.
     /// </summary>
     internal sealed class SeqToSetFunc<R> : FSharpFunc<IEnumerable<R>, FSharpSet<R>> {
       public override FSharpSet<R> Invoke(IEnumerable<R> elements) {
@@ -284,8 +284,8 @@ namespace FSharp.Data.AgensGraph {
         get { return Cell.Value.Type; }
       }
 
-      public override string GardareneTypeName {
-        get { return Cell.Value.GardareneTypeName; }
+      public override string DatabaseTypeName {
+        get { return Cell.Value.DatabaseTypeName; }
       }
 
       public override bool IsOptional {

@@ -554,9 +554,9 @@ namespace FSharp.Data.AgensGraph
                 get { return ((TypeConverter)cell.Value).Type; }
             }
 
-            public override string GardareneTypeName
+            public override string DatabaseTypeName
             {
-                get { return ((TypeConverter)cell.Value).GardareneTypeName; }
+                get { return ((TypeConverter)cell.Value).DatabaseTypeName; }
             }
 
             public override bool IsOptional

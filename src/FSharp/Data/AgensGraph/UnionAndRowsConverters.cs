@@ -30,7 +30,7 @@ namespace FSharp.Data.AgensGraph
 
         public override object ToDbValue(T value, TypeConverterConfiguration config)
         {
-            // Union values are stored as their JSON form, so the gardarene value always matches
+            // Union values are stored as their JSON form, so the database value always matches
             // what ToJson produces.
             return this.ToJson(value, config);
         }

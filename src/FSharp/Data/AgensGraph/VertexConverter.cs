@@ -7,7 +7,7 @@ namespace FSharp.Data.AgensGraph
   using Microsoft.FSharp.Collections;
 
   /// <summary>
-  /// A vertex only crosses to the gardarene as a raw vertex; it has no textual or JSON form, so
+  /// A vertex only crosses to the database as a raw vertex; it has no textual or JSON form, so
   /// Write and ToJson always throw.
   /// </summary>
   [Serializable]
@@ -23,7 +23,7 @@ namespace FSharp.Data.AgensGraph
       this.typeConverter = typeConverter;
     }
 
-    public override string GardareneTypeName { get { return "vertex"; } }
+    public override string DatabaseTypeName { get { return "vertex"; } }
 
     public override Vertex<T> Read(object value, TypeConverterConfiguration config) => TypeHelpers.mkTypedVertex<T>(value, config, typeConverter);
     public override string Write(Vertex<T> value, TypeConverterConfiguration config) => throw new InvalidOperationException("Vertices have no textual repersentation");
@@ -59,7 +59,7 @@ namespace FSharp.Data.AgensGraph
       this.manager = manager;
     }
 
-    public override string GardareneTypeName { get { return "vertex"; } }
+    public override string DatabaseTypeName { get { return "vertex"; } }
 
     public override Vertex Read(object value, TypeConverterConfiguration config) => TypeHelpers.mkUntypedVertex(value, config, manager);
     public override string Write(Vertex value, TypeConverterConfiguration config) => throw new InvalidOperationException("Vertices have no textual repersentation");
