@@ -295,12 +295,12 @@ namespace FSharp.Data.AgensGraph
       if (json != null && json.Value.IsInt)
       {
         var i = ((Json.JsonValue.Int)json.Value).Item;
-        if (i <= 255) return TypeHelpers.changeType<int, byte>(i);
+        if (i <= byte.MaxValue) return TypeHelpers.changeType<int, byte>(i);
       }
       if (json != null && json.Value.IsLong)
       {
         var i = ((Json.JsonValue.Long)json.Value).Item;
-        if (i <= 255L) return (byte)i;
+        if (i <= byte.MaxValue) return (byte)i;
       }
       var byteValue = DbValuePatterns.DbValue.MatchByte(value);
       if (byteValue != null)
