@@ -25,13 +25,13 @@ namespace AgensGraphHelpers
             // A missing label (None, which is null in F#) prints nothing.
             if (label is null) { return ""; } else { }
             var oLabel = label;
-            var v = ((oLabel.Value).item);
-            if (string.Equals(v, "")) { return ""; } else { }
+            var labelName = ((oLabel.Value).item);
+            if (string.Equals(labelName, "")) { return ""; } else { }
             // The generic vertex and edge labels are left out, so a pattern over all vertices
             // prints as a bare "()" and not with an explicit label.
-            if (string.Equals(v, "ag_vertex")) { return ""; } else { }
-            if (string.Equals(v, "ag_edge")) { return ""; } else { }
-            var vlabel = v;
+            if (string.Equals(labelName, "ag_vertex")) { return ""; } else { }
+            if (string.Equals(labelName, "ag_edge")) { return ""; } else { }
+            var vlabel = labelName;
             return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
                 new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>(":%A")).Invoke(vlabel);
         }
@@ -2199,8 +2199,8 @@ namespace AgensGraphHelpers
             {
                 // When no options are given, pretty printing defaults to on. That means the
                 // separator is '\n' and not ' '.
-                var options1 = Microsoft.FSharp.Core.Operators.DefaultArg(options, new PrintOptions(true, new SelectValueFormatter()));
-                var sep = options1.PrettyPrint ? '\n' : ' ';
+                var resolvedOptions = Microsoft.FSharp.Core.Operators.DefaultArg(options, new PrintOptions(true, new SelectValueFormatter()));
+                var sep = resolvedOptions.PrettyPrint ? '\n' : ' ';
                 var distinct = node.distinctFlag ? stringBuilder.Yield(" DISTINCT ") : stringBuilder.Zero();
                 // The options passed on down stay as given and may be absent. Only the separator
                 // uses the default.
@@ -2376,18 +2376,18 @@ namespace AgensGraphHelpers
         /// </summary>
         internal sealed class OptionListComposer<TSource> : FSharpFunc<FSharpOption<TSource>, FSharpList<AssignmentStmt>> where TSource : IEnumerable<AssignmentStmt>
         {
-            public FSharpFunc<FSharpOption<TSource>, FSharpOption<FSharpList<AssignmentStmt>>> func1;
-            public FSharpFunc<FSharpOption<FSharpList<AssignmentStmt>>, FSharpList<AssignmentStmt>> func2;
+            public FSharpFunc<FSharpOption<TSource>, FSharpOption<FSharpList<AssignmentStmt>>> toListOption;
+            public FSharpFunc<FSharpOption<FSharpList<AssignmentStmt>>, FSharpList<AssignmentStmt>> defaultToEmpty;
 
-            internal OptionListComposer(FSharpFunc<FSharpOption<TSource>, FSharpOption<FSharpList<AssignmentStmt>>> func1, FSharpFunc<FSharpOption<FSharpList<AssignmentStmt>>, FSharpList<AssignmentStmt>> func2)
+            internal OptionListComposer(FSharpFunc<FSharpOption<TSource>, FSharpOption<FSharpList<AssignmentStmt>>> toListOption, FSharpFunc<FSharpOption<FSharpList<AssignmentStmt>>, FSharpList<AssignmentStmt>> defaultToEmpty)
             {
-                this.func1 = func1;
-                this.func2 = func2;
+                this.toListOption = toListOption;
+                this.defaultToEmpty = defaultToEmpty;
             }
 
             public override FSharpList<AssignmentStmt> Invoke(FSharpOption<TSource> x)
             {
-                return func2.Invoke(func1.Invoke(x));
+                return defaultToEmpty.Invoke(toListOption.Invoke(x));
             }
         }
     }

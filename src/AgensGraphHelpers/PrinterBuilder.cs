@@ -34,16 +34,16 @@ namespace AgensGraphHelpers
             return new PropertyValuePrinter(ctx, pinfo);
         }
 
-        internal static TablePrinter CreateTablePrinter<T>(TablePrinterFormat format, TypeGenerationContext ctx, TypeShapeBase matchValue, Unit unitVar)
+        internal static TablePrinter CreateTablePrinter<T>(TablePrinterFormat format, TypeGenerationContext ctx, TypeShapeBase shape, Unit unitVar)
         {
             // The checks run in a fixed order: F# record fields first, then vertex, edge or event
             // properties, and otherwise a single column holding the whole value.
-            FSharpOption<IShapeFSharpRecord> s = TypeShape.Shape.AsFSharpRecord(matchValue);
-            if (s != null)
+            FSharpOption<IShapeFSharpRecord> recordShape = TypeShape.Shape.AsFSharpRecord(shape);
+            if (recordShape != null)
             {
                 // A record shape of a type other than T fails this cast and falls through to the
                 // next check.
-                var r = s.Value as ShapeFSharpRecord<T>;
+                var r = recordShape.Value as ShapeFSharpRecord<T>;
                 if (r != null)
                 {
                     var fieldPrinters = Array.ConvertAll(r.Fields, field => Printer.mkFieldPrinter<T>(ctx, field));
@@ -52,10 +52,10 @@ namespace AgensGraphHelpers
                 }
             }
 
-            FSharpOption<Tuple<Type, PropertyInfo[]>> itemPrinter = Printer.TryGetGraphProperties(matchValue);
-            if (itemPrinter != null)
+            FSharpOption<Tuple<Type, PropertyInfo[]>> graphProperties = Printer.TryGetGraphProperties(shape);
+            if (graphProperties != null)
             {
-                var props = itemPrinter.Value.Item2;
+                var props = graphProperties.Value.Item2;
                 var propertyPrinters = Array.ConvertAll(props, prop => CreateFieldPrinter<T>(ctx, prop));
                 var columns = Array.ConvertAll(propertyPrinters, printer => printer.Item1);
                 return new TablePrinter(ListModule.OfArray<string>(columns), format, false, null, new PropertyPrinterClosure<T>(propertyPrinters));
@@ -99,7 +99,7 @@ namespace AgensGraphHelpers
             /// <summary>
             /// The tuple is ignored; only the position names the column, so i = 2 gives "Item2".
             /// </summary>
-            public override string Invoke(int i, Tuple<string, FSharpFunc<T, string>> _arg1)
+            public override string Invoke(int i, Tuple<string, FSharpFunc<T, string>> elemPrinter)
             {
                 // The format is built again on every call.
                 FSharpFunc<int, string> printf = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("Item%i"));
@@ -189,8 +189,8 @@ namespace AgensGraphHelpers
                 R value = UnboxGeneric<R>(pinfo.GetValue(o));
                 // The printer for R is looked up on every call, using the context captured when
                 // this printer was made.
-                var clo1 = Printer.mkPrinter<R>(ctx);
-                return clo1.Invoke(value);
+                var printer = Printer.mkPrinter<R>(ctx);
+                return printer.Invoke(value);
             }
         }
 
@@ -221,17 +221,17 @@ namespace AgensGraphHelpers
         internal sealed class ObjectAdapterPrinter<T> : FSharpFunc<T, string>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public FSharpFunc<object, string> clo1;
+            public FSharpFunc<object, string> valuePrinter;
 
             [DebuggerNonUserCode]
-            internal ObjectAdapterPrinter(FSharpFunc<object, string> clo1)
+            internal ObjectAdapterPrinter(FSharpFunc<object, string> valuePrinter)
             {
-                this.clo1 = clo1;
+                this.valuePrinter = valuePrinter;
             }
 
-            public override string Invoke(T arg10)
+            public override string Invoke(T value)
             {
-                return this.clo1.Invoke(arg10);
+                return this.valuePrinter.Invoke(value);
             }
         }
 
@@ -247,10 +247,10 @@ namespace AgensGraphHelpers
                 this.ctx = ctx;
             }
 
-            public override FSharpFunc<T, string> Invoke(PropertyInfo arg00)
+            public override FSharpFunc<T, string> Invoke(PropertyInfo prop)
             {
-                var clo1 = CreatePropertyValuePrinter(ctx, arg00);
-                return new ObjectAdapterPrinter<T>(clo1);
+                var valuePrinter = CreatePropertyValuePrinter(ctx, prop);
+                return new ObjectAdapterPrinter<T>(valuePrinter);
             }
         }
 

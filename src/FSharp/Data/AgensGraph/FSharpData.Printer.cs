@@ -47,23 +47,23 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal static Tuple<int, int, IEnumerable<a>> prepareRows<a>(IEnumerable<a> rows, FSharp.Data.AgensGraph.TablePrinter config)
         {
-            IEnumerable<a> tuple = Microsoft.FSharp.Collections.SeqModule.Cache(rows);
+            IEnumerable<a> cachedRows = Microsoft.FSharp.Collections.SeqModule.Cache(rows);
             // Length enumerates the whole sequence, so the total is known even when only a prefix
             // is printed.
-            int num = Microsoft.FSharp.Collections.SeqModule.Length(tuple);
+            int rowCount = Microsoft.FSharp.Collections.SeqModule.Length(cachedRows);
             FSharpOption<int> maxRows = config.MaxRows;
             if (maxRows != null)
             {
-                int value = maxRows.Value;
+                int maxRowCount = maxRows.Value;
                 // Rows are cut only when the total is greater than the limit. A total equal to the
                 // limit reports shown equal to total, so no "of" suffix appears later.
-                if (num > value)
+                if (rowCount > maxRowCount)
                 {
-                    int value2 = maxRows.Value;
-                    return new Tuple<int, int, IEnumerable<a>>(num, value2, Microsoft.FSharp.Collections.SeqModule.Truncate(value2, tuple));
+                    int shownCount = maxRows.Value;
+                    return new Tuple<int, int, IEnumerable<a>>(rowCount, shownCount, Microsoft.FSharp.Collections.SeqModule.Truncate(shownCount, cachedRows));
                 }
             }
-            return new Tuple<int, int, IEnumerable<a>>(num, num, tuple);
+            return new Tuple<int, int, IEnumerable<a>>(rowCount, rowCount, cachedRows);
         }
 
         /// <summary>
@@ -81,29 +81,29 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal static string toMarkdownString(IEnumerable<object> rows, FSharpOption<string> delimiter, FSharp.Data.AgensGraph.TablePrinter config)
         {
-            Tuple<int, int, IEnumerable<object>> tuple = prepareRows(rows, config);
-            IEnumerable<object> item = tuple.Item3;
+            Tuple<int, int, IEnumerable<object>> prepared = prepareRows(rows, config);
+            IEnumerable<object> shownRows = prepared.Item3;
             StringBuilder stringBuilder = new StringBuilder();
             // Widths are measured over the truncated rows only, so rows beyond MaxRows never widen
             // a column.
-            IEnumerable<int> columnLengths = columnsLength(item, config.Columns, config.ColumnSelector);
+            IEnumerable<int> columnLengths = columnsLength(shownRows, config.Columns, config.ColumnSelector);
             string rowFormat = format(columnLengths, delimiter);
             // config.Columns is enumerated here, in columnsLength and again below. It must yield
             // the same names in the same order each time, and that order must match the indexes
             // ColumnSelector expects.
             string[] columnArray = Microsoft.FSharp.Collections.ArrayModule.OfSeq(config.Columns);
-            object[] array = Microsoft.FSharp.Collections.ArrayModule.OfSeq(Microsoft.FSharp.Collections.SeqModule.Cast<object>(config.Columns));
+            object[] columnNames = Microsoft.FSharp.Collections.ArrayModule.OfSeq(Microsoft.FSharp.Collections.SeqModule.Cast<object>(config.Columns));
             // The header goes through the same format as the data rows, so names and values share
             // the same widths. Column names are format arguments, not part of the format, so
             // braces in a name print as they are.
-            string item2 = String.Format(rowFormat, array);
+            string header = String.Format(rowFormat, columnNames);
             // Every character other than '|' becomes '-'. The divider therefore has exactly the
             // header's length, with its pipes under the header's pipes: "id | name |" becomes
             // "---|------|". With no delimiter the line is all dashes.
-            string item3 = Regex.Replace(item2, "[^|]", "-");
-            stringBuilder.AppendLine(item2);
-            stringBuilder.AppendLine(item3);
-            Microsoft.FSharp.Collections.SeqModule.Iterate(new MarkdownRowWriter(config, stringBuilder, rowFormat, columnArray), item);
+            string divider = Regex.Replace(header, "[^|]", "-");
+            stringBuilder.AppendLine(header);
+            stringBuilder.AppendLine(divider);
+            Microsoft.FSharp.Collections.SeqModule.Iterate(new MarkdownRowWriter(config, stringBuilder, rowFormat, columnArray), shownRows);
             return stringBuilder.ToString();
         }
 
@@ -119,38 +119,38 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal static string toAlternateString(IEnumerable<object> rows, FSharp.Data.AgensGraph.TablePrinter config)
         {
-            Tuple<int, int, IEnumerable<object>> tuple = prepareRows(rows, config);
-            int item = tuple.Item1;
-            int item2 = tuple.Item2;
-            IEnumerable<object> item3 = tuple.Item3;
+            Tuple<int, int, IEnumerable<object>> prepared = prepareRows(rows, config);
+            int totalCount = prepared.Item1;
+            int shownCount = prepared.Item2;
+            IEnumerable<object> shownRows = prepared.Item3;
             StringBuilder stringBuilder = new StringBuilder();
-            IEnumerable<int> columnLengths = columnsLength(item3, config.Columns, config.ColumnSelector);
+            IEnumerable<int> columnLengths = columnsLength(shownRows, config.Columns, config.ColumnSelector);
             // The delimiter is fixed to "|" because the border lines below are derived by
             // replacing '|'.
             string rowFormat = format(columnLengths, FSharpOption<string>.Some("|"));
             string[] columnArray = Microsoft.FSharp.Collections.ArrayModule.OfSeq(config.Columns);
-            object[] array = Microsoft.FSharp.Collections.ArrayModule.OfSeq(Microsoft.FSharp.Collections.SeqModule.Cast<object>(config.Columns));
-            string item4 = String.Format(rowFormat, array);
-            string item5 = Regex.Replace(item4, "[^|]", "-");
+            object[] columnNames = Microsoft.FSharp.Collections.ArrayModule.OfSeq(Microsoft.FSharp.Collections.SeqModule.Cast<object>(config.Columns));
+            string header = String.Format(rowFormat, columnNames);
+            string divider = Regex.Replace(header, "[^|]", "-");
             // Pipes become '+' at the column joins, so "---|------|" becomes "---+------+".
-            string item6 = item5.Replace("|", "+");
-            stringBuilder.AppendLine(item6);
-            stringBuilder.AppendLine(item4);
-            Microsoft.FSharp.Collections.SeqModule.Iterate(new AlternateRowWriter(config, stringBuilder, rowFormat, columnArray, item6), item3);
-            stringBuilder.AppendLine(item6);
+            string dividerPlus = divider.Replace("|", "+");
+            stringBuilder.AppendLine(dividerPlus);
+            stringBuilder.AppendLine(header);
+            Microsoft.FSharp.Collections.SeqModule.Iterate(new AlternateRowWriter(config, stringBuilder, rowFormat, columnArray, dividerPlus), shownRows);
+            stringBuilder.AppendLine(dividerPlus);
             // The count follows a blank line and is written without a trailing line break.
             if (config.ShowCount)
             {
                 stringBuilder.AppendLine("");
                 // Both numbers appear only when rows were cut, as in " Count: 10 of 25". Otherwise
                 // the output is " Count: 25", and an empty result gives " Count: 0".
-                if (item > item2)
+                if (totalCount > shownCount)
                 {
-                    stringBuilder.AppendFormat(" Count: {0} of {1}", item2, item);
+                    stringBuilder.AppendFormat(" Count: {0} of {1}", shownCount, totalCount);
                 }
                 else
                 {
-                    stringBuilder.AppendFormat(" Count: {0}", item);
+                    stringBuilder.AppendFormat(" Count: {0}", totalCount);
                 }
             }
             return stringBuilder.ToString();
@@ -166,11 +166,11 @@ namespace FSharp.Data.AgensGraph
             TypeShape_Utils.CachedResult<FSharpFunc<T, string>> cachedResult = ctx.InitOrGetCachedValue<FSharpFunc<T, string>>(new CachedPrinterInvoker<T>());
             if (cachedResult is TypeShape_Utils.CachedResult<FSharpFunc<T, string>>.NotCached)
             {
-                TypeShape_Utils.CachedResult<FSharpFunc<T, string>>.NotCached tuple = (TypeShape_Utils.CachedResult<FSharpFunc<T, string>>.NotCached)cachedResult;
+                TypeShape_Utils.CachedResult<FSharpFunc<T, string>>.NotCached notCached = (TypeShape_Utils.CachedResult<FSharpFunc<T, string>>.NotCached)cachedResult;
                 // The printer is built only on a cache miss. Commit must come after mkPrinterAux
                 // so that the cell read by forwarding printers holds the finished printer.
                 FSharpFunc<T, string> result = mkPrinterAux<T>(ctx);
-                return ctx.Commit(tuple.Item, result);
+                return ctx.Commit(notCached.Item, result);
             }
             return ((TypeShape_Utils.CachedResult<FSharpFunc<T, string>>.Cached)cachedResult).value;
         }
@@ -229,90 +229,86 @@ namespace FSharp.Data.AgensGraph
             // Option is checked before the union branch because an F# option is itself a union. If
             // it reached the union branch it would print by case, not as "Some (x)" or "None".
             FSharpOption<IShapeFSharpOption> shapeFSharpOption = TypeShape.Shape.TryFSharpOption(shape);
-            IShapeFSharpOption value;
+            IShapeFSharpOption optionShape;
             if (shapeFSharpOption != null)
             {
-                value = shapeFSharpOption.Value;
-                return value.Accept(new FSharpOptionPrinterVisitor<T>(ctx));
+                optionShape = shapeFSharpOption.Value;
+                return optionShape.Accept(new FSharpOptionPrinterVisitor<T>(ctx));
             }
             // F# lists are also unions, so this check must stay ahead of the union branch to keep
             // the "[a; b]" form.
             FSharpOption<IShapeFSharpList> shapeFSharpList = TypeShape.Shape.TryFSharpList(shape);
-            IShapeFSharpList value2;
+            IShapeFSharpList listShape;
             if (shapeFSharpList != null)
             {
-                value2 = shapeFSharpList.Value;
-                return value2.Accept(new FSharpListPrinterVisitor<T>(ctx));
+                listShape = shapeFSharpList.Value;
+                return listShape.Accept(new FSharpListPrinterVisitor<T>(ctx));
             }
             FSharpOption<IShapeArray> shapeFSharpArray = TypeShape.Shape.TryArray(shape);
-            IShapeArray value3;
+            IShapeArray arrayShape;
             if (shapeFSharpArray != null)
             {
-                value3 = shapeFSharpArray.Value;
+                arrayShape = shapeFSharpArray.Value;
                 // Only one-dimensional arrays get the "[|...|]" form. A multi-dimensional array
                 // falls through to the later checks and ends at ToString.
-                if (value3.Rank == 1)
+                if (arrayShape.Rank == 1)
                 {
-                    value3 = shapeFSharpArray.Value;
-                    return value3.Accept(new ArrayPrinterVisitor<T>(ctx));
+                    arrayShape = shapeFSharpArray.Value;
+                    return arrayShape.Accept(new ArrayPrinterVisitor<T>(ctx));
                 }
             }
             FSharpOption<IShapeFSharpSet> shapeFSharpSet = TypeShape.Shape.TryFSharpSet(shape);
-            IShapeFSharpSet value4;
+            IShapeFSharpSet setShape;
             if (shapeFSharpSet != null)
             {
-                value4 = shapeFSharpSet.Value;
-                return value4.Accept(new SetPrinterVisitor<T>(ctx));
+                setShape = shapeFSharpSet.Value;
+                return setShape.Accept(new SetPrinterVisitor<T>(ctx));
             }
             FSharpOption<IShapeTuple> shapeTuple = TypeShape.Shape.TryTuple(shape);
-            ShapeTuple<T> tuple;
-            ShapeTuple<T> item;
+            ShapeTuple<T> tupleShape;
             Tuple<string, FSharpFunc<T, string>>[] fieldPrinters;
-            IShapeMember<T>[] array;
-            Tuple<string, FSharpFunc<T, string>>[] array2;
-            int num;
+            IShapeMember<T>[] members;
+            Tuple<string, FSharpFunc<T, string>>[] memberPrinters;
+            int i;
             if (shapeTuple != null)
             {
                 // If the tuple shape is not typed on T, the cast yields null and control falls
                 // through to the record check.
-                tuple = shapeTuple.Value as ShapeTuple<T>;
-                if (tuple != null)
+                tupleShape = shapeTuple.Value as ShapeTuple<T>;
+                if (tupleShape != null)
                 {
-                    item = tuple;
-                    array = item.Elements;
-                    if (array == null)
+                    members = tupleShape.Elements;
+                    if (members == null)
                     {
                         throw new ArgumentNullException("array");
                     }
-                    array2 = new Tuple<string, FSharpFunc<T, string>>[array.Length];
-                    for (num = 0; num < array2.Length; num++)
+                    memberPrinters = new Tuple<string, FSharpFunc<T, string>>[members.Length];
+                    for (i = 0; i < memberPrinters.Length; i++)
                     {
-                        array2[num] = mkFieldPrinter(ctx, array[num]);
+                        memberPrinters[i] = mkFieldPrinter(ctx, members[i]);
                     }
-                    fieldPrinters = array2;
+                    fieldPrinters = memberPrinters;
                     return new TuplePrinter<T>(fieldPrinters);
                 }
             }
             FSharpOption<IShapeFSharpRecord> shapeFSharpRecord = TypeShape.Shape.TryFSharpRecord(shape);
             ShapeFSharpRecord<T> record;
-            ShapeFSharpRecord<T> item2;
             if (shapeFSharpRecord != null)
             {
                 record = shapeFSharpRecord.Value as ShapeFSharpRecord<T>;
                 if (record != null)
                 {
-                    item2 = record;
-                    array = item2.Fields;
-                    if (array == null)
+                    members = record.Fields;
+                    if (members == null)
                     {
                         throw new ArgumentNullException("array");
                     }
-                    array2 = new Tuple<string, FSharpFunc<T, string>>[array.Length];
-                    for (num = 0; num < array2.Length; num++)
+                    memberPrinters = new Tuple<string, FSharpFunc<T, string>>[members.Length];
+                    for (i = 0; i < memberPrinters.Length; i++)
                     {
-                        array2[num] = mkFieldPrinter(ctx, array[num]);
+                        memberPrinters[i] = mkFieldPrinter(ctx, members[i]);
                     }
-                    fieldPrinters = array2;
+                    fieldPrinters = memberPrinters;
                     return new RecordPrinter<T>(fieldPrinters);
                 }
             }
@@ -322,22 +318,21 @@ namespace FSharp.Data.AgensGraph
                 ShapeFSharpUnion<T> union = shapeFSharpUnion.Value as ShapeFSharpUnion<T>;
                 if (union != null)
                 {
-                    ShapeFSharpUnion<T> item3 = union;
                     FSharpFunc<T, string>[] unionPrinter;
-                    ShapeFSharpUnionCase<T>[] array3 = item3.UnionCases;
-                    if (array3 == null)
+                    ShapeFSharpUnionCase<T>[] unionCases = union.UnionCases;
+                    if (unionCases == null)
                     {
                         throw new ArgumentNullException("array");
                     }
                     // Case printers are stored in ucis order, matching the tag index that
                     // UnionPrinter uses.
-                    FSharpFunc<T, string>[] array4 = new FSharpFunc<T, string>[array3.Length];
-                    for (num = 0; num < array4.Length; num++)
+                    FSharpFunc<T, string>[] casePrinters = new FSharpFunc<T, string>[unionCases.Length];
+                    for (i = 0; i < casePrinters.Length; i++)
                     {
-                        array4[num] = MakeUnionCasePrinter(ctx, array3[num]);
+                        casePrinters[i] = MakeUnionCasePrinter(ctx, unionCases[i]);
                     }
-                    unionPrinter = array4;
-                    return new UnionPrinter<T>(item3, unionPrinter);
+                    unionPrinter = casePrinters;
+                    return new UnionPrinter<T>(union, unionPrinter);
                 }
             }
             // Everything else, strings and numbers included, uses ToString, so strings appear
@@ -357,11 +352,10 @@ namespace FSharp.Data.AgensGraph
             FSharpOption<Variable> alias = returnItem._alias;
             if (alias != null)
             {
-                FSharpOption<Variable> value = alias;
-                if (!value.Value.item.StartsWith("ret_"))
+                if (!alias.Value.item.StartsWith("ret_"))
                 {
-                    string item = value.Value.item;
-                    return item;
+                    string aliasName = alias.Value.item;
+                    return aliasName;
                 }
             }
             return AstExtensions.ToString(expression, null, null);
@@ -701,7 +695,7 @@ namespace FSharp.Data.AgensGraph
 
         internal sealed class UnitPrinter : FSharpFunc<Unit, string>
         {
-            public override string Invoke(Unit unitVar0)
+            public override string Invoke(Unit unitVar)
             {
                 return "()";
             }
@@ -721,9 +715,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override string Invoke(int arg70)
+            public override string Invoke(int millisecond)
             {
-                return InnerFunction.Invoke(arg70);
+                return InnerFunction.Invoke(millisecond);
             }
         }
 
@@ -737,9 +731,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, string> Invoke(int arg60)
+            public override FSharpFunc<int, string> Invoke(int second)
             {
-                FSharpFunc<int, string> result = InnerFunction.Invoke(arg60);
+                FSharpFunc<int, string> result = InnerFunction.Invoke(second);
                 return new PartialPrinter1(result);
             }
         }
@@ -754,9 +748,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, string>> Invoke(int arg50)
+            public override FSharpFunc<int, FSharpFunc<int, string>> Invoke(int minute)
             {
-                FSharpFunc<int, FSharpFunc<int, string>> result = InnerFunction.Invoke(arg50);
+                FSharpFunc<int, FSharpFunc<int, string>> result = InnerFunction.Invoke(minute);
                 return new PartialPrinter2(result);
             }
         }
@@ -771,9 +765,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>> Invoke(int arg40)
+            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>> Invoke(int hour)
             {
-                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>> result = InnerFunction.Invoke(arg40);
+                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>> result = InnerFunction.Invoke(hour);
                 return new PartialPrinter3(result);
             }
         }
@@ -788,9 +782,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> Invoke(int arg30)
+            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> Invoke(int day)
             {
-                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> result = InnerFunction.Invoke(arg30);
+                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> result = InnerFunction.Invoke(day);
                 return new PartialPrinter4(result);
             }
         }
@@ -805,9 +799,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> Invoke(int arg20)
+            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> Invoke(int month)
             {
-                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> result = InnerFunction.Invoke(arg20);
+                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> result = InnerFunction.Invoke(month);
                 return new PartialPrinter5(result);
             }
         }
@@ -822,9 +816,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> Invoke(int arg10)
+            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> Invoke(int year)
             {
-                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> result = InnerFunction.Invoke(arg10);
+                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> result = InnerFunction.Invoke(year);
                 return new PartialPrinter6(result);
             }
         }
@@ -838,7 +832,7 @@ namespace FSharp.Data.AgensGraph
             public override string Invoke(DateTime b)
             {
                 FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>> format = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>>, Unit, string, string, Tuple<int, int, int, int, int, int, int>>("DateTime (%i, %i, %i, %i, %i, %i, %i)"));
-                PartialPrinter7 clo1 = new PartialPrinter7(format);
+                PartialPrinter7 printer = new PartialPrinter7(format);
                 int year = b.Year;
                 int month = b.Month;
                 int day = b.Day;
@@ -848,7 +842,7 @@ namespace FSharp.Data.AgensGraph
                 int millisecond = b.Millisecond;
                 // Applies year through minute in one call, then second and millisecond, matching
                 // the seven %i placeholders in order.
-                return FSharpFunc<int, int>.InvokeFast<string>(FSharpFunc<int, int>.InvokeFast<int, int, int, FSharpFunc<int, FSharpFunc<int, string>>>(clo1, year, month, day, hour, minute), second, millisecond);
+                return FSharpFunc<int, int>.InvokeFast<string>(FSharpFunc<int, int>.InvokeFast<int, int, int, FSharpFunc<int, FSharpFunc<int, string>>>(printer, year, month, day, hour, minute), second, millisecond);
             }
         }
 
@@ -865,9 +859,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override string Invoke(int arg80)
+            public override string Invoke(int offsetMinutes)
             {
-                return InnerFunction.Invoke(arg80);
+                return InnerFunction.Invoke(offsetMinutes);
             }
         }
 
@@ -881,9 +875,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, string> Invoke(int arg70)
+            public override FSharpFunc<int, string> Invoke(int millisecond)
             {
-                FSharpFunc<int, string> result = InnerFunction.Invoke(arg70);
+                FSharpFunc<int, string> result = InnerFunction.Invoke(millisecond);
                 return new AltPartialPrinter1(result);
             }
         }
@@ -898,9 +892,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, string>> Invoke(int arg60)
+            public override FSharpFunc<int, FSharpFunc<int, string>> Invoke(int second)
             {
-                FSharpFunc<int, FSharpFunc<int, string>> result = InnerFunction.Invoke(arg60);
+                FSharpFunc<int, FSharpFunc<int, string>> result = InnerFunction.Invoke(second);
                 return new AltPartialPrinter2(result);
             }
         }
@@ -915,9 +909,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>> Invoke(int arg50)
+            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>> Invoke(int minute)
             {
-                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>> result = InnerFunction.Invoke(arg50);
+                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>> result = InnerFunction.Invoke(minute);
                 return new AltPartialPrinter3(result);
             }
         }
@@ -932,9 +926,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> Invoke(int arg40)
+            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> Invoke(int hour)
             {
-                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> result = InnerFunction.Invoke(arg40);
+                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> result = InnerFunction.Invoke(hour);
                 return new AltPartialPrinter4(result);
             }
         }
@@ -949,9 +943,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> Invoke(int arg30)
+            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> Invoke(int day)
             {
-                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> result = InnerFunction.Invoke(arg30);
+                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> result = InnerFunction.Invoke(day);
                 return new AltPartialPrinter5(result);
             }
         }
@@ -966,9 +960,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> Invoke(int arg20)
+            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> Invoke(int month)
             {
-                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> result = InnerFunction.Invoke(arg20);
+                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> result = InnerFunction.Invoke(month);
                 return new AltPartialPrinter6(result);
             }
         }
@@ -983,9 +977,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>> Invoke(int arg10)
+            public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>> Invoke(int year)
             {
-                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>> result = InnerFunction.Invoke(arg10);
+                FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>> result = InnerFunction.Invoke(year);
                 return new AltPartialPrinter7(result);
             }
         }
@@ -996,7 +990,7 @@ namespace FSharp.Data.AgensGraph
             {
                 // The "." after the last %i is literal text and appears in the output.
                 FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>>> format = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>>>, Unit, string, string, Tuple<int, int, int, int, int, int, int, Tuple<int>>>("DateTimeOffset (%i, %i, %i, %i, %i, %i, %i, TimeSpan.FromMinutes %i.)"));
-                AltPartialPrinter8 clo1 = new AltPartialPrinter8(format);
+                AltPartialPrinter8 printer = new AltPartialPrinter8(format);
                 int year = b.Year;
                 int month = b.Month;
                 int day = b.Day;
@@ -1007,8 +1001,8 @@ namespace FSharp.Data.AgensGraph
                 TimeSpan offset = b.Offset;
                 // DateTimeOffset offsets are whole minutes, so this cast loses nothing. An offset
                 // of +05:30 prints as 330, and -08:00 as -480.
-                int item = (int)offset.TotalMinutes;
-                return FSharpFunc<int, int>.InvokeFast<int, string>(FSharpFunc<int, int>.InvokeFast<int, int, int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>(clo1, year, month, day, hour, minute), second, millisecond, item);
+                int offsetMinutes = (int)offset.TotalMinutes;
+                return FSharpFunc<int, int>.InvokeFast<int, string>(FSharpFunc<int, int>.InvokeFast<int, int, int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>(printer, year, month, day, hour, minute), second, millisecond, offsetMinutes);
             }
         }
 
@@ -1029,8 +1023,7 @@ namespace FSharp.Data.AgensGraph
             {
                 if (option != null)
                 {
-                    FSharpOption<a> item = option;
-                    a value = item.Value;
+                    a value = option.Value;
                     return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Some (%s)")).Invoke(ElementPrinter.Invoke(value));
                 }
                 return "None";
@@ -1060,8 +1053,8 @@ namespace FSharp.Data.AgensGraph
             public override string Invoke(FSharpList<a> ts)
             {
                 // Elements are joined with "; ", as in "[1; 2; 3]". An empty list gives "[]".
-                string item = string.Join("; ", Microsoft.FSharp.Collections.SeqModule.Map<a, string>(ElementPrinter, ts));
-                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("[%s]")).Invoke(item);
+                string elements = string.Join("; ", Microsoft.FSharp.Collections.SeqModule.Map<a, string>(ElementPrinter, ts));
+                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("[%s]")).Invoke(elements);
             }
         }
 
@@ -1088,8 +1081,8 @@ namespace FSharp.Data.AgensGraph
             public override string Invoke(a[] ts)
             {
                 // Same form as lists but with "[|" and "|]": "[|1; 2|]", and "[||]" when empty.
-                string item = string.Join("; ", Microsoft.FSharp.Collections.SeqModule.Map<a, string>(ElementPrinter, ts));
-                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("[|%s|]")).Invoke(item);
+                string elements = string.Join("; ", Microsoft.FSharp.Collections.SeqModule.Map<a, string>(ElementPrinter, ts));
+                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("[|%s|]")).Invoke(elements);
             }
         }
 
@@ -1117,8 +1110,8 @@ namespace FSharp.Data.AgensGraph
             {
                 // Elements appear in the set's enumeration order, which for an F# set is
                 // ascending, as in "set [1; 2; 3]".
-                string item = string.Join("; ", Microsoft.FSharp.Collections.SeqModule.Map<a, string>(ElementPrinter, s));
-                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("set [%s]")).Invoke(item);
+                string elements = string.Join("; ", Microsoft.FSharp.Collections.SeqModule.Map<a, string>(ElementPrinter, s));
+                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("set [%s]")).Invoke(elements);
             }
         }
 
@@ -1164,8 +1157,8 @@ namespace FSharp.Data.AgensGraph
             {
                 // Elements are joined with ", " in position order and labels are ignored, as in
                 // "(1, abc)".
-                string item = string.Join(", ", Microsoft.FSharp.Collections.SeqModule.Map<Tuple<string, FSharpFunc<T, string>>, string>(new ElementPrinterInvoker<T>(t), elemPrinters));
-                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("(%s)")).Invoke(item);
+                string elements = string.Join(", ", Microsoft.FSharp.Collections.SeqModule.Map<Tuple<string, FSharpFunc<T, string>>, string>(new ElementPrinterInvoker<T>(t), elemPrinters));
+                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("(%s)")).Invoke(elements);
             }
         }
 
@@ -1179,9 +1172,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override string Invoke(string arg20)
+            public override string Invoke(string fieldValue)
             {
-                return InnerFunction.Invoke(arg20);
+                return InnerFunction.Invoke(fieldValue);
             }
         }
 
@@ -1198,9 +1191,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<string, string> Invoke(string arg10)
+            public override FSharpFunc<string, string> Invoke(string fieldName)
             {
-                FSharpFunc<string, string> result = InnerFunction.Invoke(arg10);
+                FSharpFunc<string, string> result = InnerFunction.Invoke(fieldName);
                 return new StringWrapper(result);
             }
         }
@@ -1238,8 +1231,8 @@ namespace FSharp.Data.AgensGraph
             {
                 // Fields are joined with "; " in recordFields order, as in "{ id = 1; name = abc
                 // }".
-                string item = string.Join("; ", Microsoft.FSharp.Collections.SeqModule.Map<Tuple<string, FSharpFunc<T, string>>, string>(new RecordFieldPrinter<T>(r), fieldPrinters));
-                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("{ %s }")).Invoke(item);
+                string fields = string.Join("; ", Microsoft.FSharp.Collections.SeqModule.Map<Tuple<string, FSharpFunc<T, string>>, string>(new RecordFieldPrinter<T>(r), fieldPrinters));
+                return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("{ %s }")).Invoke(fields);
             }
         }
 
@@ -1293,9 +1286,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override string Invoke(string arg20)
+            public override string Invoke(string fieldText)
             {
-                return InnerFunction.Invoke(arg20);
+                return InnerFunction.Invoke(fieldText);
             }
         }
 
@@ -1312,9 +1305,9 @@ namespace FSharp.Data.AgensGraph
                 this.InnerFunction = innerFunction;
             }
 
-            public override FSharpFunc<string, string> Invoke(string arg10)
+            public override FSharpFunc<string, string> Invoke(string caseName)
             {
-                FSharpFunc<string, string> result = InnerFunction.Invoke(arg10);
+                FSharpFunc<string, string> result = InnerFunction.Invoke(caseName);
                 return new NestedStringWrapper(result);
             }
         }
@@ -1353,40 +1346,40 @@ namespace FSharp.Data.AgensGraph
             /// </summary>
             public override string Invoke(T u)
             {
-                bool flag;
+                bool hasNoFields;
                 if (fieldPrinters != null)
                 {
-                    flag = fieldPrinters.Length == 0;
+                    hasNoFields = fieldPrinters.Length == 0;
                 }
                 else
                 {
-                    flag = false;
+                    hasNoFields = false;
                 }
-                if (flag)
+                if (hasNoFields)
                 {
                     return UnionCase.CaseInfo.Name;
                 }
-                bool flag2;
+                bool hasOneField;
                 if (fieldPrinters != null)
                 {
-                    flag2 = fieldPrinters.Length == 1;
+                    hasOneField = fieldPrinters.Length == 1;
                 }
                 else
                 {
-                    flag2 = false;
+                    hasOneField = false;
                 }
-                FSharpFunc<T, string> item;
+                FSharpFunc<T, string> fieldPrinter;
                 FSharpFunc<string, FSharpFunc<string, string>> constantString;
-                if (flag2)
+                if (hasOneField)
                 {
-                    item = fieldPrinters[0].Item2;
+                    fieldPrinter = fieldPrinters[0].Item2;
                     constantString = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s %s"));
-                    return FSharpFunc<string, string>.InvokeFast<string>(new StringPartialFunction2(constantString), UnionCase.CaseInfo.Name, item.Invoke(u));
+                    return FSharpFunc<string, string>.InvokeFast<string>(new StringPartialFunction2(constantString), UnionCase.CaseInfo.Name, fieldPrinter.Invoke(u));
                 }
-                string item2 = string.Join(", ", Microsoft.FSharp.Collections.SeqModule.Map<Tuple<string, FSharpFunc<T, string>>, string>(new UnionFieldPrinter<T>(u), fieldPrinters));
+                string fieldTexts = string.Join(", ", Microsoft.FSharp.Collections.SeqModule.Map<Tuple<string, FSharpFunc<T, string>>, string>(new UnionFieldPrinter<T>(u), fieldPrinters));
                 constantString = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s(%s)"));
-                string value = UnionCase.CaseInfo.Name;
-                return constantString.Invoke(value).Invoke(item2);
+                string caseName = UnionCase.CaseInfo.Name;
+                return constantString.Invoke(caseName).Invoke(fieldTexts);
             }
         }
 
