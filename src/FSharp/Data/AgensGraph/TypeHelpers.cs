@@ -26,11 +26,11 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal static string lowerCaseFirstLetter(string name)
         {
-            char arg10 = char.ToLower(name[0]);
-            FSharpFunc<char, FSharpFunc<string, string>> arg20 =
+            char firstLetter = char.ToLower(name[0]);
+            FSharpFunc<char, FSharpFunc<string, string>> format =
                 PrintfModule.PrintFormatToStringThen<FSharpFunc<char, FSharpFunc<string, string>>>(
                 new PrintfFormat<FSharpFunc<char, FSharpFunc<string, string>>, Unit, string, string, Tuple<char, string>>("%c%s"));
-            return FSharpFunc<char, string>.InvokeFast<string>(new CharToStringFunctionAdapter(arg20), arg10, name.Substring(1));
+            return FSharpFunc<char, string>.InvokeFast<string>(new CharToStringFunctionAdapter(format), firstLetter, name.Substring(1));
         }
         /// <summary>
         /// Converts through IConvertible with the invariant culture, so "1.5" becomes 1.5 as a
@@ -117,9 +117,9 @@ namespace FSharp.Data.AgensGraph
             {
                 JsonValue.Record record = (JsonValue.Record)recordOption.Value;
                 Tuple<string, JsonValue>[] properties = record.properties;
-                FSharpFunc<Tuple<string, JsonValue>, FSharpOption<JsonValue>> arg20 =
+                FSharpFunc<Tuple<string, JsonValue>, FSharpOption<JsonValue>> lookup =
                     new PropertyLookup(key);
-                return Microsoft.FSharp.Collections.ArrayModule.TryPick(arg20, properties);
+                return Microsoft.FSharp.Collections.ArrayModule.TryPick(lookup, properties);
             }
             return null;
         }
@@ -136,10 +136,10 @@ namespace FSharp.Data.AgensGraph
                 JsonValue.String str = (JsonValue.String)id;
                 string item = str.Item;
                 string[] source = item.Split(new char[] { '.' });
-                string item2 = source[0];
-                ushort arg20 = checked((ushort)LanguagePrimitives.ParseUInt32(item2));
+                string labelText = source[0];
+                ushort label = checked((ushort)LanguagePrimitives.ParseUInt32(labelText));
                 return FSharpOption<GraphId>.Some(
-                    GraphId.NewGraphId(arg20, LanguagePrimitives.ParseUInt64(source[1])));
+                    GraphId.NewGraphId(label, LanguagePrimitives.ParseUInt64(source[1])));
             }
             return null;
         }
@@ -156,10 +156,10 @@ namespace FSharp.Data.AgensGraph
                 JsonValue.String str = (JsonValue.String)id;
                 string item = str.Item;
                 string[] source = item.Split(',');
-                string item2 = source[0].TrimStart(new char[] { '(' });
-                string item3 = source[1].TrimEnd(new char[] { ')' });
+                string blockText = source[0].TrimStart(new char[] { '(' });
+                string offsetText = source[1].TrimEnd(new char[] { ')' });
                 return FSharpOption<Tid>.Some(
-                    Tid.NewTid(LanguagePrimitives.ParseUInt32(item2), checked((ushort)LanguagePrimitives.ParseUInt32(item3))));
+                    Tid.NewTid(LanguagePrimitives.ParseUInt32(blockText), checked((ushort)LanguagePrimitives.ParseUInt32(offsetText))));
             }
             return null;
         }
@@ -179,11 +179,11 @@ namespace FSharp.Data.AgensGraph
                 DbValue.MatchRawVertex(value);
             if (parseRawVertex != null)
             {
-                RawVertex arg40 = parseRawVertex.Value;
-                GraphId item = arg40.id;
-                NpgsqlTid arg3_ = arg40.tid;
-                Tid second = Tid.NewTid(arg3_.BlockNumber, arg3_.OffsetNumber);
-                string doc = arg40.properties;
+                RawVertex rawVertex = parseRawVertex.Value;
+                GraphId item = rawVertex.id;
+                NpgsqlTid rawTid = rawVertex.tid;
+                Tid second = Tid.NewTid(rawTid.BlockNumber, rawTid.OffsetNumber);
+                string doc = rawVertex.properties;
                 FSharpOption<CultureInfo> cultureInfo = null;
                 // A malformed properties document throws from the parser instead of giving None.
                 var parse = new JsonValueModule.JsonParser(doc, cultureInfo, false).Parse();
@@ -230,7 +230,7 @@ namespace FSharp.Data.AgensGraph
         /// order is (id, tid, properties, start, end). The unit argument is ignored.
         /// </summary>
         internal static FSharpOption<Tuple<GraphId, Tid, JsonValue, GraphId, GraphId>> TryParseEdgeWithEnds(
-            object value, Unit unitVar0)
+            object value, Unit unitVar)
         {
             var edgeRecord =
                 DbValue.MatchJsonValue(value);
@@ -296,17 +296,17 @@ namespace FSharp.Data.AgensGraph
                 DbValue.MatchRawEdge(value);
             if (parseRawEdge != null)
             {
-                RawEdge arg520 = parseRawEdge.Value;
-                GraphId item = arg520.id;
-                NpgsqlTid arg3_ = arg520.tid;
-                Tid second = Tid.NewTid(arg3_.BlockNumber, arg3_.OffsetNumber);
-                string doc = arg520.properties;
+                RawEdge rawEdge = parseRawEdge.Value;
+                GraphId item = rawEdge.id;
+                NpgsqlTid rawTid = rawEdge.tid;
+                Tid second = Tid.NewTid(rawTid.BlockNumber, rawTid.OffsetNumber);
+                string doc = rawEdge.properties;
                 FSharpOption<CultureInfo> cultureInfo = null;
                 var doc_ = new JsonValueModule.JsonParser(doc, cultureInfo, false).Parse();
                 return
                     FSharpOption<Tuple<GraphId, Tid, JsonValue, GraphId, GraphId>>.Some(
                         new Tuple<GraphId, Tid, JsonValue, GraphId, GraphId>(
-                            item, second, doc_, arg520.start, arg520.end));
+                            item, second, doc_, rawEdge.start, rawEdge.end));
             }
             return TryParseEdgeWithEnds(value, null);
         }
@@ -315,11 +315,11 @@ namespace FSharp.Data.AgensGraph
         /// Unknown.
         /// </summary>
         internal static string formatGraphLabel<a>(
-            GraphLabelRegistration<a> arg10)
+            GraphLabelRegistration<a> registration)
         {
-            if (arg10 is GraphLabelRegistration<a>.LabelAndTypeConfiguration labelAndType)
+            if (registration is GraphLabelRegistration<a>.LabelAndTypeConfiguration labelAndType)
                 return labelAndType.Item2.Name;
-            if (arg10 is GraphLabelRegistration<a>.LabelOnly labelOnly)
+            if (registration is GraphLabelRegistration<a>.LabelOnly labelOnly)
                 return labelOnly.Item.Name;
             return "unknown";
         }
@@ -329,20 +329,20 @@ namespace FSharp.Data.AgensGraph
         internal static GraphLabelRegistration<VertexConfiguration> getVertexRegistration(
             ushort label, TypeConverterConfiguration config)
         {
-            Microsoft.FSharp.Core.FSharpFunc<Graph, GraphLabelRegistration<VertexConfiguration>>  arg20 =
+            Microsoft.FSharp.Core.FSharpFunc<Graph, GraphLabelRegistration<VertexConfiguration>>  lookup =
                 new VertexRegistrationLookup(label);
             return Microsoft.FSharp.Core.OptionModule.DefaultValue(
                 GraphLabelRegistration<VertexConfiguration>.Unknown,
-                Microsoft.FSharp.Core.OptionModule.Map(arg20, config.graphOption));
+                Microsoft.FSharp.Core.OptionModule.Map(lookup, config.graphOption));
         }
         internal static GraphLabelRegistration<EdgeConfiguration> getEdgeRegistration(
             ushort label, TypeConverterConfiguration config)
         {
-            Microsoft.FSharp.Core.FSharpFunc<Graph, GraphLabelRegistration<EdgeConfiguration>>arg20 =
+            Microsoft.FSharp.Core.FSharpFunc<Graph, GraphLabelRegistration<EdgeConfiguration>>lookup =
                 new EdgeRegistrationLookup(label);
             return Microsoft.FSharp.Core.OptionModule.DefaultValue(
                 GraphLabelRegistration<EdgeConfiguration>.Unknown,
-                Microsoft.FSharp.Core.OptionModule.Map(arg20, config.graphOption));
+                Microsoft.FSharp.Core.OptionModule.Map(lookup, config.graphOption));
         }
         /// <summary>
         /// Any value that is neither a raw vertex nor a complete JSON vertex record throws
@@ -363,12 +363,12 @@ namespace FSharp.Data.AgensGraph
             }
             else
             {
-                FSharpFunc<object, FSharpFunc<string, string>> arg20 =
+                FSharpFunc<object, FSharpFunc<string, string>> format =
                     Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen
                         <FSharpFunc<object, FSharpFunc<string, string>>>(
                         new PrintfFormat<FSharpFunc<object, FSharpFunc<string, string>>, Unit, string, string,
                             Tuple<object, string>>("Cannot convert DbValue %A to type '%s'"));
-                string message = FSharpFunc<object, string>.InvokeFast<string>(new ObjectFormatAdapter(arg20), value,
+                string message = FSharpFunc<object, string>.InvokeFast<string>(new ObjectFormatAdapter(format), value,
                     typeof(Tuple<GraphId, Tid, JsonValue, string>).Name);
                 throw new TypeConverterException(message);
             }
@@ -391,36 +391,36 @@ namespace FSharp.Data.AgensGraph
             }
             else
             {
-                FSharpFunc<object, FSharpFunc<string, string>> arg20 =
+                FSharpFunc<object, FSharpFunc<string, string>> format =
                     PrintfModule.PrintFormatToStringThen<FSharpFunc<object, FSharpFunc<string, string>>>(
                         new PrintfFormat<FSharpFunc<object, FSharpFunc<string, string>>, Unit, string, string,
                             Tuple<object, string>>("Cannot convert DbValue %A to type '%s'"));
-                string message = FSharpFunc<object, string>.InvokeFast<string>(new VertexErrorFormatter(arg20), value,
+                string message = FSharpFunc<object, string>.InvokeFast<string>(new VertexErrorFormatter(format), value,
                     typeof(Tuple<GraphId, Tid, JsonValue, GraphLabelRegistration<VertexConfiguration>>).Name);
                 throw new TypeConverterException(message);
             }
             Tid second = parseVertex.Item2;
             GraphLabelRegistration<VertexConfiguration> registration = parseVertex.Item4;
             JsonValue third = parseVertex.Item3;
-            GraphId item = parseVertex.Item1;
+            GraphId id = parseVertex.Item1;
             // When the label is registered with a generic type, the whole value goes to that
             // type's converter and the result is cast to Vertex; a result of any other type throws
             // InvalidCastException. Non-generic, label-only and unknown registrations give a plain
             // VertexImpl carrying the label text.
             if (registration.IsLabelAndTypeConfiguration)
             {
-                GraphLabelRegistration<VertexConfiguration>.LabelAndTypeConfiguration arg50 =
+                GraphLabelRegistration<VertexConfiguration>.LabelAndTypeConfiguration labelAndType =
                     (GraphLabelRegistration<VertexConfiguration>.LabelAndTypeConfiguration)registration;
-                var registration_1 = arg50.Item1;
+                var registration_1 = labelAndType.Item1;
                 if (((RootConfiguration)registration_1).Type.IsGenericType)
                 {
-                    var registration_ = arg50.Item1;
+                    var registration_ = labelAndType.Item1;
                     TypeConverter typeConverter = typeManager.GetConverterUntyped(((RootConfiguration)registration_).Type);
                     return LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<Vertex>(
                         typeConverter.ReadUntyped(value, config));
                 }
             }
-            return new VertexImpl(item, second, third, formatGraphLabel(registration));
+            return new VertexImpl(id, second, third, formatGraphLabel(registration));
         }
         /// <summary>
         /// Builds an edge whose properties are converted by the type manager's converter for T. A
@@ -445,33 +445,33 @@ namespace FSharp.Data.AgensGraph
             }
             else
             {
-                FSharpFunc<object, FSharpFunc<string, string>> arg20 =
+                FSharpFunc<object, FSharpFunc<string, string>> format =
                     PrintfModule.PrintFormatToStringThen<FSharpFunc<object, FSharpFunc<string, string>>>(
                         new PrintfFormat<FSharpFunc<object, FSharpFunc<string, string>>, Unit, string, string,
                             Tuple<object, string>>("Cannot convert DbValue %A to type '%s'"));
-                string message = FSharpFunc<object, string>.InvokeFast<string>(new EdgeErrorFormatter(arg20), value,
+                string message = FSharpFunc<object, string>.InvokeFast<string>(new EdgeErrorFormatter(format), value,
                     typeof(Tuple<GraphId, Tid, GraphId, GraphId, JsonValue, GraphLabelRegistration<EdgeConfiguration>>).Name);
                 throw new TypeConverterException(message);
             }
             Tid second = parseEdge.Item2;
-            GraphId item = parseEdge.Item3;
+            GraphId startId = parseEdge.Item3;
             GraphLabelRegistration<EdgeConfiguration> registration = parseEdge.Item6;
             JsonValue third = parseEdge.Item5;
-            GraphId item1 = parseEdge.Item1;
-            GraphId item2 = parseEdge.Item4;
+            GraphId id = parseEdge.Item1;
+            GraphId endId = parseEdge.Item4;
             if (registration.IsLabelAndTypeConfiguration)
             {
-                GraphLabelRegistration<EdgeConfiguration>.LabelAndTypeConfiguration arg50 =
+                GraphLabelRegistration<EdgeConfiguration>.LabelAndTypeConfiguration labelAndType =
                     (GraphLabelRegistration<EdgeConfiguration>.LabelAndTypeConfiguration)registration;
-                var registration_1 = arg50.Item1;
+                var registration_1 = labelAndType.Item1;
                 bool hasGenericTypeArguments;
                 if (((RootConfiguration)registration_1).Type.IsGenericType)
                     hasGenericTypeArguments = ((RootConfiguration)registration_1).Type.GenericTypeArguments.Length == 3;
                 else hasGenericTypeArguments = false;
                 if (hasGenericTypeArguments)
                 {
-                    var label = arg50.Item2;
-                    var registration_ = arg50.Item1;
+                    var label = labelAndType.Item2;
+                    var registration_ = labelAndType.Item1;
                     TypeConverter typeConverter = typeManager.GetConverterUntyped(((RootConfiguration)registration_).Type);
                     return
                         LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<Edge<T>>(
@@ -480,9 +480,9 @@ namespace FSharp.Data.AgensGraph
             }
             {
                 string label = formatGraphLabel(registration);
-                TypeConverter<T> item4 = typeManager.GetConverter<T>();
-                return new EdgeImpl<T>(item1, second, third, item, item2, label,
-                    item4, config);
+                TypeConverter<T> converter = typeManager.GetConverter<T>();
+                return new EdgeImpl<T>(id, second, third, startId, endId, label,
+                    converter, config);
             }
         }
         /// <summary>
@@ -508,21 +508,21 @@ namespace FSharp.Data.AgensGraph
             }
             else
             {
-                FSharpFunc<object, FSharpFunc<string, string>> arg20 =
+                FSharpFunc<object, FSharpFunc<string, string>> format =
                     PrintfModule.PrintFormatToStringThen<FSharpFunc<object, FSharpFunc<string, string>>>(
                         new PrintfFormat<FSharpFunc<object, FSharpFunc<string, string>>, Unit, string, string,
                             Tuple<object, string>>("Cannot convert DbValue %A to type '%s'"));
-                string message = FSharpFunc<object, string>.InvokeFast<string>(new EdgeTypedErrorFormatter(arg20), value,
+                string message = FSharpFunc<object, string>.InvokeFast<string>(new EdgeTypedErrorFormatter(format), value,
                     typeof(Tuple<GraphId, Tid, GraphId, GraphId, JsonValue, string>).Name);
                 throw new TypeConverterException(message);
             }
             Tid second = parseEdge.Item2;
-            GraphId item = parseEdge.Item3;
+            GraphId startId = parseEdge.Item3;
             JsonValue third = parseEdge.Item5;
             string label = parseEdge.Item6;
-            GraphId item1 = parseEdge.Item1;
-            GraphId item2 = parseEdge.Item4;
-            return new EdgeImpl<VS, T, VE>(item1, second, third, item, item2, label,
+            GraphId id = parseEdge.Item1;
+            GraphId endId = parseEdge.Item4;
+            return new EdgeImpl<VS, T, VE>(id, second, third, startId, endId, label,
                 typeConverter, config);
         }
         internal static Edge mkUntypedEdge(object value, TypeConverterConfiguration config, TypeManager typeManager)
@@ -541,29 +541,29 @@ namespace FSharp.Data.AgensGraph
             }
             else
             {
-                FSharpFunc<object, FSharpFunc<string, string>> arg20 =
+                FSharpFunc<object, FSharpFunc<string, string>> format =
                     PrintfModule.PrintFormatToStringThen<FSharpFunc<object, FSharpFunc<string, string>>>(
                         new PrintfFormat<FSharpFunc<object, FSharpFunc<string, string>>, Unit, string, string,
                             Tuple<object, string>>("Cannot convert DbValue %A to type '%s'"));
-                string message = FSharpFunc<object, string>.InvokeFast<string>(new UntypedEdgeErrorFormatter(arg20), value,
+                string message = FSharpFunc<object, string>.InvokeFast<string>(new UntypedEdgeErrorFormatter(format), value,
                     typeof(Tuple<GraphId, Tid, GraphId, GraphId, JsonValue, GraphLabelRegistration<EdgeConfiguration>>).Name);
                 throw new TypeConverterException(message);
             }
             var second = parseEdge.Item2;
-            var item = parseEdge.Item3;
+            var startId = parseEdge.Item3;
             var registration = parseEdge.Item6;
-            var item1 = parseEdge.Item1;
+            var id = parseEdge.Item1;
             var json = parseEdge.Item5;
-            var item2 = parseEdge.Item4;
+            var endId = parseEdge.Item4;
             // As for vertices, any registered generic type takes over the whole value, and the
             // result is cast to Edge.
             if (registration.IsLabelAndTypeConfiguration)
             {
-                var arg50 = (GraphLabelRegistration<EdgeConfiguration>.LabelAndTypeConfiguration)registration;
-                var registration_1 = arg50.Item1;
+                var labelAndType = (GraphLabelRegistration<EdgeConfiguration>.LabelAndTypeConfiguration)registration;
+                var registration_1 = labelAndType.Item1;
                 if (((RootConfiguration)registration_1).Type.IsGenericType)
                 {
-                    var registration_ = arg50.Item1;
+                    var registration_ = labelAndType.Item1;
                     TypeConverter typeConverter = typeManager.GetConverterUntyped(((RootConfiguration)registration_).Type);
                     return
                         LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<Edge>(
@@ -572,7 +572,7 @@ namespace FSharp.Data.AgensGraph
             }
             {
                 string label = formatGraphLabel(registration);
-                return new EdgeImpl(item1, second, json, item, item2, label);
+                return new EdgeImpl(id, second, json, startId, endId, label);
             }
         }
         /// <summary>
@@ -583,16 +583,16 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal static Path mkPath<a>(a value, TypeManager typeManager, TypeConverterConfiguration config)
         {
-            TypeConverter<Vertex> converter = typeManager.GetConverter<Vertex>();
-            TypeConverter<Edge> converter_1 = typeManager.GetConverter<Edge>();
+            TypeConverter<Vertex> vertexConverter = typeManager.GetConverter<Vertex>();
+            TypeConverter<Edge> edgeConverter = typeManager.GetConverter<Edge>();
             var parsePath = DbValue.MatchRawPath(value);
             if (parsePath != null)
             {
-                RawPath arg20 = parsePath.Value;
-                var item1 = arg20.vertices;
-                IEnumerable<Vertex> vertices = SeqModule.Map<RawVertex, Vertex>(new VertexRawReader(config, converter), item1);
-                var item2 = arg20.edges;
-                IEnumerable<Edge> edges = SeqModule.Map<RawEdge, Edge>(new EdgeRawReader(config, converter_1), item2);
+                RawPath rawPath = parsePath.Value;
+                var rawVertices = rawPath.vertices;
+                IEnumerable<Vertex> vertices = SeqModule.Map<RawVertex, Vertex>(new VertexRawReader(config, vertexConverter), rawVertices);
+                var rawEdges = rawPath.edges;
+                IEnumerable<Edge> edges = SeqModule.Map<RawEdge, Edge>(new EdgeRawReader(config, edgeConverter), rawEdges);
                 return new PathImpl(edges, vertices);
             }
             var object_ = DbValue.MatchJsonValue(value);
@@ -601,28 +601,28 @@ namespace FSharp.Data.AgensGraph
                 var edges = FindProperty("edges", object_.Value);
                 if (edges != null && edges.Value.IsArray)
                 {
-                    JsonValue.Array arg20_1 = (JsonValue.Array)edges.Value;
-                    var objProperty_1 = FindProperty("vertices", object_.Value);
+                    JsonValue.Array edgesArray = (JsonValue.Array)edges.Value;
+                    var verticesProperty = FindProperty("vertices", object_.Value);
                     // A record with only one of the two keys, or with a non-array value, falls
                     // through to the exception.
-                    if (objProperty_1 != null && objProperty_1.Value.IsArray)
+                    if (verticesProperty != null && verticesProperty.Value.IsArray)
                     {
-                        JsonValue.Array arg20 = (JsonValue.Array)objProperty_1.Value;
-                        var elements = arg20.elements;
-                        var elements_1 = arg20_1.elements;
+                        JsonValue.Array verticesArray = (JsonValue.Array)verticesProperty.Value;
+                        var vertexElements = verticesArray.elements;
+                        var edgeElements = edgesArray.elements;
                         IEnumerable<Vertex> vertices = SeqModule.Map<JsonValue, Vertex>(
-                            new VertexJsonReader(config, converter), elements);
+                            new VertexJsonReader(config, vertexConverter), vertexElements);
                         IEnumerable<Edge> edges_ = SeqModule.Map<JsonValue, Edge>(
-                            new EdgeJsonReader(config, converter_1), elements_1);
+                            new EdgeJsonReader(config, edgeConverter), edgeElements);
                         return new PathImpl(edges_, vertices);
                     }
                 }
             }
             object x = value;
-            FSharpFunc<object, FSharpFunc<string, string>> arg20_2 =
+            FSharpFunc<object, FSharpFunc<string, string>> format =
                 PrintfModule.PrintFormatToStringThen<FSharpFunc<object, FSharpFunc<string, string>>>(
                 new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<object, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<object, string>>("Cannot convert DbValue %A to type '%s'"));
-            string message = FSharpFunc<object, string>.InvokeFast<string>(new PathErrorFormatter(arg20_2), x, typeof(Path).Name);
+            string message = FSharpFunc<object, string>.InvokeFast<string>(new PathErrorFormatter(format), x, typeof(Path).Name);
             throw new TypeConverterException(message);
         }
 
@@ -759,14 +759,14 @@ namespace FSharp.Data.AgensGraph
 
         internal sealed class StringFunctionAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo2;
-            internal StringFunctionAdapter(FSharpFunc<string, string> clo2)
+            public FSharpFunc<string, string> format;
+            internal StringFunctionAdapter(FSharpFunc<string, string> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override string Invoke(string arg20)
+            public override string Invoke(string rest)
             {
-                return this.clo2.Invoke(arg20);
+                return this.format.Invoke(rest);
             }
         }
         /// <summary>
@@ -775,15 +775,15 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal sealed class CharToStringFunctionAdapter : FSharpFunc<char, FSharpFunc<string, string>>
         {
-            public FSharpFunc<char, FSharpFunc<string, string>> clo1;
-            internal CharToStringFunctionAdapter(FSharpFunc<char, FSharpFunc<string, string>> clo1)
+            public FSharpFunc<char, FSharpFunc<string, string>> format;
+            internal CharToStringFunctionAdapter(FSharpFunc<char, FSharpFunc<string, string>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(char arg10)
+            public override FSharpFunc<string, string> Invoke(char first)
             {
-                FSharpFunc<string, string> clo = this.clo1.Invoke(arg10);
-                return new StringFunctionAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(first);
+                return new StringFunctionAdapter(remaining);
             }
         }
 
@@ -821,30 +821,30 @@ namespace FSharp.Data.AgensGraph
             /// </summary>
             public override string ToString()
             {
-                string arg30 = properties.ToString(JsonSaveOptions.DisableFormatting);
-                FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> arg40 =
+                string propertiesText = properties.ToString(JsonSaveOptions.DisableFormatting);
+                FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> format =
                     PrintfModule.PrintFormatToStringThen<
                         FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>>>(
                         new PrintfFormat<FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>>, Unit,
                             string, string, Tuple<string, GraphId, string>>("%s[%O]%s"));
                 // InvokeFast feeds all three arguments through the curried printf function in one
                 // call.
-                return FSharpFunc<string, GraphId>.InvokeFast<string, string>(new LabelFormatterAdapter(arg40), label, id, arg30);
+                return FSharpFunc<string, GraphId>.InvokeFast<string, string>(new LabelFormatterAdapter(format), label, id, propertiesText);
             }
             public override bool Equals(object other)
             {
                 if (other is Vertex<T> y)
                 {
                     Vertex<T> item = y;
-                    Vertex<T> arg20 = this;
+                    Vertex<T> self = this;
                     GraphId id = item.Id;
-                    GraphId graphId = arg20.Id;
+                    GraphId graphId = self.Id;
                     // When the ids differ the result is false without reading or converting either
                     // vertex's properties.
                     if (id.Equals((object)graphId, LanguagePrimitives.GenericEqualityComparer))
                     {
                         T properties = item.Properties;
-                        T t_ = arg20.Properties;
+                        T t_ = self.Properties;
                         return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(properties, t_);
                     }
                     return false;
@@ -857,8 +857,8 @@ namespace FSharp.Data.AgensGraph
             /// </summary>
             public override int GetHashCode()
             {
-                Vertex<T> arg20 = this;
-                return arg20.Id.GetHashCode() ^ LanguagePrimitives.HashCompare.GenericHashIntrinsic(arg20.Properties) * 397;
+                Vertex<T> self = this;
+                return self.Id.GetHashCode() ^ LanguagePrimitives.HashCompare.GenericHashIntrinsic(self.Properties) * 397;
             }
 
             /// <summary>
@@ -870,14 +870,14 @@ namespace FSharp.Data.AgensGraph
                 if (other is Vertex<T> y)
                 {
                     Vertex<T> item = y;
-                    Vertex<T> arg20 = this;
-                    GraphId id = arg20.Id;
-                    T properties = arg20.Properties;
+                    Vertex<T> self = this;
+                    GraphId id = self.Id;
+                    T properties = self.Properties;
                     GraphId graphId = item.Id;
                     T t_ = item.Properties;
-                    int num = id.CompareTo((object)graphId, LanguagePrimitives.GenericComparer);
-                    if (num != 0)
-                        return num;
+                    int comparison = id.CompareTo((object)graphId, LanguagePrimitives.GenericComparer);
+                    if (comparison != 0)
+                        return comparison;
                     return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer,
                         properties, t_);
                 }
@@ -886,27 +886,27 @@ namespace FSharp.Data.AgensGraph
         }
         internal sealed class TextFunctionAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo3;
-            internal TextFunctionAdapter(FSharpFunc<string, string> clo3)
+            public FSharpFunc<string, string> format;
+            internal TextFunctionAdapter(FSharpFunc<string, string> format)
             {
-                this.clo3 = clo3;
+                this.format = format;
             }
-            public override string Invoke(string arg30)
+            public override string Invoke(string properties)
             {
-                return this.clo3.Invoke(arg30);
+                return this.format.Invoke(properties);
             }
         }
         internal sealed class GraphIdTextFunctionAdapter : FSharpFunc<GraphId, FSharpFunc<string, string>>
         {
-            public FSharpFunc<GraphId, FSharpFunc<string, string>> clo2;
-            internal GraphIdTextFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<string, string>> clo2)
+            public FSharpFunc<GraphId, FSharpFunc<string, string>> format;
+            internal GraphIdTextFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<string, string>> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(GraphId arg20)
+            public override FSharpFunc<string, string> Invoke(GraphId id)
             {
-                FSharpFunc<string, string> clo = this.clo2.Invoke(arg20);
-                return new TextFunctionAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(id);
+                return new TextFunctionAdapter(remaining);
             }
         }
         /// <summary>
@@ -914,15 +914,15 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal sealed class LabelFormatterAdapter : FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>>
         {
-            public FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo1;
-            internal LabelFormatterAdapter(FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo1)
+            public FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> format;
+            internal LabelFormatterAdapter(FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override FSharpFunc<GraphId, FSharpFunc<string, string>> Invoke(string arg10)
+            public override FSharpFunc<GraphId, FSharpFunc<string, string>> Invoke(string label)
             {
-                FSharpFunc<GraphId, FSharpFunc<string, string>> clo = this.clo1.Invoke(arg10);
-                return new GraphIdTextFunctionAdapter(clo);
+                FSharpFunc<GraphId, FSharpFunc<string, string>> remaining = this.format.Invoke(label);
+                return new GraphIdTextFunctionAdapter(remaining);
             }
         }
         [StructuredFormatDisplay("{Display}")]
@@ -946,26 +946,26 @@ namespace FSharp.Data.AgensGraph
             JsonValue Entity.Properties => properties;
             public override string ToString()
             {
-                string arg30 = properties.ToString(JsonSaveOptions.DisableFormatting);
-                FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> arg40 =
+                string propertiesText = properties.ToString(JsonSaveOptions.DisableFormatting);
+                FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> format =
                     PrintfModule.PrintFormatToStringThen<
                         FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>>>(
                         new PrintfFormat<FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>>, Unit, string,
                             string, Tuple<string, GraphId, string>>("%s[%O]%s"));
-                return FSharpFunc<string, GraphId>.InvokeFast<string, string>(new LabelFormatterStarter(arg40), label, id, arg30);
+                return FSharpFunc<string, GraphId>.InvokeFast<string, string>(new LabelFormatterStarter(format), label, id, propertiesText);
             }
             public override bool Equals(object other)
             {
                 if (other is Vertex y)
                 {
                     Vertex item = y;
-                    Vertex arg20 = this;
+                    Vertex self = this;
                     GraphId id = item.Id;
-                    GraphId graphId = arg20.Id;
+                    GraphId graphId = self.Id;
                     if (id.Equals((object)graphId, LanguagePrimitives.GenericEqualityComparer))
                     {
                         JsonValue properties = item.Properties;
-                        JsonValue jsonValue = arg20.Properties;
+                        JsonValue jsonValue = self.Properties;
                         return properties.Equals((object)jsonValue, LanguagePrimitives.GenericEqualityComparer);
                     }
                     return false;
@@ -980,10 +980,10 @@ namespace FSharp.Data.AgensGraph
             /// </summary>
             public override int GetHashCode()
             {
-                Vertex arg20 = this;
-                GraphId id = arg20.Id;
+                Vertex self = this;
+                GraphId id = self.Id;
                 return id.GetHashCode() ^
-                       arg20.Properties.GetHashCode(LanguagePrimitives.GenericEqualityERComparer) * 397;
+                       self.Properties.GetHashCode(LanguagePrimitives.GenericEqualityERComparer) * 397;
             }
             /// <summary>
             /// Orders by Id, then by the raw JSON properties. Comparing with anything that is not a
@@ -994,14 +994,14 @@ namespace FSharp.Data.AgensGraph
                 if (other is Vertex y)
                 {
                     Vertex item = y;
-                    Vertex arg20 = this;
-                    GraphId id = arg20.Id;
-                    JsonValue properties = arg20.Properties;
+                    Vertex self = this;
+                    GraphId id = self.Id;
+                    JsonValue properties = self.Properties;
                     GraphId graphId = item.Id;
                     JsonValue jsonValue = item.Properties;
-                    int num = id.CompareTo((object)graphId, LanguagePrimitives.GenericComparer);
-                    if (num != 0)
-                        return num;
+                    int comparison = id.CompareTo((object)graphId, LanguagePrimitives.GenericComparer);
+                    if (comparison != 0)
+                        return comparison;
                     return properties.CompareTo((object)jsonValue, LanguagePrimitives.GenericComparer);
                 }
                 throw new InvalidOperationException("cannot compare objects of different types");
@@ -1009,40 +1009,40 @@ namespace FSharp.Data.AgensGraph
         }
         internal sealed class TailFunctionAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo3;
-            internal TailFunctionAdapter(FSharpFunc<string, string> clo3)
+            public FSharpFunc<string, string> format;
+            internal TailFunctionAdapter(FSharpFunc<string, string> format)
             {
-                this.clo3 = clo3;
+                this.format = format;
             }
-            public override string Invoke(string arg30)
+            public override string Invoke(string properties)
             {
-                return this.clo3.Invoke(arg30);
+                return this.format.Invoke(properties);
             }
         }
         internal sealed class IdTailFunctionAdapter : FSharpFunc<GraphId, FSharpFunc<string, string>>
         {
-            public FSharpFunc<GraphId, FSharpFunc<string, string>> clo2;
-            internal IdTailFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<string, string>> clo2)
+            public FSharpFunc<GraphId, FSharpFunc<string, string>> format;
+            internal IdTailFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<string, string>> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(GraphId arg20)
+            public override FSharpFunc<string, string> Invoke(GraphId id)
             {
-                FSharpFunc<string, string> clo = this.clo2.Invoke(arg20);
-                return new TailFunctionAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(id);
+                return new TailFunctionAdapter(remaining);
             }
         }
         internal sealed class LabelFormatterStarter : FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>>
         {
-            public FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo1;
-            internal LabelFormatterStarter(FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo1)
+            public FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> format;
+            internal LabelFormatterStarter(FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<string, string>>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override FSharpFunc<GraphId, FSharpFunc<string, string>> Invoke(string arg10)
+            public override FSharpFunc<GraphId, FSharpFunc<string, string>> Invoke(string label)
             {
-                FSharpFunc<GraphId, FSharpFunc<string, string>> clo = this.clo1.Invoke(arg10);
-                return new IdTailFunctionAdapter(clo);
+                FSharpFunc<GraphId, FSharpFunc<string, string>> remaining = this.format.Invoke(label);
+                return new IdTailFunctionAdapter(remaining);
             }
         }
         [StructuredFormatDisplay("{Display}")]
@@ -1072,12 +1072,12 @@ namespace FSharp.Data.AgensGraph
             public override string ToString()
             {
                 string value = properties.ToString(JsonSaveOptions.DisableFormatting);
-                FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> arg50 =
+                FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> format =
                     PrintfModule.PrintFormatToStringThen(
                         new PrintfFormat<FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>>, Unit,
                             string, string, Tuple<string, GraphId, GraphId, GraphId, string>>("%s[%O][%O,%O]%s"));
                 return FSharpFunc<string, GraphId>.InvokeFast<GraphId, GraphId, string, string>(
-                    new EdgeFormatStarter(arg50), label, id, startId, endId, value);
+                    new EdgeFormatStarter(format), label, id, startId, endId, value);
             }
             internal string Display => ToString();
             public override bool Equals(object other)
@@ -1085,13 +1085,13 @@ namespace FSharp.Data.AgensGraph
                 if (other is Edge<T> y)
                 {
                     Edge<T> item = y;
-                    Edge<T> arg20 = this;
+                    Edge<T> self = this;
                     GraphId id = item.Id;
-                    GraphId graphId = arg20.Id;
+                    GraphId graphId = self.Id;
                     if (id.Equals((object)graphId, LanguagePrimitives.GenericEqualityComparer))
                     {
                         T properties = item.Properties;
-                        T t_ = arg20.Properties;
+                        T t_ = self.Properties;
                         return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(properties, t_);
                     }
                     return false;
@@ -1104,11 +1104,11 @@ namespace FSharp.Data.AgensGraph
             /// </summary>
             public override int GetHashCode()
             {
-                Edge<T> arg20 = this;
-                int b = arg20.Id.GetHashCode();
-                T properties = arg20.Properties;
-                int num = LanguagePrimitives.HashCompare.GenericHashIntrinsic(properties);
-                return b ^ num * 397;
+                Edge<T> self = this;
+                int idHash = self.Id.GetHashCode();
+                T properties = self.Properties;
+                int propertiesHash = LanguagePrimitives.HashCompare.GenericHashIntrinsic(properties);
+                return idHash ^ propertiesHash * 397;
             }
             GraphId Edge.Start => startId;
             GraphId Edge.End => endId;
@@ -1124,14 +1124,14 @@ namespace FSharp.Data.AgensGraph
                 if (other is Edge<T> y)
                 {
                     Edge<T> item = y;
-                    Edge<T> arg20 = this;
-                    GraphId id = arg20.Id;
-                    T properties = arg20.Properties;
+                    Edge<T> self = this;
+                    GraphId id = self.Id;
+                    T properties = self.Properties;
                     GraphId graphId = item.Id;
                     T t_ = item.Properties;
-                    int num = id.CompareTo((object)graphId, LanguagePrimitives.GenericComparer);
-                    if (num != 0)
-                        return num;
+                    int comparison = id.CompareTo((object)graphId, LanguagePrimitives.GenericComparer);
+                    if (comparison != 0)
+                        return comparison;
                     return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(
                         LanguagePrimitives.GenericComparer, properties, t_);
                 }
@@ -1147,7 +1147,7 @@ namespace FSharp.Data.AgensGraph
             public TypeHelpers.EdgeImpl<T> @this;
             public TypeConverter<T> converter;
             public TypeConverterConfiguration config;
-            public override T Invoke(Unit unitVar1) =>
+            public override T Invoke(Unit unitVar) =>
                 converter.Read(this.@this.properties, config);
         }
         /// <summary>
@@ -1165,53 +1165,53 @@ namespace FSharp.Data.AgensGraph
         }
         internal sealed class ValueFunctionAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo5;
-            internal ValueFunctionAdapter(FSharpFunc<string, string> clo5)
+            public FSharpFunc<string, string> format;
+            internal ValueFunctionAdapter(FSharpFunc<string, string> format)
             {
-                this.clo5 = clo5;
+                this.format = format;
             }
-            public override string Invoke(string arg50)
+            public override string Invoke(string properties)
             {
-                return this.clo5.Invoke(arg50);
+                return this.format.Invoke(properties);
             }
         }
         internal sealed class GraphIdValueFunctionAdapter : FSharpFunc<GraphId, FSharpFunc<string, string>>
         {
-            public FSharpFunc<GraphId, FSharpFunc<string, string>> clo4;
-            internal GraphIdValueFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<string, string>> clo4)
+            public FSharpFunc<GraphId, FSharpFunc<string, string>> format;
+            internal GraphIdValueFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<string, string>> format)
             {
-                this.clo4 = clo4;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(GraphId arg40)
+            public override FSharpFunc<string, string> Invoke(GraphId endId)
             {
-                FSharpFunc<string, string> clo = this.clo4.Invoke(arg40);
-                return new ValueFunctionAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(endId);
+                return new ValueFunctionAdapter(remaining);
             }
         }
         internal sealed class GraphIdPairFunctionAdapter : FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>
         {
-            public FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo3;
-            internal GraphIdPairFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo3)
+            public FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> format;
+            internal GraphIdPairFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> format)
             {
-                this.clo3 = clo3;
+                this.format = format;
             }
-            public override FSharpFunc<GraphId, FSharpFunc<string, string>> Invoke(GraphId arg30)
+            public override FSharpFunc<GraphId, FSharpFunc<string, string>> Invoke(GraphId startId)
             {
-                FSharpFunc<GraphId, FSharpFunc<string, string>> clo = this.clo3.Invoke(arg30);
-                return new GraphIdValueFunctionAdapter(clo);
+                FSharpFunc<GraphId, FSharpFunc<string, string>> remaining = this.format.Invoke(startId);
+                return new GraphIdValueFunctionAdapter(remaining);
             }
         }
         internal sealed class GraphIdTripleFunctionAdapter : FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>
         {
-            public FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> clo2;
-            internal GraphIdTripleFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> clo2)
+            public FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> format;
+            internal GraphIdTripleFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> Invoke(GraphId arg20)
+            public override FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> Invoke(GraphId id)
             {
-                FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo = this.clo2.Invoke(arg20);
-                return new GraphIdPairFunctionAdapter(clo);
+                FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> remaining = this.format.Invoke(id);
+                return new GraphIdPairFunctionAdapter(remaining);
             }
         }
         /// <summary>
@@ -1219,16 +1219,16 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal sealed class EdgeFormatStarter : FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>>
         {
-            public FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> clo1;
-            internal EdgeFormatStarter(FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> clo1)
+            public FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> format;
+            internal EdgeFormatStarter(FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
             public override FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>
-                Invoke(string arg10)
+                Invoke(string label)
             {
-                FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> clo = this.clo1.Invoke(arg10);
-                return new GraphIdTripleFunctionAdapter(clo);
+                FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> remaining = this.format.Invoke(label);
+                return new GraphIdTripleFunctionAdapter(remaining);
             }
         }
         [StructuredFormatDisplay("{Display}")]
@@ -1253,12 +1253,12 @@ namespace FSharp.Data.AgensGraph
             public override string ToString()
             {
                 string value = properties.ToString(JsonSaveOptions.DisableFormatting);
-                FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> arg50 =
+                FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> format =
                     PrintfModule.PrintFormatToStringThen(
                         new PrintfFormat<FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>>, Unit,
                             string, string, Tuple<string, GraphId, GraphId, GraphId, string>>("%s[%O][%O,%O]%s"));
                 return FSharpFunc<string, GraphId>.InvokeFast<GraphId, GraphId, string, string>(
-                    new EdgeLabelFormatStarter(arg50), label, id, startId, endId, value);
+                    new EdgeLabelFormatStarter(format), label, id, startId, endId, value);
             }
             internal string Display => ToString();
             public override bool Equals(object other)
@@ -1266,13 +1266,13 @@ namespace FSharp.Data.AgensGraph
                 if (other is Edge y)
                 {
                     Edge item = y;
-                    Edge arg20 = this;
+                    Edge self = this;
                     GraphId id = item.Id;
-                    GraphId graphId = arg20.Id;
+                    GraphId graphId = self.Id;
                     if (id.Equals((object)graphId, LanguagePrimitives.GenericEqualityComparer))
                     {
                         JsonValue properties = item.Properties;
-                        JsonValue jsonValue = arg20.Properties;
+                        JsonValue jsonValue = self.Properties;
                         return properties.Equals((object)jsonValue, LanguagePrimitives.GenericEqualityComparer);
                     }
                     return false;
@@ -1284,9 +1284,9 @@ namespace FSharp.Data.AgensGraph
             /// </summary>
             public override int GetHashCode()
             {
-                Edge arg20 = this;
-                return arg20.Id.GetHashCode() ^
-                       arg20.Properties.GetHashCode(LanguagePrimitives.GenericEqualityERComparer) * 397;
+                Edge self = this;
+                return self.Id.GetHashCode() ^
+                       self.Properties.GetHashCode(LanguagePrimitives.GenericEqualityERComparer) * 397;
             }
             GraphId Entity.Id => id;
             Tid Entity.Tid => tid;
@@ -1298,14 +1298,14 @@ namespace FSharp.Data.AgensGraph
                 if (other is Edge y)
                 {
                     Edge item = y;
-                    Edge arg20 = this;
-                    GraphId id = arg20.Id;
-                    JsonValue properties = arg20.Properties;
+                    Edge self = this;
+                    GraphId id = self.Id;
+                    JsonValue properties = self.Properties;
                     GraphId graphId = item.Id;
                     JsonValue jsonValue = item.Properties;
-                    int num = id.CompareTo((object)graphId, LanguagePrimitives.GenericComparer);
-                    if (num != 0)
-                        return num;
+                    int comparison = id.CompareTo((object)graphId, LanguagePrimitives.GenericComparer);
+                    if (comparison != 0)
+                        return comparison;
                     return properties.CompareTo((object)jsonValue, LanguagePrimitives.GenericComparer);
                 }
                 throw new InvalidOperationException("cannot compare objects of different types");
@@ -1313,67 +1313,67 @@ namespace FSharp.Data.AgensGraph
         }
         internal sealed class EdgeTextFunctionAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo5;
-            internal EdgeTextFunctionAdapter(FSharpFunc<string, string> clo5)
+            public FSharpFunc<string, string> format;
+            internal EdgeTextFunctionAdapter(FSharpFunc<string, string> format)
             {
-                this.clo5 = clo5;
+                this.format = format;
             }
-            public override string Invoke(string arg50)
+            public override string Invoke(string properties)
             {
-                return this.clo5.Invoke(arg50);
+                return this.format.Invoke(properties);
             }
         }
         internal sealed class EdgeIdFunctionAdapter : FSharpFunc<GraphId, FSharpFunc<string, string>>
         {
-            public FSharpFunc<GraphId, FSharpFunc<string, string>> clo4;
-            internal EdgeIdFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<string, string>> clo4)
+            public FSharpFunc<GraphId, FSharpFunc<string, string>> format;
+            internal EdgeIdFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<string, string>> format)
             {
-                this.clo4 = clo4;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(GraphId arg40)
+            public override FSharpFunc<string, string> Invoke(GraphId endId)
             {
-                FSharpFunc<string, string> clo = this.clo4.Invoke(arg40);
-                return new EdgeTextFunctionAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(endId);
+                return new EdgeTextFunctionAdapter(remaining);
             }
         }
         internal sealed class EdgeIdPairFunctionAdapter : FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>
         {
-            public FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo3;
-            internal EdgeIdPairFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo3)
+            public FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> format;
+            internal EdgeIdPairFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> format)
             {
-                this.clo3 = clo3;
+                this.format = format;
             }
-            public override FSharpFunc<GraphId, FSharpFunc<string, string>> Invoke(GraphId arg30)
+            public override FSharpFunc<GraphId, FSharpFunc<string, string>> Invoke(GraphId startId)
             {
-                FSharpFunc<GraphId, FSharpFunc<string, string>> clo = this.clo3.Invoke(arg30);
-                return new EdgeIdFunctionAdapter(clo);
+                FSharpFunc<GraphId, FSharpFunc<string, string>> remaining = this.format.Invoke(startId);
+                return new EdgeIdFunctionAdapter(remaining);
             }
         }
         internal sealed class EdgeIdTripleFunctionAdapter : FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>
         {
-            public FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> clo2;
-            internal EdgeIdTripleFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> clo2)
+            public FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> format;
+            internal EdgeIdTripleFunctionAdapter(FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> Invoke(GraphId arg20)
+            public override FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> Invoke(GraphId id)
             {
-                FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> clo = this.clo2.Invoke(arg20);
-                return new EdgeIdPairFunctionAdapter(clo);
+                FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>> remaining = this.format.Invoke(id);
+                return new EdgeIdPairFunctionAdapter(remaining);
             }
         }
         internal sealed class EdgeLabelFormatStarter : FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>>
         {
-            public FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> clo1;
-            internal EdgeLabelFormatStarter(FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> clo1)
+            public FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> format;
+            internal EdgeLabelFormatStarter(FSharpFunc<string, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
             public override FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>>
-                Invoke(string arg10)
+                Invoke(string label)
             {
-                FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> clo = this.clo1.Invoke(arg10);
-                return new EdgeIdTripleFunctionAdapter(clo);
+                FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<GraphId, FSharpFunc<string, string>>>> remaining = this.format.Invoke(label);
+                return new EdgeIdTripleFunctionAdapter(remaining);
             }
         }
         [StructuredFormatDisplay("{Display}")]
@@ -1400,12 +1400,12 @@ namespace FSharp.Data.AgensGraph
             public override string ToString()
             {
                 IEnumerable<Entity> entitys = path;
-                FSharpFunc<Entity, string> arg20 =
+                FSharpFunc<Entity, string> format =
                     PrintfModule.PrintFormatToStringThen<FSharpFunc<Entity, string>>(
                         new PrintfFormat<FSharpFunc<Entity, string>, Unit, string, string, Entity>("%A"));
-                IEnumerable<string> arg40 = SeqModule.Map(new PathEntityFormatter(arg20), entitys);
+                IEnumerable<string> entityTexts = SeqModule.Map(new PathEntityFormatter(format), entitys);
                 return PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string>("[%s]"))
-                    .Invoke(String.Join<string>(",", arg40));
+                    .Invoke(String.Join<string>(",", entityTexts));
             }
             internal string Display => ToString();
 
@@ -1415,14 +1415,14 @@ namespace FSharp.Data.AgensGraph
                 if (other is Path y)
                 {
                     Path item = y;
-                    Path arg20 = this;
-                    FSharpList<Edge> edges = arg20.Edges;
+                    Path self = this;
+                    FSharpList<Edge> edges = self.Edges;
                     FSharpList<Edge> edges_1 = item.Edges;
                     // Compares edges first, then vertices. Each access to Edges or Vertices builds
                     // a fresh list, which converts every entity.
                     if (edges.Equals((object)edges_1, LanguagePrimitives.GenericEqualityComparer))
                     {
-                        FSharpList<Vertex> vertices = arg20.Vertices;
+                        FSharpList<Vertex> vertices = self.Vertices;
                         FSharpList<Vertex> vertices_1 = item.Vertices;
                         return vertices.Equals((object)vertices_1, LanguagePrimitives.GenericEqualityComparer);
                     }
@@ -1451,15 +1451,15 @@ namespace FSharp.Data.AgensGraph
                 if (other is Path y)
                 {
                     Path item = y;
-                    Path arg20 = this;
-                    FSharpList<Edge> edges = arg20.Edges;
-                    FSharpList<Vertex> vertices = arg20.Vertices;
+                    Path self = this;
+                    FSharpList<Edge> edges = self.Edges;
+                    FSharpList<Vertex> vertices = self.Vertices;
                     FSharpList<Edge> edges_1 = item.Edges;
                     FSharpList<Vertex> vertices_1 = item.Vertices;
                     // Orders by the edge lists first and compares vertices only on ties.
-                    int num = edges.CompareTo((object)edges_1, LanguagePrimitives.GenericComparer);
-                    if (num != 0)
-                        return num;
+                    int comparison = edges.CompareTo((object)edges_1, LanguagePrimitives.GenericComparer);
+                    if (comparison != 0)
+                        return comparison;
                     return vertices.CompareTo((object)vertices_1, LanguagePrimitives.GenericComparer);
                 }
                 throw new InvalidOperationException("cannot compare objects of different types");
@@ -1608,14 +1608,14 @@ namespace FSharp.Data.AgensGraph
         }
         internal sealed class PathEntityFormatter : FSharpFunc<Entity, string>
         {
-            public FSharpFunc<Entity, string> clo1;
-            internal PathEntityFormatter(FSharpFunc<Entity, string> clo1)
+            public FSharpFunc<Entity, string> format;
+            internal PathEntityFormatter(FSharpFunc<Entity, string> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override string Invoke(Entity arg10)
+            public override string Invoke(Entity entity)
             {
-                return this.clo1.Invoke(arg10);
+                return this.format.Invoke(entity);
             }
         }
         [CompilationMapping(SourceConstructFlags.ObjectType)]
@@ -1653,7 +1653,7 @@ namespace FSharp.Data.AgensGraph
             /// Reads the column as text and parses it on every invocation, which is once per row.
             /// A SQL NULL is returned as DBNull.Value without parsing.
             /// </summary>
-            public override Tuple<string, object> Invoke(Unit unitVar0)
+            public override Tuple<string, object> Invoke(Unit unitVar)
             {
                 if (reader.IsDBNull(columnIndex))
                     return new Tuple<string, object>(fieldName, DBNull.Value);
@@ -1679,7 +1679,7 @@ namespace FSharp.Data.AgensGraph
             /// Returns the provider's value for the current row; a SQL NULL arrives as
             /// DBNull.Value.
             /// </summary>
-            public override Tuple<string, object> Invoke(Unit unitVar0)
+            public override Tuple<string, object> Invoke(Unit unitVar)
             {
                 return new Tuple<string, object>(fieldName,
                     this.reader.GetValue(this.columnIndex));
@@ -2173,14 +2173,14 @@ namespace FSharp.Data.AgensGraph
         }
         internal sealed class SuffixFunctionAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo2;
-            internal SuffixFunctionAdapter(FSharpFunc<string, string> clo2)
+            public FSharpFunc<string, string> format;
+            internal SuffixFunctionAdapter(FSharpFunc<string, string> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override string Invoke(string arg20)
+            public override string Invoke(string typeName)
             {
-                return this.clo2.Invoke(arg20);
+                return this.format.Invoke(typeName);
             }
         }
         /// <summary>
@@ -2189,115 +2189,115 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal sealed class ObjectFormatAdapter : FSharpFunc<object, FSharpFunc<string, string>>
         {
-            public FSharpFunc<object, FSharpFunc<string, string>> clo1;
-            internal ObjectFormatAdapter(FSharpFunc<object, FSharpFunc<string, string>> clo1)
+            public FSharpFunc<object, FSharpFunc<string, string>> format;
+            internal ObjectFormatAdapter(FSharpFunc<object, FSharpFunc<string, string>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(object arg10)
+            public override FSharpFunc<string, string> Invoke(object value)
             {
-                FSharpFunc<string, string> clo = this.clo1.Invoke(arg10);
-                return new SuffixFunctionAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(value);
+                return new SuffixFunctionAdapter(remaining);
             }
         }
         internal sealed class StringTailAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo2;
-            internal StringTailAdapter(FSharpFunc<string, string> clo2)
+            public FSharpFunc<string, string> format;
+            internal StringTailAdapter(FSharpFunc<string, string> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override string Invoke(string arg20)
+            public override string Invoke(string typeName)
             {
-                return this.clo2.Invoke(arg20);
+                return this.format.Invoke(typeName);
             }
         }
         internal sealed class VertexErrorFormatter : FSharpFunc<object, FSharpFunc<string, string>>
         {
-            public FSharpFunc<object, FSharpFunc<string, string>> clo1;
-            internal VertexErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> clo1)
+            public FSharpFunc<object, FSharpFunc<string, string>> format;
+            internal VertexErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(object arg10)
+            public override FSharpFunc<string, string> Invoke(object value)
             {
-                FSharpFunc<string, string> clo = this.clo1.Invoke(arg10);
-                return new StringTailAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(value);
+                return new StringTailAdapter(remaining);
             }
         }
         internal sealed class EdgeLabelTailAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo2;
-            internal EdgeLabelTailAdapter(FSharpFunc<string, string> clo2)
+            public FSharpFunc<string, string> format;
+            internal EdgeLabelTailAdapter(FSharpFunc<string, string> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override string Invoke(string arg20)
+            public override string Invoke(string typeName)
             {
-                return this.clo2.Invoke(arg20);
+                return this.format.Invoke(typeName);
             }
         }
         internal sealed class EdgeErrorFormatter : FSharpFunc<object, FSharpFunc<string, string>>
         {
-            public FSharpFunc<object, FSharpFunc<string, string>> clo1;
-            internal EdgeErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> clo1)
+            public FSharpFunc<object, FSharpFunc<string, string>> format;
+            internal EdgeErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(object arg10)
+            public override FSharpFunc<string, string> Invoke(object value)
             {
-                FSharpFunc<string, string> clo = this.clo1.Invoke(arg10);
-                return new EdgeLabelTailAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(value);
+                return new EdgeLabelTailAdapter(remaining);
             }
         }
         internal sealed class EdgeTailAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo2;
-            internal EdgeTailAdapter(FSharpFunc<string, string> clo2)
+            public FSharpFunc<string, string> format;
+            internal EdgeTailAdapter(FSharpFunc<string, string> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override string Invoke(string arg20)
+            public override string Invoke(string typeName)
             {
-                return this.clo2.Invoke(arg20);
+                return this.format.Invoke(typeName);
             }
         }
         internal sealed class EdgeTypedErrorFormatter : FSharpFunc<object, FSharpFunc<string, string>>
         {
-            public FSharpFunc<object, FSharpFunc<string, string>> clo1;
-            internal EdgeTypedErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> clo1)
+            public FSharpFunc<object, FSharpFunc<string, string>> format;
+            internal EdgeTypedErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(object arg10)
+            public override FSharpFunc<string, string> Invoke(object value)
             {
-                FSharpFunc<string, string> clo = this.clo1.Invoke(arg10);
-                return new EdgeTailAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(value);
+                return new EdgeTailAdapter(remaining);
             }
         }
         internal sealed class PathTailAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo2;
-            internal PathTailAdapter(FSharpFunc<string, string> clo2)
+            public FSharpFunc<string, string> format;
+            internal PathTailAdapter(FSharpFunc<string, string> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override string Invoke(string arg20)
+            public override string Invoke(string typeName)
             {
-                return this.clo2.Invoke(arg20);
+                return this.format.Invoke(typeName);
             }
         }
         internal sealed class UntypedEdgeErrorFormatter : FSharpFunc<object, FSharpFunc<string, string>>
         {
-            public FSharpFunc<object, FSharpFunc<string, string>> clo1;
-            internal UntypedEdgeErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> clo1)
+            public FSharpFunc<object, FSharpFunc<string, string>> format;
+            internal UntypedEdgeErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(object arg10)
+            public override FSharpFunc<string, string> Invoke(object value)
             {
-                FSharpFunc<string, string> clo = this.clo1.Invoke(arg10);
-                return new PathTailAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(value);
+                return new PathTailAdapter(remaining);
             }
         }
         /// <summary>
@@ -2372,14 +2372,14 @@ namespace FSharp.Data.AgensGraph
         }
         internal sealed class PathTextAdapter : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> clo2;
-            internal PathTextAdapter(FSharpFunc<string, string> clo2)
+            public FSharpFunc<string, string> format;
+            internal PathTextAdapter(FSharpFunc<string, string> format)
             {
-                this.clo2 = clo2;
+                this.format = format;
             }
-            public override string Invoke(string arg20)
+            public override string Invoke(string typeName)
             {
-                return this.clo2.Invoke(arg20);
+                return this.format.Invoke(typeName);
             }
         }
         /// <summary>
@@ -2387,15 +2387,15 @@ namespace FSharp.Data.AgensGraph
         /// </summary>
         internal sealed class PathErrorFormatter : FSharpFunc<object, FSharpFunc<string, string>>
         {
-            public FSharpFunc<object, FSharpFunc<string, string>> clo1;
-            internal PathErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> clo1)
+            public FSharpFunc<object, FSharpFunc<string, string>> format;
+            internal PathErrorFormatter(FSharpFunc<object, FSharpFunc<string, string>> format)
             {
-                this.clo1 = clo1;
+                this.format = format;
             }
-            public override FSharpFunc<string, string> Invoke(object arg10)
+            public override FSharpFunc<string, string> Invoke(object value)
             {
-                FSharpFunc<string, string> clo = this.clo1.Invoke(arg10);
-                return new PathTextAdapter(clo);
+                FSharpFunc<string, string> remaining = this.format.Invoke(value);
+                return new PathTextAdapter(remaining);
             }
         }
     }
