@@ -13,29 +13,27 @@ namespace FSharp.Data.AgensGraph
         /// Peels consecutive lets off the front of the expression while each bound value matches
         /// bfx. It stops at the first one that does not match.
         /// </summary>
-        internal static FSharpList<Tuple<FSharpVar, FSharpExpr>> CollectLetBindings(FSharpVar var, FSharpList<Tuple<int, Tuple<FSharpVar, FSharpExpr>>> vars, FSharpExpr _arg37)
+        internal static FSharpList<Tuple<FSharpVar, FSharpExpr>> CollectLetBindings(FSharpVar var, FSharpList<Tuple<int, Tuple<FSharpVar, FSharpExpr>>> vars, FSharpExpr expr)
         {
             while (true)
             {
-                FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpExpr>> fSharpOption = PatternsModule.LetPattern(_arg37);
-                if (fSharpOption == null)
+                FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpExpr>> letMatch = PatternsModule.LetPattern(expr);
+                if (letMatch == null)
                 {
                     break;
                 }
-                FSharpOption<Tuple<FSharpExpr, int>> fSharpOption2 = TryMatchTupleGet<FSharpExpr>(var, fSharpOption.Value.Item2);
-                if (fSharpOption2 == null)
+                FSharpOption<Tuple<FSharpExpr, int>> tupleGetMatch = TryMatchTupleGet<FSharpExpr>(var, letMatch.Value.Item2);
+                if (tupleGetMatch == null)
                 {
                     break;
                 }
-                FSharpVar item = fSharpOption.Value.Item1;
-                int item2 = fSharpOption2.Value.Item2;
-                FSharpExpr item3 = fSharpOption2.Value.Item1;
-                FSharpExpr item4 = fSharpOption.Value.Item3;
-                FSharpVar fSharpVar = var;
-                FSharpList<Tuple<int, Tuple<FSharpVar, FSharpExpr>>> fSharpList = FSharpList<Tuple<int, Tuple<FSharpVar, FSharpExpr>>>.Cons(new Tuple<int, Tuple<FSharpVar, FSharpExpr>>(item2, new Tuple<FSharpVar, FSharpExpr>(item, item3)), vars);
-                _arg37 = item4;
-                vars = fSharpList;
-                var = fSharpVar;
+                FSharpVar boundVar = letMatch.Value.Item1;
+                int index = tupleGetMatch.Value.Item2;
+                FSharpExpr value = tupleGetMatch.Value.Item1;
+                FSharpExpr body = letMatch.Value.Item3;
+                FSharpList<Tuple<int, Tuple<FSharpVar, FSharpExpr>>> nextVars = FSharpList<Tuple<int, Tuple<FSharpVar, FSharpExpr>>>.Cons(new Tuple<int, Tuple<FSharpVar, FSharpExpr>>(index, new Tuple<FSharpVar, FSharpExpr>(boundVar, value)), vars);
+                expr = body;
+                vars = nextVars;
             }
             // Bindings were prepended in the order met, and sorting by the index from bfx reorders
             // them. SortBy is stable, so bindings with equal index stay in reverse order of
@@ -48,28 +46,28 @@ namespace FSharp.Data.AgensGraph
         /// Rewrites an expression against the context and returns the updated context with the
         /// result. Let bindings are absorbed into the context rather than kept in the expression.
         /// </summary>
-        internal static Tuple<TransContext, FSharpExpr> TransformExpr(FSharpVar var, TransContext ctx, FSharpExpr _arg36)
+        internal static Tuple<TransContext, FSharpExpr> TransformExpr(FSharpVar var, TransContext ctx, FSharpExpr e)
         {
             FSharpVar item;
-            FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>> fSharpChoice;
+            FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>> shape;
             while (true)
             {
                 // Expressions matching bfe or bfd are returned untouched, with the context
                 // unchanged.
-                FSharpOption<FSharpExpr> fSharpOption = bfe(_arg36);
+                FSharpOption<FSharpExpr> fSharpOption = bfe(e);
                 FSharpExpr item2;
                 if (fSharpOption != null)
                 {
-                    item2 = _arg36;
+                    item2 = e;
                     return new Tuple<TransContext, FSharpExpr>(ctx, item2);
                 }
-                FSharpOption<Tuple<FSharpExpr, FSharpExpr>> fSharpOption2 = bfd(_arg36);
+                FSharpOption<Tuple<FSharpExpr, FSharpExpr>> fSharpOption2 = bfd(e);
                 if (fSharpOption2 != null)
                 {
-                    item2 = _arg36;
+                    item2 = e;
                     return new Tuple<TransContext, FSharpExpr>(ctx, item2);
                 }
-                FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpExpr>> fSharpOption3 = PatternsModule.LetPattern(_arg36);
+                FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpExpr>> fSharpOption3 = PatternsModule.LetPattern(e);
                 if (fSharpOption3 != null)
                 {
                     // A let whose bound value matches bfx is not emitted. Its variable is mapped
@@ -83,48 +81,43 @@ namespace FSharp.Data.AgensGraph
                         FSharpExpr item4 = fSharpOption3.Value.Item3;
                         FSharpVar x = ctx.varList[item3];
                         ctx = bec(ctx, item, x);
-                        _arg36 = item4;
+                        e = item4;
                         continue;
                     }
                 }
                 // Any other let is recorded in the context through bee with its bound expression
                 // and is likewise dropped from the output.
-                FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpExpr>> fSharpOption5 = PatternsModule.LetPattern(_arg36);
+                FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpExpr>> fSharpOption5 = PatternsModule.LetPattern(e);
                 if (fSharpOption5 != null)
                 {
                     item = fSharpOption5.Value.Item1;
                     item2 = fSharpOption5.Value.Item3;
                     FSharpExpr item5 = fSharpOption5.Value.Item2;
                     ctx = BindVariable(ctx, item, item5);
-                    _arg36 = item2;
+                    e = item2;
                     continue;
                 }
-                fSharpChoice = ExprShapeModule.ShapePattern(_arg36);
-                FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>> fSharpChoice2 = fSharpChoice;
-                if (!(fSharpChoice2 is FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice2Of3))
+                shape = ExprShapeModule.ShapePattern(e);
+                if (!(shape is FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice2Of3))
                 {
-                    if (fSharpChoice2 is FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice3Of3)
+                    if (shape is FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice3Of3)
                     {
                         break;
                     }
-                    item = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice1Of3)fSharpChoice).Item;
+                    item = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice1Of3)shape).Item;
                     return new Tuple<TransContext, FSharpExpr>(ctx, FSharpExpr.Var(item));
                 }
                 else
                 {
                     // For a lambda the loop carries on with its body alone, so the parameter does
                     // not appear in the result.
-                    item = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice2Of3)fSharpChoice).Item.Item1;
-                    item2 = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice2Of3)fSharpChoice).Item.Item2;
-                    FSharpVar fSharpVar5 = var;
-                    TransContext transContext5 = ctx;
-                    _arg36 = item2;
-                    ctx = transContext5;
-                    var = fSharpVar5;
+                    item = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice2Of3)shape).Item.Item1;
+                    item2 = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice2Of3)shape).Item.Item2;
+                    e = item2;
                 }
             }
-            object item6 = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice3Of3)fSharpChoice).Item.Item1;
-            FSharpList<FSharpExpr> item7 = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice3Of3)fSharpChoice).Item.Item2;
+            object item6 = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice3Of3)shape).Item.Item1;
+            FSharpList<FSharpExpr> item7 = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, FSharpExpr>, Tuple<object, FSharpList<FSharpExpr>>>.Choice3Of3)shape).Item.Item2;
             // Children are transformed left to right, and each sees the context left by the one
             // before, so a let inside an earlier argument affects later ones. Results are
             // prepended, hence the reverse before rebuilding.
@@ -145,15 +138,14 @@ namespace FSharp.Data.AgensGraph
         /// Turns each source and its bound variables into clauses appended to accum, in source
         /// order. It returns the context built from inline sources together with all clauses.
         /// </summary>
-        internal static Tuple<TransContext, FSharpList<TransExpr>> FoldSources<f>(TransContext ctx, FSharpList<TransExpr> accum, FSharpList<FSharpVar> carriedVars, TransContext a, FSharpList<Tuple<TransSource, FSharpList<Tuple<FSharpVar, f>>>> _arg35) where f : FSharpExpr
+        internal static Tuple<TransContext, FSharpList<TransExpr>> FoldSources<f>(TransContext ctx, FSharpList<TransExpr> accum, FSharpList<FSharpVar> carriedVars, TransContext a, FSharpList<Tuple<TransSource, FSharpList<Tuple<FSharpVar, f>>>> sources) where f : FSharpExpr
         {
             while (true)
             {
-                if (_arg35.TailOrNull != null)
+                if (sources.TailOrNull != null)
                 {
-                    FSharpList<Tuple<TransSource, FSharpList<Tuple<FSharpVar, f>>>> fSharpList = _arg35;
-                    FSharpList<Tuple<TransSource, FSharpList<Tuple<FSharpVar, f>>>> tailOrNull = fSharpList.TailOrNull;
-                    Tuple<TransSource, FSharpList<Tuple<FSharpVar, f>>> headOrDefault = fSharpList.HeadOrDefault;
+                    FSharpList<Tuple<TransSource, FSharpList<Tuple<FSharpVar, f>>>> tailOrNull = sources.TailOrNull;
+                    Tuple<TransSource, FSharpList<Tuple<FSharpVar, f>>> headOrDefault = sources.HeadOrDefault;
                     TransSource item = headOrDefault.Item1;
                     FSharpList<Tuple<FSharpVar, f>> item2 = headOrDefault.Item2;
                     if (item is TransSource.InlineSource inlineSource)
@@ -171,19 +163,15 @@ namespace FSharp.Data.AgensGraph
                         // many variables as SplitSelectTranslations added beyond the carried ones,
                         // or this throws. If a bound variable appears twice, OfList keeps its last
                         // pairing.
-                        FSharpMap<FSharpVar, FSharpVar> fSharpMap = MapModule.OfList(ListModule.Zip(ListModule.Map(FSharpFunc<Tuple<FSharpVar, f>, FSharpVar>.FromConverter(pair => pair.Item1), item2), list));
-                        TransContext ctx2 = ctx;
-                        FSharpList<TransExpr> accum2 = ListModule.Append(accum, item4);
-                        FSharpList<FSharpVar> carriedVars2 = item5;
+                        FSharpMap<FSharpVar, FSharpVar> aliases = MapModule.OfList(ListModule.Zip(ListModule.Map(FSharpFunc<Tuple<FSharpVar, f>, FSharpVar>.FromConverter(pair => pair.Item1), item2), list));
+                        FSharpList<TransExpr> nextAccum = ListModule.Append(accum, item4);
                         // Substitutions from inline sources build up in a, which is the context
                         // returned at the end. ctx stays as given and is the one SubstituteVars
                         // uses for path and unwind sources.
-                        TransContext ctx3 = bed(a, fSharpMap);
-                        _arg35 = tailOrNull;
-                        a = ctx3;
-                        carriedVars = carriedVars2;
-                        accum = accum2;
-                        ctx = ctx2;
+                        a = bed(a, aliases);
+                        sources = tailOrNull;
+                        carriedVars = item5;
+                        accum = nextAccum;
                         continue;
                     }
                     if (item is TransSource.PathSource pathSource)
@@ -204,15 +192,9 @@ namespace FSharp.Data.AgensGraph
                                 if (weight.TailOrNull != null)
                                     item8 = FSharpExpr.NewTuple(FSharpList<FSharpExpr>.Cons(item8, FSharpList<FSharpExpr>.Cons(FSharpExpr.Var(weight.HeadOrDefault.Item1), FSharpList<FSharpExpr>.Empty)));
                                 FSharpList<TransExpr> item3 = FSharpList<TransExpr>.Cons(TransExpr.NewPath(item6, item8), FSharpList<TransExpr>.Empty);
-                                TransContext ctx4 = ctx;
-                                FSharpList<TransExpr> accum3 = ListModule.Append(accum, item3);
-                                FSharpList<FSharpVar> carriedVars3 = carriedVars;
-                                TransContext ctx5 = a;
-                                _arg35 = tailOrNull;
-                                a = ctx5;
-                                carriedVars = carriedVars3;
-                                accum = accum3;
-                                ctx = ctx4;
+                                FSharpList<TransExpr> nextAccum = ListModule.Append(accum, item3);
+                                sources = tailOrNull;
+                                accum = nextAccum;
                                 continue;
                             }
                         }
@@ -223,15 +205,9 @@ namespace FSharp.Data.AgensGraph
                         // A graph source may bind any number of variables, zero included, and each
                         // gets its own entry from AddVar.
                         FSharpList<TransExpr> item3 = ListModule.Map(FSharpFunc<Tuple<FSharpVar, f>, TransExpr>.FromConverter(tupleVar => item9.AddVar(tupleVar.Item1)), item2);
-                        TransContext ctx6 = ctx;
-                        FSharpList<TransExpr> accum4 = ListModule.Append(accum, item3);
-                        FSharpList<FSharpVar> carriedVars4 = carriedVars;
-                        TransContext ctx7 = a;
-                        _arg35 = tailOrNull;
-                        a = ctx7;
-                        carriedVars = carriedVars4;
-                        accum = accum4;
-                        ctx = ctx6;
+                        FSharpList<TransExpr> nextAccum = ListModule.Append(accum, item3);
+                        sources = tailOrNull;
+                        accum = nextAccum;
                         continue;
                     }
                     if (item is TransSource.UnwindSource unwindSource)
@@ -245,20 +221,14 @@ namespace FSharp.Data.AgensGraph
                                 FSharpExpr item7 = unwindSource.item;
                                 FSharpExpr item8 = SubstituteVars(ctx, item7);
                                 FSharpList<TransExpr> item3 = FSharpList<TransExpr>.Cons(TransExpr.NewUnwind(item6, item8), FSharpList<TransExpr>.Empty);
-                                TransContext ctx8 = ctx;
-                                FSharpList<TransExpr> accum5 = ListModule.Append(accum, item3);
-                                FSharpList<FSharpVar> carriedVars5 = carriedVars;
-                                TransContext ctx9 = a;
-                                _arg35 = tailOrNull;
-                                a = ctx9;
-                                carriedVars = carriedVars5;
-                                accum = accum5;
-                                ctx = ctx8;
+                                FSharpList<TransExpr> nextAccum = ListModule.Append(accum, item3);
+                                sources = tailOrNull;
+                                accum = nextAccum;
                                 continue;
                             }
                         }
                     }
-                    headOrDefault = _arg35.HeadOrDefault;
+                    headOrDefault = sources.HeadOrDefault;
                     item = headOrDefault.Item1;
                     item2 = headOrDefault.Item2;
                     // Reached for an unrecognised source kind, or for a path or unwind source
@@ -275,17 +245,16 @@ namespace FSharp.Data.AgensGraph
         /// Threads the carried variables through select and yield clauses so that later clauses can
         /// still see them. It returns the final carried list and the clauses.
         /// </summary>
-        internal static Tuple<FSharpList<FSharpVar>, FSharpList<TransExpr>> ApplyClauses(bool hasSelect, FSharpList<TransExpr> accum, FSharpList<FSharpVar> carried, FSharpList<TransExpr> _arg34)
+        internal static Tuple<FSharpList<FSharpVar>, FSharpList<TransExpr>> ApplyClauses(bool hasSelect, FSharpList<TransExpr> accum, FSharpList<FSharpVar> carried, FSharpList<TransExpr> clauses)
         {
             while (true)
             {
-                if (_arg34.TailOrNull != null)
+                if (clauses.TailOrNull != null)
                 {
-                    FSharpList<TransExpr> fSharpList = _arg34;
-                    TransExpr headOrDefault = fSharpList.HeadOrDefault;
+                    TransExpr headOrDefault = clauses.HeadOrDefault;
                     if (headOrDefault is TransExpr.Select select)
                     {
-                        FSharpList<TransExpr> tailOrNull = fSharpList.TailOrNull;
+                        FSharpList<TransExpr> tailOrNull = clauses.TailOrNull;
                         FSharpList<FSharpVar> _intoVars = select._intoVars;
                         FSharpExpr _body = select._body;
                         // Carried variables go after the selected expressions and after the into
@@ -294,18 +263,14 @@ namespace FSharp.Data.AgensGraph
                         // carried set for later clauses.
                         FSharpList<FSharpExpr> list = ListModule.Map(FSharpFunc<FSharpVar, FSharpExpr>.FromConverter(var => FSharpExpr.Var(var)), carried);
                         FSharpList<FSharpExpr> exprs = ListModule.Append(detuple(_body), list);
-                        FSharpList<FSharpVar> list2 = ListModule.Append(_intoVars, carried);
-                        TransExpr item = TransExpr.NewSelect(retuple(exprs), list2);
-                        FSharpList<TransExpr> arg34 = tailOrNull;
-                        FSharpList<FSharpVar> carried2 = list2;
-                        bool hasSelect2 = hasSelect;
+                        FSharpList<FSharpVar> nextCarried = ListModule.Append(_intoVars, carried);
+                        TransExpr item = TransExpr.NewSelect(retuple(exprs), nextCarried);
                         // Clauses are prepended, so the returned list holds them in reverse of
                         // input order.
-                        FSharpList<TransExpr> accum2 = FSharpList<TransExpr>.Cons(item, accum);
-                        carried = carried2;
-                        accum = accum2;
-                        hasSelect = hasSelect2;
-                        _arg34 = arg34;
+                        FSharpList<TransExpr> nextAccum = FSharpList<TransExpr>.Cons(item, accum);
+                        carried = nextCarried;
+                        accum = nextAccum;
+                        clauses = tailOrNull;
                         continue;
                     }
                     // A yield extends the carried set only when hasSelect is false. When there is
@@ -313,34 +278,26 @@ namespace FSharp.Data.AgensGraph
                     // never changes during the walk.
                     if (headOrDefault is TransExpr.Yield yield && !hasSelect)
                     {
-                        FSharpList<TransExpr> tailOrNull2 = fSharpList.TailOrNull;
-                        FSharpList<FSharpVar> item2 = yield.item;
-                        FSharpList<FSharpVar> item3 = ListModule.Append(item2, carried);
-                        TransExpr item = TransExpr.NewYield(item3);
-                        FSharpList<TransExpr> arg34 = tailOrNull2;
-                        FSharpList<FSharpVar> carried3 = item3;
-                        bool hasSelect3 = hasSelect;
-                        FSharpList<TransExpr> accum3 = FSharpList<TransExpr>.Cons(item, accum);
-                        carried = carried3;
-                        accum = accum3;
-                        hasSelect = hasSelect3;
-                        _arg34 = arg34;
+                        FSharpList<TransExpr> tailOrNull = clauses.TailOrNull;
+                        FSharpList<FSharpVar> yieldedVars = yield.item;
+                        FSharpList<FSharpVar> nextCarried = ListModule.Append(yieldedVars, carried);
+                        TransExpr item = TransExpr.NewYield(nextCarried);
+                        FSharpList<TransExpr> nextAccum = FSharpList<TransExpr>.Cons(item, accum);
+                        carried = nextCarried;
+                        accum = nextAccum;
+                        clauses = tailOrNull;
                         continue;
                     }
                 }
-                if (_arg34.TailOrNull == null)
+                if (clauses.TailOrNull == null)
                 {
                     return new Tuple<FSharpList<FSharpVar>, FSharpList<TransExpr>>(carried, accum);
                 }
                 // Every other clause passes through unchanged and leaves carried as it was.
-                FSharpList<TransExpr> fSharpList2 = _arg34;
-                FSharpList<TransExpr> tailOrNull3 = fSharpList2.TailOrNull;
-                TransExpr item4 = fSharpList2.HeadOrDefault;
-                FSharpList<TransExpr> accum4 = FSharpList<TransExpr>.Cons(item4, accum);
-                FSharpList<FSharpVar> carried4 = carried;
-                _arg34 = tailOrNull3;
-                carried = carried4;
-                accum = accum4;
+                FSharpList<TransExpr> rest = clauses.TailOrNull;
+                TransExpr clause = clauses.HeadOrDefault;
+                clauses = rest;
+                accum = FSharpList<TransExpr>.Cons(clause, accum);
             }
         }
     }

@@ -23,16 +23,16 @@ namespace FSharp.Data.AgensGraph
         {
             // LambdaPattern gives null for non-lambdas, which fall through to the plain path
             // below.
-            var fSharpOption = PatternsModule.LambdaPattern(e);
-            if (fSharpOption != null)
+            var lambdaMatch = PatternsModule.LambdaPattern(e);
+            if (lambdaMatch != null)
             {
-                var item = fSharpOption.Value;
-                var fSharpExpr = item.Item1;
-                var fSharpExpr2 = item.Item2;
-                var tuple = TransformExpr(fSharpExpr, ctx, fSharpExpr2);
+                var lambda = lambdaMatch.Value;
+                var parameter = lambda.Item1;
+                var body = lambda.Item2;
+                var tuple = TransformExpr(parameter, ctx, body);
                 var transContext = tuple.Item1;
-                var fSharpExpr3 = tuple.Item2;
-                return parameterize(transContext, expand(transContext, fSharpExpr3));
+                var newBody = tuple.Item2;
+                return parameterize(transContext, expand(transContext, newBody));
             }
             return parameterize(ctx, expand(ctx, e));
         }
@@ -46,30 +46,29 @@ namespace FSharp.Data.AgensGraph
         internal static QExpr SubstituteVars(TransContext ctx, QExpr expr)
         {
             var a = new ContextRewriter();
-            var fSharpChoice = ExprShapeModule.ShapePattern(expr);
-            var fSharpChoice2 = fSharpChoice;
-            if (fSharpChoice2 is FSharpChoice<FSharpVar, Tuple<FSharpVar, QExpr>, Tuple<object, FSharpList<QExpr>>>.Choice2Of3 lambda)
+            var choice = ExprShapeModule.ShapePattern(expr);
+            if (choice is FSharpChoice<FSharpVar, Tuple<FSharpVar, QExpr>, Tuple<object, FSharpList<QExpr>>>.Choice2Of3 lambda)
             {
-                var item2 = lambda.Item;
-                var item3 = item2.Item1;
-                var item5 = item2.Item2;
+                var binding = lambda.Item;
+                var parameter = binding.Item1;
+                var body = binding.Item2;
                 // The variable a lambda binds is kept as is. Only its body is rewritten.
-                return QExpr.Lambda(item3, SubstituteVars(ctx, item5));
+                return QExpr.Lambda(parameter, SubstituteVars(ctx, body));
             }
-            if (fSharpChoice2 is FSharpChoice<FSharpVar, Tuple<FSharpVar, QExpr>, Tuple<object, FSharpList<QExpr>>>.Choice3Of3 combination)
+            if (choice is FSharpChoice<FSharpVar, Tuple<FSharpVar, QExpr>, Tuple<object, FSharpList<QExpr>>>.Choice3Of3 combination)
             {
                 var shape = combination.Item.Item1;
                 var args = combination.Item.Item2;
                 return ExprShapeModule.RebuildShapeCombination(shape, ListModule.Map(a.Invoke(ctx), args));
             }
-            var item4 = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, QExpr>, Tuple<object, FSharpList<QExpr>>>.Choice1Of3)
-                fSharpChoice2).Item;
-            var fSharpOption = bei(ctx, item4);
+            var variable = ((FSharpChoice<FSharpVar, Tuple<FSharpVar, QExpr>, Tuple<object, FSharpList<QExpr>>>.Choice1Of3)
+                choice).Item;
+            var renamed = bei(ctx, variable);
             // A variable is renamed only when bei gives a value. Otherwise the same variable is
             // kept.
-            return fSharpOption == null
-                ? QExpr.Var(item4)
-                : QExpr.Var(fSharpOption.Value);
+            return renamed == null
+                ? QExpr.Var(variable)
+                : QExpr.Var(renamed.Value);
         }
 
         /// <summary>

@@ -25,10 +25,10 @@ namespace FSharp.Data.AgensGraph
         
         // The loop variable is wrapped as a Var expression so that it appears in the usage set
         // even when the body never reads it.
-        FSharpVar loopVar2 = _for.item2;
+        FSharpVar loopVar = _for.item2;
         FSharpExpr expr = _for.item3;
         
-        return FSharpList<FSharpExpr>.Cons(FSharpExpr.Var(loopVar2), FSharpList<FSharpExpr>.Cons(expr, FSharpList<FSharpExpr>.Empty));
+        return FSharpList<FSharpExpr>.Cons(FSharpExpr.Var(loopVar), FSharpList<FSharpExpr>.Cons(expr, FSharpList<FSharpExpr>.Empty));
       }
       else if (a.Tag == 2)
       {
@@ -86,8 +86,8 @@ namespace FSharp.Data.AgensGraph
       else if (a.Tag == 11)
       {
         TransExpr.Yield _yield = (TransExpr.Yield) a;
-        FSharpList<FSharpVar> item = _yield.item;
-        return FSharpList<FSharpExpr>.Cons(ProjectionHelper.rebuildExpr(item), FSharpList<FSharpExpr>.Empty);
+        FSharpList<FSharpVar> yieldedVars = _yield.item;
+        return FSharpList<FSharpExpr>.Cons(ProjectionHelper.rebuildExpr(yieldedVars), FSharpList<FSharpExpr>.Empty);
       }
       else if (a.Tag == 12)
       {
@@ -101,10 +101,10 @@ namespace FSharp.Data.AgensGraph
       {
         TransExpr.Create _create = (TransExpr.Create) a;
         
-        FSharpVar loopVar2 = _create._var;
+        FSharpVar createdVar = _create._var;
         FSharpExpr properties = _create._properties;
         
-        return FSharpList<FSharpExpr>.Cons(FSharpExpr.Var(loopVar2), FSharpList<FSharpExpr>.Cons(properties, FSharpList<FSharpExpr>.Empty));
+        return FSharpList<FSharpExpr>.Cons(FSharpExpr.Var(createdVar), FSharpList<FSharpExpr>.Cons(properties, FSharpList<FSharpExpr>.Empty));
       }
       else
       {
@@ -125,33 +125,33 @@ namespace FSharp.Data.AgensGraph
     internal static FSharpExpr BuildBuilderApplication(FSharpVar v, MethodInfo mi, FSharpExpr builder, FSharpExpr a, FSharpExpr e) => FSharpExpr.Application(FSharpExpr.Lambda(v, FSharpExpr.Call(mi, FSharpList<FSharpExpr>.Cons(builder, FSharpList<FSharpExpr>.Cons(FSharpExpr.QuoteTyped(e), FSharpList<FSharpExpr>.Empty)))), a);
 
     [SpecialName]
-    internal static FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpFunc<d, FSharpExpr>>> MatchLambdaCallApplication<d>(FSharpExpr _arg4) where d : FSharpExpr
+    internal static FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpFunc<d, FSharpExpr>>> MatchLambdaCallApplication<d>(FSharpExpr expr) where d : FSharpExpr
     {
-      FSharpOption<Tuple<FSharpExpr, FSharpExpr>> option1 = PatternsModule.ApplicationPattern(_arg4);
-      if (option1 != null)
+      FSharpOption<Tuple<FSharpExpr, FSharpExpr>> application = PatternsModule.ApplicationPattern(expr);
+      if (application != null)
       {
-        FSharpOption<Tuple<FSharpVar, FSharpExpr>> option2 = PatternsModule.LambdaPattern(option1.Value.Item1);
-        if (option2 != null)
+        FSharpOption<Tuple<FSharpVar, FSharpExpr>> lambda = PatternsModule.LambdaPattern(application.Value.Item1);
+        if (lambda != null)
         {
-          FSharpOption<Tuple<FSharpOption<FSharpExpr>, MethodInfo, FSharpList<FSharpExpr>>> option3 = PatternsModule.CallPattern(option2.Value.Item2);
+          FSharpOption<Tuple<FSharpOption<FSharpExpr>, MethodInfo, FSharpList<FSharpExpr>>> call = PatternsModule.CallPattern(lambda.Value.Item2);
           // A null instance means a static call. A non-null tail means the call has at least two
           // arguments.
-          if (option3 != null && option3.Value.Item1 == null && option3.Value.Item3.TailOrNull != null)
+          if (call != null && call.Value.Item1 == null && call.Value.Item3.TailOrNull != null)
           {
-            FSharpList<FSharpExpr> args = option3.Value.Item3;
+            FSharpList<FSharpExpr> args = call.Value.Item3;
             if (args.TailOrNull.TailOrNull != null)
             {
               FSharpList<FSharpExpr> tail = args.TailOrNull;
-              FSharpOption<FSharpExpr> option4 = PatternsModule.QuoteTypedPattern(tail.HeadOrDefault);
+              FSharpOption<FSharpExpr> quoted = PatternsModule.QuoteTypedPattern(tail.HeadOrDefault);
               // The argument list must end right after the quotation, so calls with a third
               // argument do not match.
-              if (option4 != null && tail.TailOrNull.TailOrNull == null)
+              if (quoted != null && tail.TailOrNull.TailOrNull == null)
               {
-                FSharpVar v = option2.Value.Item1;
-                MethodInfo mi = option3.Value.Item2;
-                FSharpExpr inner = option4.Value;
+                FSharpVar v = lambda.Value.Item1;
+                MethodInfo mi = call.Value.Item2;
+                FSharpExpr inner = quoted.Value;
                 FSharpExpr builder = args.HeadOrDefault;
-                FSharpExpr a = option1.Value.Item2;
+                FSharpExpr a = application.Value.Item2;
                 return FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpFunc<d, FSharpExpr>>>.Some(new Tuple<FSharpVar, FSharpExpr, FSharpFunc<d, FSharpExpr>>(v, inner, new QueryTransformer.ApplicationBuilderClosure<d>(v, mi, builder, a)));
               }
             }
@@ -164,29 +164,29 @@ namespace FSharp.Data.AgensGraph
     internal static FSharpExpr BuildCopiedBuilderApplication(FSharpVar v, MethodInfo mi, FSharpExpr builder, FSharpExpr a, FSharpExpr e) => FSharpExpr.Application(FSharpExpr.Lambda(v, FSharpExpr.Call(mi, FSharpList<FSharpExpr>.Cons(builder, FSharpList<FSharpExpr>.Cons(FSharpExpr.QuoteTyped(e), FSharpList<FSharpExpr>.Empty)))), a);
 
     [SpecialName]
-    internal static FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpFunc<c, FSharpExpr>>> MatchBuilderLambdaApplication<c>(FSharpExpr _arg5) where c : FSharpExpr
+    internal static FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpFunc<c, FSharpExpr>>> MatchBuilderLambdaApplication<c>(FSharpExpr expr) where c : FSharpExpr
     {
-      FSharpOption<Tuple<FSharpExpr, FSharpExpr>> option1 = PatternsModule.ApplicationPattern(_arg5);
-      if (option1 != null)
+      FSharpOption<Tuple<FSharpExpr, FSharpExpr>> application = PatternsModule.ApplicationPattern(expr);
+      if (application != null)
       {
-        FSharpOption<Tuple<FSharpVar, FSharpExpr>> option2 = PatternsModule.LambdaPattern(option1.Value.Item1);
-        if (option2 != null)
+        FSharpOption<Tuple<FSharpVar, FSharpExpr>> lambda = PatternsModule.LambdaPattern(application.Value.Item1);
+        if (lambda != null)
         {
-          FSharpOption<Tuple<FSharpOption<FSharpExpr>, MethodInfo, FSharpList<FSharpExpr>>> option3 = PatternsModule.CallPattern(option2.Value.Item2);
-          if (option3 != null && option3.Value.Item1 == null && option3.Value.Item3.TailOrNull != null)
+          FSharpOption<Tuple<FSharpOption<FSharpExpr>, MethodInfo, FSharpList<FSharpExpr>>> call = PatternsModule.CallPattern(lambda.Value.Item2);
+          if (call != null && call.Value.Item1 == null && call.Value.Item3.TailOrNull != null)
           {
-            FSharpList<FSharpExpr> args = option3.Value.Item3;
+            FSharpList<FSharpExpr> args = call.Value.Item3;
             if (args.TailOrNull.TailOrNull != null)
             {
               FSharpList<FSharpExpr> tail = args.TailOrNull;
-              FSharpOption<FSharpExpr> option4 = PatternsModule.QuoteTypedPattern(tail.HeadOrDefault);
-              if (option4 != null && tail.TailOrNull.TailOrNull == null)
+              FSharpOption<FSharpExpr> quoted = PatternsModule.QuoteTypedPattern(tail.HeadOrDefault);
+              if (quoted != null && tail.TailOrNull.TailOrNull == null)
               {
-                FSharpVar v = option2.Value.Item1;
-                MethodInfo mi = option3.Value.Item2;
-                FSharpExpr inner = option4.Value;
+                FSharpVar v = lambda.Value.Item1;
+                MethodInfo mi = call.Value.Item2;
+                FSharpExpr inner = quoted.Value;
                 FSharpExpr builder = args.HeadOrDefault;
-                FSharpExpr a = option1.Value.Item2;
+                FSharpExpr a = application.Value.Item2;
                 return FSharpOption<Tuple<FSharpVar, FSharpExpr, FSharpFunc<c, FSharpExpr>>>.Some(new Tuple<FSharpVar, FSharpExpr, FSharpFunc<c, FSharpExpr>>(v, inner, new QueryTransformer.ApplicationBuilderAltClosure<c>(v, mi, builder, a)));
               }
             }
@@ -197,91 +197,87 @@ namespace FSharp.Data.AgensGraph
     }
 
     [SpecialName]
-    internal static FSharpOption<b> AsQueryOperator<b>(b _arg6) where b : FSharpExpr
+    internal static FSharpOption<b> AsQueryOperator<b>(b expr) where b : FSharpExpr
     {
       // Returns the expression unchanged when it is a shortest-path, all-shortest-paths or
       // Dijkstra operator call, and None otherwise.
-      return QueryOperators.Patterns.TryGetShortestPathArgument((FSharpExpr) _arg6) != null || QueryOperators.Patterns.TryGetAllShortestPathsArgument((FSharpExpr) _arg6) != null || QueryOperators.Patterns.TryGetDijkstraArguments((FSharpExpr) _arg6) != null ? FSharpOption<b>.Some(_arg6) : (FSharpOption<b>) null;
+      return QueryOperators.Patterns.TryGetShortestPathArgument((FSharpExpr) expr) != null || QueryOperators.Patterns.TryGetAllShortestPathsArgument((FSharpExpr) expr) != null || QueryOperators.Patterns.TryGetDijkstraArguments((FSharpExpr) expr) != null ? FSharpOption<b>.Some(expr) : (FSharpOption<b>) null;
     }
 
     [SpecialName]
     internal static FSharpChoice<SourceWithContext<Graph, EdgeConfiguration>, SourceWithContext<Graph, VertexConfiguration>, SourceWithContext<Graph, VariableLengthEdgeConfiguration>, SourceWithContext<Graph, QueryConfiguration>> ToSourceChoice(Source source)
     {
-      SourceWithContext<Graph, VertexConfiguration> sourceWithContext1 = source as SourceWithContext<Graph, VertexConfiguration>;
-      if (sourceWithContext1 != null)
-        return FSharpChoice<SourceWithContext<Graph, EdgeConfiguration>, SourceWithContext<Graph, VertexConfiguration>, SourceWithContext<Graph, VariableLengthEdgeConfiguration>, SourceWithContext<Graph, QueryConfiguration>>.NewChoice2Of4(sourceWithContext1);
-      SourceWithContext<Graph, EdgeConfiguration> sourceWithContext2 = source as SourceWithContext<Graph, EdgeConfiguration>;
-      if (sourceWithContext2 != null)
-        return FSharpChoice<SourceWithContext<Graph, EdgeConfiguration>, SourceWithContext<Graph, VertexConfiguration>, SourceWithContext<Graph, VariableLengthEdgeConfiguration>, SourceWithContext<Graph, QueryConfiguration>>.NewChoice1Of4(sourceWithContext2);
-      SourceWithContext<Graph, VariableLengthEdgeConfiguration> sourceWithContext3 = source as SourceWithContext<Graph, VariableLengthEdgeConfiguration>;
-      if (sourceWithContext3 != null)
-        return FSharpChoice<SourceWithContext<Graph, EdgeConfiguration>, SourceWithContext<Graph, VertexConfiguration>, SourceWithContext<Graph, VariableLengthEdgeConfiguration>, SourceWithContext<Graph, QueryConfiguration>>.NewChoice3Of4(sourceWithContext3);
-      SourceWithContext<Graph, QueryConfiguration> sourceWithContext4 = source as SourceWithContext<Graph, QueryConfiguration>;
-      if (sourceWithContext4 != null)
-        return FSharpChoice<SourceWithContext<Graph, EdgeConfiguration>, SourceWithContext<Graph, VertexConfiguration>, SourceWithContext<Graph, VariableLengthEdgeConfiguration>, SourceWithContext<Graph, QueryConfiguration>>.NewChoice4Of4(sourceWithContext4);
-      Source p2 = source;
+      SourceWithContext<Graph, VertexConfiguration> vertexSource = source as SourceWithContext<Graph, VertexConfiguration>;
+      if (vertexSource != null)
+        return FSharpChoice<SourceWithContext<Graph, EdgeConfiguration>, SourceWithContext<Graph, VertexConfiguration>, SourceWithContext<Graph, VariableLengthEdgeConfiguration>, SourceWithContext<Graph, QueryConfiguration>>.NewChoice2Of4(vertexSource);
+      SourceWithContext<Graph, EdgeConfiguration> edgeSource = source as SourceWithContext<Graph, EdgeConfiguration>;
+      if (edgeSource != null)
+        return FSharpChoice<SourceWithContext<Graph, EdgeConfiguration>, SourceWithContext<Graph, VertexConfiguration>, SourceWithContext<Graph, VariableLengthEdgeConfiguration>, SourceWithContext<Graph, QueryConfiguration>>.NewChoice1Of4(edgeSource);
+      SourceWithContext<Graph, VariableLengthEdgeConfiguration> variableLengthEdgeSource = source as SourceWithContext<Graph, VariableLengthEdgeConfiguration>;
+      if (variableLengthEdgeSource != null)
+        return FSharpChoice<SourceWithContext<Graph, EdgeConfiguration>, SourceWithContext<Graph, VertexConfiguration>, SourceWithContext<Graph, VariableLengthEdgeConfiguration>, SourceWithContext<Graph, QueryConfiguration>>.NewChoice3Of4(variableLengthEdgeSource);
+      SourceWithContext<Graph, QueryConfiguration> querySource = source as SourceWithContext<Graph, QueryConfiguration>;
+      if (querySource != null)
+        return FSharpChoice<SourceWithContext<Graph, EdgeConfiguration>, SourceWithContext<Graph, VertexConfiguration>, SourceWithContext<Graph, VariableLengthEdgeConfiguration>, SourceWithContext<Graph, QueryConfiguration>>.NewChoice4Of4(querySource);
       FSharpFunc<Type, FSharpFunc<Source, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<Type, FSharpFunc<Source, string>>>((PrintfFormat<FSharpFunc<Type, FSharpFunc<Source, string>>, Unit, string, string>) new PrintfFormat<FSharpFunc<Type, FSharpFunc<Source, string>>, Unit, string, string, Tuple<Type, Source>>("Unknown source %A %A"));
       // A source of any other kind is reported with its runtime type and value, and with no
       // expression attached.
-      throw new QueryTranslationException(FSharpFunc<Type, Source>.InvokeFast<string>((FSharpFunc<Type, FSharpFunc<Source, string>>) new QueryTransformer.TypeToSourceFormatter(format), p2.GetType(), p2), (FSharpOption<FSharpExpr>) null);
+      throw new QueryTranslationException(FSharpFunc<Type, Source>.InvokeFast<string>((FSharpFunc<Type, FSharpFunc<Source, string>>) new QueryTransformer.TypeToSourceFormatter(format), source.GetType(), source), (FSharpOption<FSharpExpr>) null);
     }
 
     [SpecialName]
-    internal static FSharpOption<int> TryGetIntConstant(FSharpExpr _arg7)
+    internal static FSharpOption<int> TryGetIntConstant(FSharpExpr expr)
     {
-      FSharpOption<Tuple<UnionCaseInfo, FSharpList<FSharpExpr>>> option1 = PatternsModule.NewUnionCasePattern(_arg7);
-      if (option1 != null && option1.Value.Item2.TailOrNull != null)
+      FSharpOption<Tuple<UnionCaseInfo, FSharpList<FSharpExpr>>> unionCase = PatternsModule.NewUnionCasePattern(expr);
+      if (unionCase != null && unionCase.Value.Item2.TailOrNull != null)
       {
-        FSharpList<FSharpExpr> fsharpList = option1.Value.Item2;
-        FSharpOption<Tuple<object, Type>> option2 = PatternsModule.ValuePattern(fsharpList.HeadOrDefault);
-        if (option2 != null && option2.Value.Item1 is int && fsharpList.TailOrNull.TailOrNull == null)
-          return FSharpOption<int>.Some((int) option2.Value.Item1);
+        FSharpList<FSharpExpr> fields = unionCase.Value.Item2;
+        FSharpOption<Tuple<object, Type>> fieldValue = PatternsModule.ValuePattern(fields.HeadOrDefault);
+        if (fieldValue != null && fieldValue.Value.Item1 is int && fields.TailOrNull.TailOrNull == null)
+          return FSharpOption<int>.Some((int) fieldValue.Value.Item1);
       }
-      FSharpOption<Tuple<object, Type>> option3 = PatternsModule.ValuePattern(_arg7);
-      if (option3 != null)
+      FSharpOption<Tuple<object, Type>> valueMatch = PatternsModule.ValuePattern(expr);
+      if (valueMatch != null)
       {
-        object obj = option3.Value.Item1;
+        object obj = valueMatch.Value.Item1;
         if (obj is int)
           return FSharpOption<int>.Some((int) obj);
       }
       return (FSharpOption<int>) null;
     }
 
-    internal static TransSource ToTransSource(bool optional, FSharpExpr _arg8, Unit unitVar)
+    internal static TransSource ToTransSource(bool optional, FSharpExpr expr, Unit unitVar)
     {
-      FSharpOption<Tuple<FSharpOption<FSharpExpr>, PropertyInfo, FSharpList<FSharpExpr>>> option = PatternsModule.PropertyGetPattern(_arg8);
+      FSharpOption<Tuple<FSharpOption<FSharpExpr>, PropertyInfo, FSharpList<FSharpExpr>>> option = PatternsModule.PropertyGetPattern(expr);
       // An empty argument list excludes indexed properties.
       if (option != null && option.Value.Item3.TailOrNull == null && typeof (Source).IsAssignableFrom(option.Value.Item2.PropertyType))
       {
         FSharpOption<FSharpExpr> instanceOpt = option.Value.Item1;
         PropertyInfo p = option.Value.Item2;
-        FSharpExpr _arg = _arg8;
-        object obj1 = LeafExpressionConverter.EvaluateQuotation(_arg);
-        if (obj1 is Source)
+        object obj = LeafExpressionConverter.EvaluateQuotation(expr);
+        if (obj is Source)
         {
-          Source p1 = (Source) obj1;
-          return QueryTransformer.WrapSource(optional, p1);
+          Source source = (Source) obj;
+          return QueryTransformer.WrapSource(optional, source);
         }
-        object p3 = obj1;
         // Fails with an exception showing the value. A null result also lands here, because `is
         // Source` is false for null.
-        return PrintfModule.PrintFormatToStringThenFail<FSharpFunc<object, TransSource>, TransSource>((PrintfFormat<FSharpFunc<object, TransSource>, Unit, string, TransSource>) new PrintfFormat<FSharpFunc<object, TransSource>, Unit, string, TransSource, object>("Expected Collection to implement ISource, but received '%A'")).Invoke(p3);
+        return PrintfModule.PrintFormatToStringThenFail<FSharpFunc<object, TransSource>, TransSource>((PrintfFormat<FSharpFunc<object, TransSource>, Unit, string, TransSource>) new PrintfFormat<FSharpFunc<object, TransSource>, Unit, string, TransSource, object>("Expected Collection to implement ISource, but received '%A'")).Invoke(obj);
       }
       // Any other expression of Source type, such as a local value or a method call, is evaluated
       // the same way.
-      if (typeof (Source).IsAssignableFrom(_arg8.Type))
+      if (typeof (Source).IsAssignableFrom(expr.Type))
       {
-        object obj = LeafExpressionConverter.EvaluateQuotation(_arg8);
+        object obj = LeafExpressionConverter.EvaluateQuotation(expr);
         if (obj is Source)
         {
-          Source p = (Source) obj;
-          return QueryTransformer.WrapSource(optional, p);
+          Source source = (Source) obj;
+          return QueryTransformer.WrapSource(optional, source);
         }
-        object p1 = obj;
-        return PrintfModule.PrintFormatToStringThenFail<FSharpFunc<object, TransSource>, TransSource>((PrintfFormat<FSharpFunc<object, TransSource>, Unit, string, TransSource>) new PrintfFormat<FSharpFunc<object, TransSource>, Unit, string, TransSource, object>("Expected Collection to implement ISource, but received '%A'")).Invoke(p1);
+        return PrintfModule.PrintFormatToStringThenFail<FSharpFunc<object, TransSource>, TransSource>((PrintfFormat<FSharpFunc<object, TransSource>, Unit, string, TransSource>) new PrintfFormat<FSharpFunc<object, TransSource>, Unit, string, TransSource, object>("Expected Collection to implement ISource, but received '%A'")).Invoke(obj);
       }
       // Expressions not of Source type are kept unevaluated and treated as a list to unwind.
-      return TransSource.NewUnwindSource(_arg8);
+      return TransSource.NewUnwindSource(expr);
     }
   }
 }
