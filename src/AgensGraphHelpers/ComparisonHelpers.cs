@@ -9,20 +9,19 @@ namespace AgensGraphHelpers
         /// </summary>
         internal static int ComparePropertyIndex(global::FSharp.Data.AgensGraph.PropertyIndex this_, global::FSharp.Data.AgensGraph.PropertyIndex obj, global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            int num;
+            int c;
             bool x = this_.atd;
             bool y = obj.atd;
             // false sorts before true. Each side maps to 0 or 1, so for example x = false and y =
             // true gives -1.
             if ((x ? 1 : 0) < (y ? 1 : 0))
             {
-                num = -1;
+                c = -1;
             }
             else
             {
-                num = ((x ? 1 : 0) > (y ? 1 : 0)) ? 1 : 0;
+                c = ((x ? 1 : 0) > (y ? 1 : 0)) ? 1 : 0;
             }
-            int c = num;
             if (c < 0)
             {
                 return c;
@@ -99,18 +98,17 @@ namespace AgensGraphHelpers
         /// </summary>
         internal static int ComparePropertyIndexWithComparer(global::System.Collections.IComparer comp, global::FSharp.Data.AgensGraph.PropertyIndex this_, global::FSharp.Data.AgensGraph.PropertyIndex objTemp, global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            int num;
+            int c;
             bool x = this_.atd;
             bool y = objTemp.atd;
             if ((x ? 1 : 0) < (y ? 1 : 0))
             {
-                num = -1;
+                c = -1;
             }
             else
             {
-                num = ((x ? 1 : 0) > (y ? 1 : 0)) ? 1 : 0;
+                c = ((x ? 1 : 0) > (y ? 1 : 0)) ? 1 : 0;
             }
-            int c = num;
             if (c < 0)
             {
                 return c;
@@ -184,42 +182,42 @@ namespace AgensGraphHelpers
             // is intended for a hash.
             num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<string>>(comp, this_.ath) + ((num << 6) + (num >> 2)));
             string y = this_.atg;
-            int num2;
+            int atgHash;
             // A null string hashes as 0, so null and any string whose GetHashCode is 0 collide.
             // That is allowed, because equality still tells them apart.
             if (y != null)
             {
                 // string.GetHashCode can vary from one process to the next, so this hash must not
                 // be stored or sent elsewhere.
-                num2 = y.GetHashCode();
+                atgHash = y.GetHashCode();
             }
             else
             {
-                num2 = 0;
+                atgHash = 0;
             }
-            num = -1640531527 + (num2 + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (atgHash + ((num << 6) + (num >> 2)));
             string y_1 = this_.atf;
-            int num3;
+            int atfHash;
             if (y_1 != null)
             {
-                num3 = y_1.GetHashCode();
+                atfHash = y_1.GetHashCode();
             }
             else
             {
-                num3 = 0;
+                atfHash = 0;
             }
-            num = -1640531527 + (num3 + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (atfHash + ((num << 6) + (num >> 2)));
             string y_2 = this_.ate;
-            int num4;
+            int ateHash;
             if (y_2 != null)
             {
-                num4 = y_2.GetHashCode();
+                ateHash = y_2.GetHashCode();
             }
             else
             {
-                num4 = 0;
+                ateHash = 0;
             }
-            num = -1640531527 + (num4 + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (ateHash + ((num << 6) + (num >> 2)));
             // The bool is folded in as 1 or 0. Equal records must give equal hashes, so any field
             // added to or dropped from the matching equality check has to be added to or dropped
             // from this chain too.
@@ -228,16 +226,16 @@ namespace AgensGraphHelpers
             // records can compare as 0 and still hash differently. Code that treats compare-zero
             // as equality should keep that in mind.
             string y_3 = this_.atc;
-            int num5;
+            int atcHash;
             if (y_3 != null)
             {
-                num5 = y_3.GetHashCode();
+                atcHash = y_3.GetHashCode();
             }
             else
             {
-                num5 = 0;
+                atcHash = 0;
             }
-            num = -1640531527 + (num5 + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (atcHash + ((num << 6) + (num >> 2)));
             return num;
         }
         /// <summary>
@@ -425,16 +423,16 @@ namespace AgensGraphHelpers
             global::Microsoft.FSharp.Core.FSharpOption<bool> x_6 = this_.tempFlag;
             num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<bool>>(comp, x_6) + ((num << 6) + (num >> 2)));
             string y = this_.nameValue;
-            int num2;
+            int nameHash;
             if (y != null)
             {
-                num2 = y.GetHashCode();
+                nameHash = y.GetHashCode();
             }
             else
             {
-                num2 = 0;
+                nameHash = 0;
             }
-            num = -1640531527 + (num2 + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (nameHash + ((num << 6) + (num >> 2)));
             return num;
         }
         /// <summary>
@@ -595,7 +593,7 @@ namespace AgensGraphHelpers
             /// Both arguments are ignored, so the parameter sequence is never enumerated. Lazy
             /// sequences passed in are not evaluated.
             /// </summary>
-            void global::FSharp.Data.AgensGraph.Logger.LogCommand(string _arg1, global::System.Collections.Generic.IEnumerable<global::FSharp.Data.AgensGraph.Parameter> _arg2)
+            void global::FSharp.Data.AgensGraph.Logger.LogCommand(string command, global::System.Collections.Generic.IEnumerable<global::FSharp.Data.AgensGraph.Parameter> parameters)
             {
             }
         }

@@ -63,13 +63,13 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class StreamEventsReader : FSharpFunc<Connection, IEnumerable<Event>>
         {
-            public EventStoreImpl eventStore2;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal StreamEventsReader(EventStoreImpl eventStore2, FSharpList<Parameter> parameters)
+            internal StreamEventsReader(EventStoreImpl eventStore, FSharpList<Parameter> parameters)
             {
-                this.eventStore2 = eventStore2;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
             }
 
@@ -79,53 +79,53 @@ namespace AgensGraphHelpers
                 // captured when the closure is built. A change in what getConverterConfiguration
                 // returns is seen by the next query.
                 return c.Execute<Rows<Event>>(
-                    this.eventStore2.streamEventsQuery,
+                    this.eventStore.streamEventsQuery,
                     (IEnumerable<Parameter>) this.parameters,
-                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore2.getConverterConfiguration(this.eventStore2)));
+                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)));
             }
         }
 
         [Serializable]
         internal sealed class CategoryEventsReader : FSharpFunc<Connection, IEnumerable<Event>>
         {
-            public EventStoreImpl eventStore3;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal CategoryEventsReader(EventStoreImpl eventStore3, FSharpList<Parameter> parameters)
+            internal CategoryEventsReader(EventStoreImpl eventStore, FSharpList<Parameter> parameters)
             {
-                this.eventStore3 = eventStore3;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
             }
 
             public override IEnumerable<Event> Invoke(Connection c)
             {
                 return c.Execute<Rows<Event>>(
-                    this.eventStore3.categoryEventsQuery,
+                    this.eventStore.categoryEventsQuery,
                     (IEnumerable<Parameter>) this.parameters,
-                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore3.getConverterConfiguration(this.eventStore3)));
+                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)));
             }
         }
 
         [Serializable]
         internal sealed class LastEventReader : FSharpFunc<Connection, Event>
         {
-            public EventStoreImpl eventStore4;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal LastEventReader(EventStoreImpl eventStore4, FSharpList<Parameter> parameters)
+            internal LastEventReader(EventStoreImpl eventStore, FSharpList<Parameter> parameters)
             {
-                this.eventStore4 = eventStore4;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
             }
 
             public override Event Invoke(Connection c)
             {
                 var events = c.Execute<Rows<Event>>(
-                    this.eventStore4.lastEventQuery,
+                    this.eventStore.lastEventQuery,
                     (IEnumerable<Parameter>) this.parameters,
-                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore4.getConverterConfiguration(this.eventStore4)));
+                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)));
                 // Only the first row is used and any further rows are ignored. With no rows,
                 // Seq.head throws ArgumentException, so an empty result fails instead of giving a
                 // null Event.
@@ -184,23 +184,23 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class StreamEventsAsyncDelay : FSharpFunc<Unit, FSharpAsync<IEnumerable<Event>>>
         {
-            public EventStoreImpl eventStore5;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
-            public Connection connection2;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal StreamEventsAsyncDelay(EventStoreImpl eventStore5, FSharpList<Parameter> parameters, Connection connection2)
+            internal StreamEventsAsyncDelay(EventStoreImpl eventStore, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore5 = eventStore5;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
-                this.connection2 = connection2;
+                this.connection = connection;
             }
 
             public override FSharpAsync<IEnumerable<Event>> Invoke(Unit unitVar)
             {
                 // The query async is created when the Delay body runs. The rows are then rebound
                 // into the result sequence as they arrive.
-                FSharpAsync<Rows<Event>> computation = this.connection2.AsyncExecute<Rows<Event>>(this.eventStore5.streamEventsQuery, (IEnumerable<Parameter>) this.parameters, FSharpOption<TypeConverterConfiguration>.Some(this.eventStore5.getConverterConfiguration(this.eventStore5)));
+                FSharpAsync<Rows<Event>> computation = this.connection.AsyncExecute<Rows<Event>>(this.eventStore.streamEventsQuery, (IEnumerable<Parameter>) this.parameters, FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)));
                 FSharpFunc<Rows<Event>, FSharpAsync<IEnumerable<Event>>> binder = new StreamRowsToEventsAsync();
                 return AsyncPrimitives.MakeAsync<IEnumerable<Event>>(new BindStreamEventsAsync(computation, binder));
             }
@@ -209,13 +209,13 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class StreamEventsAsync : FSharpFunc<Connection, FSharpAsync<IEnumerable<Event>>>
         {
-            public EventStoreImpl eventStore6;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal StreamEventsAsync(EventStoreImpl eventStore6, FSharpList<Parameter> parameters)
+            internal StreamEventsAsync(EventStoreImpl eventStore, FSharpList<Parameter> parameters)
             {
-                this.eventStore6 = eventStore6;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
             }
 
@@ -223,7 +223,7 @@ namespace AgensGraphHelpers
             /// Delay keeps the async cold. Invoke only captures the connection, and every start of
             /// the returned async runs the query again.
             /// </summary>
-            public override FSharpAsync<IEnumerable<Event>> Invoke(Connection c) => ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IEnumerable<Event>>(new StreamEventsAsyncDelay(this.eventStore6, this.parameters, c));
+            public override FSharpAsync<IEnumerable<Event>> Invoke(Connection c) => ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IEnumerable<Event>>(new StreamEventsAsyncDelay(this.eventStore, this.parameters, c));
         }
 
         [Serializable]
@@ -277,21 +277,21 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class CategoryEventsAsyncDelay : FSharpFunc<Unit, FSharpAsync<IEnumerable<Event>>>
         {
-            public EventStoreImpl eventStore7;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
-            public Connection connection3;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal CategoryEventsAsyncDelay(EventStoreImpl eventStore7, FSharpList<Parameter> parameters, Connection connection3)
+            internal CategoryEventsAsyncDelay(EventStoreImpl eventStore, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore7 = eventStore7;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
-                this.connection3 = connection3;
+                this.connection = connection;
             }
 
             public override FSharpAsync<IEnumerable<Event>> Invoke(Unit unitVar)
             {
-                FSharpAsync<Rows<Event>> computation = this.connection3.AsyncExecute<Rows<Event>>(this.eventStore7.categoryEventsQuery, (IEnumerable<Parameter>) this.parameters, FSharpOption<TypeConverterConfiguration>.Some(this.eventStore7.getConverterConfiguration(this.eventStore7)));
+                FSharpAsync<Rows<Event>> computation = this.connection.AsyncExecute<Rows<Event>>(this.eventStore.categoryEventsQuery, (IEnumerable<Parameter>) this.parameters, FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)));
                 FSharpFunc<Rows<Event>, FSharpAsync<IEnumerable<Event>>> binder = new CategoryRowsToEventsAsync();
                 return AsyncPrimitives.MakeAsync<IEnumerable<Event>>(new BindCategoryEventsAsync(computation, binder));
             }
@@ -300,20 +300,20 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class CategoryEventsAsync : FSharpFunc<Connection, FSharpAsync<IEnumerable<Event>>>
         {
-            public EventStoreImpl eventStore8;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal CategoryEventsAsync(EventStoreImpl eventStore8, FSharpList<Parameter> parameters)
+            internal CategoryEventsAsync(EventStoreImpl eventStore, FSharpList<Parameter> parameters)
             {
-                this.eventStore8 = eventStore8;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
             }
 
             /// <summary>
             /// Same shape as StreamEventsAsync, but using the category query.
             /// </summary>
-            public override FSharpAsync<IEnumerable<Event>> Invoke(Connection c) => ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IEnumerable<Event>>(new CategoryEventsAsyncDelay(this.eventStore8, this.parameters, c));
+            public override FSharpAsync<IEnumerable<Event>> Invoke(Connection c) => ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IEnumerable<Event>>(new CategoryEventsAsyncDelay(this.eventStore, this.parameters, c));
         }
 
         [Serializable]
@@ -369,21 +369,21 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class LastEventAsyncDelay : FSharpFunc<Unit, FSharpAsync<Event>>
         {
-            public EventStoreImpl eventStore9;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
-            public Connection connection4;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal LastEventAsyncDelay(EventStoreImpl eventStore9, FSharpList<Parameter> parameters, Connection connection4)
+            internal LastEventAsyncDelay(EventStoreImpl eventStore, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore9 = eventStore9;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
-                this.connection4 = connection4;
+                this.connection = connection;
             }
 
             public override FSharpAsync<Event> Invoke(Unit unitVar)
             {
-                FSharpAsync<Rows<Event>> computation = this.connection4.AsyncExecute<Rows<Event>>(this.eventStore9.lastEventQuery, (IEnumerable<Parameter>) this.parameters, FSharpOption<TypeConverterConfiguration>.Some(this.eventStore9.getConverterConfiguration(this.eventStore9)));
+                FSharpAsync<Rows<Event>> computation = this.connection.AsyncExecute<Rows<Event>>(this.eventStore.lastEventQuery, (IEnumerable<Parameter>) this.parameters, FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)));
                 FSharpFunc<Rows<Event>, FSharpAsync<Event>> binder = new RowsHeadAsync();
                 return AsyncPrimitives.MakeAsync<Event>(new BindEventAsync(computation, binder));
             }
@@ -392,13 +392,13 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class LastEventAsync : FSharpFunc<Connection, FSharpAsync<Event>>
         {
-            public EventStoreImpl eventStore10;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal LastEventAsync(EventStoreImpl eventStore10, FSharpList<Parameter> parameters)
+            internal LastEventAsync(EventStoreImpl eventStore, FSharpList<Parameter> parameters)
             {
-                this.eventStore10 = eventStore10;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
             }
 
@@ -407,7 +407,7 @@ namespace AgensGraphHelpers
             /// head.
             /// </summary>
             public override FSharpAsync<Event> Invoke(Connection c) =>
-                ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Event>(new LastEventAsyncDelay(this.eventStore10, this.parameters, c));
+                ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Event>(new LastEventAsyncDelay(this.eventStore, this.parameters, c));
         }
 
         [Serializable]
@@ -424,26 +424,26 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class StreamEventsTaskStep : FSharpFunc<Unit, TaskBuilder.Step<IEnumerable<Event>>>
         {
-            public EventStoreImpl eventStore11;
+            public EventStoreImpl eventStore;
             public FSharpOption<CancellationToken> cancellationToken;
             public FSharpList<Parameter> parameters;
-            public Connection connection5;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal StreamEventsTaskStep(EventStoreImpl eventStore11, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection5)
+            internal StreamEventsTaskStep(EventStoreImpl eventStore, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore11 = eventStore11;
+                this.eventStore = eventStore;
                 this.cancellationToken = cancellationToken;
                 this.parameters = parameters;
-                this.connection5 = connection5;
+                this.connection = connection;
             }
 
             public override TaskBuilder.Step<IEnumerable<Event>> Invoke(Unit unitVar)
             {
-                Task<Rows<Event>> rowsTask = this.connection5.ExecuteAsync<Rows<Event>>(
-                    this.eventStore11.streamEventsQuery,
+                Task<Rows<Event>> rowsTask = this.connection.ExecuteAsync<Rows<Event>>(
+                    this.eventStore.streamEventsQuery,
                     (IEnumerable<Parameter>) this.parameters,
-                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore11.getConverterConfiguration(this.eventStore11)),
+                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)),
                     this.cancellationToken);
                 // The cancellation token option is passed to ExecuteAsync as given. None is not
                 // replaced here, unlike in GetOrCreateEventStoreStep.
@@ -454,14 +454,14 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class StreamEventsTask : FSharpFunc<Connection, Task<IEnumerable<Event>>>
         {
-            public EventStoreImpl eventStore12;
+            public EventStoreImpl eventStore;
             public FSharpOption<CancellationToken> cancellationToken;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal StreamEventsTask(EventStoreImpl eventStore12, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters)
+            internal StreamEventsTask(EventStoreImpl eventStore, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters)
             {
-                this.eventStore12 = eventStore12;
+                this.eventStore = eventStore;
                 this.cancellationToken = cancellationToken;
                 this.parameters = parameters;
             }
@@ -470,7 +470,7 @@ namespace AgensGraphHelpers
             /// TaskBuilder.run starts the step as soon as Invoke is called. The query is issued at
             /// once, unlike the async variants, which do nothing until started.
             /// </summary>
-            public override Task<IEnumerable<Event>> Invoke(Connection c) => TaskBuilder.run<IEnumerable<Event>>(new StreamEventsTaskStep(this.eventStore12, this.cancellationToken, this.parameters, c));
+            public override Task<IEnumerable<Event>> Invoke(Connection c) => TaskBuilder.run<IEnumerable<Event>>(new StreamEventsTaskStep(this.eventStore, this.cancellationToken, this.parameters, c));
         }
 
         [Serializable]
@@ -487,26 +487,26 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class CategoryEventsTaskStep : FSharpFunc<Unit, TaskBuilder.Step<IEnumerable<Event>>>
         {
-            public EventStoreImpl eventStore13;
+            public EventStoreImpl eventStore;
             public FSharpOption<CancellationToken> cancellationToken;
             public FSharpList<Parameter> parameters;
-            public Connection connection6;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal CategoryEventsTaskStep(EventStoreImpl eventStore13, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection6)
+            internal CategoryEventsTaskStep(EventStoreImpl eventStore, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore13 = eventStore13;
+                this.eventStore = eventStore;
                 this.cancellationToken = cancellationToken;
                 this.parameters = parameters;
-                this.connection6 = connection6;
+                this.connection = connection;
             }
 
             public override TaskBuilder.Step<IEnumerable<Event>> Invoke(Unit unitVar)
             {
-                Task<Rows<Event>> rowsTask = this.connection6.ExecuteAsync<Rows<Event>>(
-                    this.eventStore13.categoryEventsQuery,
+                Task<Rows<Event>> rowsTask = this.connection.ExecuteAsync<Rows<Event>>(
+                    this.eventStore.categoryEventsQuery,
                     (IEnumerable<Parameter>) this.parameters,
-                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore13.getConverterConfiguration(this.eventStore13)),
+                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)),
                     this.cancellationToken);
                 return TaskBuilder.bindTask<Rows<Event>, IEnumerable<Event>>(rowsTask, new CategoryRowsToEventsStep());
             }
@@ -515,19 +515,19 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class CategoryEventsTask : FSharpFunc<Connection, Task<IEnumerable<Event>>>
         {
-            public EventStoreImpl eventStore14;
+            public EventStoreImpl eventStore;
             public FSharpOption<CancellationToken> cancellationToken;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal CategoryEventsTask(EventStoreImpl eventStore14, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters)
+            internal CategoryEventsTask(EventStoreImpl eventStore, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters)
             {
-                this.eventStore14 = eventStore14;
+                this.eventStore = eventStore;
                 this.cancellationToken = cancellationToken;
                 this.parameters = parameters;
             }
 
-            public override Task<IEnumerable<Event>> Invoke(Connection c) => TaskBuilder.run<IEnumerable<Event>>(new CategoryEventsTaskStep(this.eventStore14, this.cancellationToken, this.parameters, c));
+            public override Task<IEnumerable<Event>> Invoke(Connection c) => TaskBuilder.run<IEnumerable<Event>>(new CategoryEventsTaskStep(this.eventStore, this.cancellationToken, this.parameters, c));
         }
 
         [Serializable]
@@ -548,26 +548,26 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class LastEventTaskStep : FSharpFunc<Unit, TaskBuilder.Step<Event>>
         {
-            public EventStoreImpl eventStore15;
+            public EventStoreImpl eventStore;
             public FSharpOption<CancellationToken> cancellationToken;
             public FSharpList<Parameter> parameters;
-            public Connection connection7;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal LastEventTaskStep(EventStoreImpl eventStore15, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection7)
+            internal LastEventTaskStep(EventStoreImpl eventStore, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore15 = eventStore15;
+                this.eventStore = eventStore;
                 this.cancellationToken = cancellationToken;
                 this.parameters = parameters;
-                this.connection7 = connection7;
+                this.connection = connection;
             }
 
             public override TaskBuilder.Step<Event> Invoke(Unit unitVar)
             {
-                Task<Rows<Event>> rowsTask = this.connection7.ExecuteAsync<Rows<Event>>(
-                    this.eventStore15.lastEventQuery,
+                Task<Rows<Event>> rowsTask = this.connection.ExecuteAsync<Rows<Event>>(
+                    this.eventStore.lastEventQuery,
                     (IEnumerable<Parameter>) this.parameters,
-                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore15.getConverterConfiguration(this.eventStore15)),
+                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)),
                     this.cancellationToken);
                 return TaskBuilder.bindTask<Rows<Event>, Event>(rowsTask, new RowsHeadStep());
             }
@@ -576,31 +576,31 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class LastEventTask : FSharpFunc<Connection, Task<Event>>
         {
-            public EventStoreImpl eventStore16;
+            public EventStoreImpl eventStore;
             public FSharpOption<CancellationToken> cancellationToken;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal LastEventTask(EventStoreImpl eventStore16, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters)
+            internal LastEventTask(EventStoreImpl eventStore, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters)
             {
-                this.eventStore16 = eventStore16;
+                this.eventStore = eventStore;
                 this.cancellationToken = cancellationToken;
                 this.parameters = parameters;
             }
 
-            public override Task<Event> Invoke(Connection c) => TaskBuilder.run<Event>(new LastEventTaskStep(this.eventStore16, this.cancellationToken, this.parameters, c));
+            public override Task<Event> Invoke(Connection c) => TaskBuilder.run<Event>(new LastEventTaskStep(this.eventStore, this.cancellationToken, this.parameters, c));
         }
 
         [Serializable]
         internal sealed class WriteEventFunc : FSharpFunc<Connection, long>
         {
-            public EventStoreImpl eventStore17;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal WriteEventFunc(EventStoreImpl eventStore17, FSharpList<Parameter> parameters)
+            internal WriteEventFunc(EventStoreImpl eventStore, FSharpList<Parameter> parameters)
             {
-                this.eventStore17 = eventStore17;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
             }
 
@@ -613,9 +613,9 @@ namespace AgensGraphHelpers
                 try
                 {
                     var versions = c.Execute<Rows<long>>(
-                        this.eventStore17.writeEventQuery,
+                        this.eventStore.writeEventQuery,
                         (IEnumerable<Parameter>) this.parameters,
-                        FSharpOption<TypeConverterConfiguration>.Some(this.eventStore17.getConverterConfiguration(this.eventStore17)));
+                        FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)));
                     // Only the first value returned by the write query is used. If the query
                     // returns no rows, Seq.head throws ArgumentException; that is not a
                     // PostgresException, so it passes through the catch unchanged.
@@ -685,21 +685,21 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class WriteEventAsyncDelay : FSharpFunc<Unit, FSharpAsync<long>>
         {
-            public EventStoreImpl eventStore18;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
-            public Connection connection8;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal WriteEventAsyncDelay(EventStoreImpl eventStore18, FSharpList<Parameter> parameters, Connection connection8)
+            internal WriteEventAsyncDelay(EventStoreImpl eventStore, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore18 = eventStore18;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
-                this.connection8 = connection8;
+                this.connection = connection;
             }
 
             public override FSharpAsync<long> Invoke(Unit unitVar)
             {
-                FSharpAsync<Rows<long>> computation = this.connection8.AsyncExecute<Rows<long>>(this.eventStore18.writeEventQuery, (IEnumerable<Parameter>) this.parameters, FSharpOption<TypeConverterConfiguration>.Some(this.eventStore18.getConverterConfiguration(this.eventStore18)));
+                FSharpAsync<Rows<long>> computation = this.connection.AsyncExecute<Rows<long>>(this.eventStore.writeEventQuery, (IEnumerable<Parameter>) this.parameters, FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)));
                 FSharpFunc<Rows<long>, FSharpAsync<long>> binder = new RowsHeadVersionAsync();
                 return AsyncPrimitives.MakeAsync<long>(new BindVersionAsync(computation, binder));
             }
@@ -739,16 +739,16 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class WriteEventTryDelay : FSharpFunc<Unit, FSharpAsync<long>>
         {
-            public EventStoreImpl eventStore19;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
-            public Connection connection9;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal WriteEventTryDelay(EventStoreImpl eventStore19, FSharpList<Parameter> parameters, Connection connection9)
+            internal WriteEventTryDelay(EventStoreImpl eventStore, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore19 = eventStore19;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
-                this.connection9 = connection9;
+                this.connection = connection;
             }
 
             public override FSharpAsync<long> Invoke(Unit unitVar)
@@ -756,7 +756,7 @@ namespace AgensGraphHelpers
                 // The query is wrapped in its own Delay before TryWith. Anything thrown while
                 // starting or running the query, or taking its head, therefore reaches the
                 // concurrency handler instead of escaping around it.
-                FSharpAsync<long> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<long>(new WriteEventAsyncDelay(this.eventStore19, this.parameters, this.connection9));
+                FSharpAsync<long> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<long>(new WriteEventAsyncDelay(this.eventStore, this.parameters, this.connection));
                 return AsyncPrimitives.MakeAsync<long>(new WriteEventTryWithAsync(computation));
             }
         }
@@ -764,13 +764,13 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class WriteEventAsync : FSharpFunc<Connection, FSharpAsync<long>>
         {
-            public EventStoreImpl eventStore20;
+            public EventStoreImpl eventStore;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal WriteEventAsync(EventStoreImpl eventStore20, FSharpList<Parameter> parameters)
+            internal WriteEventAsync(EventStoreImpl eventStore, FSharpList<Parameter> parameters)
             {
-                this.eventStore20 = eventStore20;
+                this.eventStore = eventStore;
                 this.parameters = parameters;
             }
 
@@ -778,7 +778,7 @@ namespace AgensGraphHelpers
             /// Outer Delay means the TryWith wrapper is also rebuilt on each start. Each run gets
             /// its own handler around a fresh query.
             /// </summary>
-            public override FSharpAsync<long> Invoke(Connection c) => ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<long>(new WriteEventTryDelay(this.eventStore20, this.parameters, c));
+            public override FSharpAsync<long> Invoke(Connection c) => ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<long>(new WriteEventTryDelay(this.eventStore, this.parameters, c));
         }
 
         [Serializable]
@@ -810,26 +810,26 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class WriteEventTaskStep : FSharpFunc<Unit, TaskBuilder.Step<long>>
         {
-            public EventStoreImpl eventStore21;
+            public EventStoreImpl eventStore;
             public FSharpOption<CancellationToken> cancellationToken;
             public FSharpList<Parameter> parameters;
-            public Connection connection10;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal WriteEventTaskStep(EventStoreImpl eventStore21, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection10)
+            internal WriteEventTaskStep(EventStoreImpl eventStore, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore21 = eventStore21;
+                this.eventStore = eventStore;
                 this.cancellationToken = cancellationToken;
                 this.parameters = parameters;
-                this.connection10 = connection10;
+                this.connection = connection;
             }
 
             public override TaskBuilder.Step<long> Invoke(Unit unitVar)
             {
-                Task<Rows<long>> rowsTask = this.connection10.ExecuteAsync<Rows<long>>(
-                    this.eventStore21.writeEventQuery,
+                Task<Rows<long>> rowsTask = this.connection.ExecuteAsync<Rows<long>>(
+                    this.eventStore.writeEventQuery,
                     (IEnumerable<Parameter>) this.parameters,
-                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore21.getConverterConfiguration(this.eventStore21)),
+                    FSharpOption<TypeConverterConfiguration>.Some(this.eventStore.getConverterConfiguration(this.eventStore)),
                     this.cancellationToken);
                 // The write result is the head of the rows. An empty result faults here and then
                 // goes through ConcurrencyExceptionStepHandler.
@@ -861,18 +861,18 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class WriteEventTryWithStep : FSharpFunc<Unit, TaskBuilder.Step<long>>
         {
-            public EventStoreImpl eventStore22;
+            public EventStoreImpl eventStore;
             public FSharpOption<CancellationToken> cancellationToken;
             public FSharpList<Parameter> parameters;
-            public Connection connection11;
+            public Connection connection;
 
             [DebuggerNonUserCode]
-            internal WriteEventTryWithStep(EventStoreImpl eventStore22, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection11)
+            internal WriteEventTryWithStep(EventStoreImpl eventStore, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters, Connection connection)
             {
-                this.eventStore22 = eventStore22;
+                this.eventStore = eventStore;
                 this.cancellationToken = cancellationToken;
                 this.parameters = parameters;
-                this.connection11 = connection11;
+                this.connection = connection;
             }
 
             /// <summary>
@@ -880,25 +880,25 @@ namespace AgensGraphHelpers
             /// building the query task is caught, as well as a fault of the task itself.
             /// </summary>
             public override TaskBuilder.Step<long> Invoke(Unit unitVar) =>
-                TaskBuilder.tryWith<long>(new WriteEventTaskStep(this.eventStore22, this.cancellationToken, this.parameters, this.connection11), new ConcurrencyExceptionStepHandler());
+                TaskBuilder.tryWith<long>(new WriteEventTaskStep(this.eventStore, this.cancellationToken, this.parameters, this.connection), new ConcurrencyExceptionStepHandler());
         }
 
         [Serializable]
         internal sealed class WriteEventTask : FSharpFunc<Connection, Task<long>>
         {
-            public EventStoreImpl eventStore23;
+            public EventStoreImpl eventStore;
             public FSharpOption<CancellationToken> cancellationToken;
             public FSharpList<Parameter> parameters;
 
             [DebuggerNonUserCode]
-            internal WriteEventTask(EventStoreImpl eventStore23, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters)
+            internal WriteEventTask(EventStoreImpl eventStore, FSharpOption<CancellationToken> cancellationToken, FSharpList<Parameter> parameters)
             {
-                this.eventStore23 = eventStore23;
+                this.eventStore = eventStore;
                 this.cancellationToken = cancellationToken;
                 this.parameters = parameters;
             }
 
-            public override Task<long> Invoke(Connection c) => TaskBuilder.run<long>(new WriteEventTryWithStep(this.eventStore23, this.cancellationToken, this.parameters, c));
+            public override Task<long> Invoke(Connection c) => TaskBuilder.run<long>(new WriteEventTryWithStep(this.eventStore, this.cancellationToken, this.parameters, c));
         }
 
         [Serializable]
@@ -1196,13 +1196,13 @@ namespace AgensGraphHelpers
         [Serializable]
         internal sealed class ExecuteCommandStep : FSharpFunc<NpgsqlConnection, TaskBuilder.Step<Unit>>
         {
-            public CancellationToken cancellationToken4;
+            public CancellationToken cancellationToken;
             public string command;
 
             [DebuggerNonUserCode]
-            internal ExecuteCommandStep(CancellationToken cancellationToken4, string command)
+            internal ExecuteCommandStep(CancellationToken cancellationToken, string command)
             {
-                this.cancellationToken4 = cancellationToken4;
+                this.cancellationToken = cancellationToken;
                 this.command = command;
             }
 
@@ -1211,7 +1211,7 @@ namespace AgensGraphHelpers
             /// </summary>
             public override TaskBuilder.Step<Unit> Invoke(NpgsqlConnection conn) =>
                 TaskBuilder.bindTask<int, Unit>(
-                    ConnectionUtils.executeNonQueryAsync<NpgsqlParameter>(conn, this.command, FSharpList<NpgsqlParameter>.Empty, FSharpOption<CancellationToken>.Some(this.cancellationToken4)),
+                    ConnectionUtils.executeNonQueryAsync<NpgsqlParameter>(conn, this.command, FSharpList<NpgsqlParameter>.Empty, FSharpOption<CancellationToken>.Some(this.cancellationToken)),
                     new DiscardResultStep());
         }
 
@@ -1222,14 +1222,14 @@ namespace AgensGraphHelpers
             public EventStoreManagerImpl @this;
             public string schema;
             public bool createIfNotExists;
-            public CancellationToken cancellationToken5;
+            public CancellationToken cancellationToken;
 
-            internal EnsureEventSchemaStep(EventStoreManagerImpl @this, string schema, bool createIfNotExists, CancellationToken cancellationToken5)
+            internal EnsureEventSchemaStep(EventStoreManagerImpl @this, string schema, bool createIfNotExists, CancellationToken cancellationToken)
             {
                 this.@this = @this;
                 this.schema = schema;
                 this.createIfNotExists = createIfNotExists;
-                this.cancellationToken5 = cancellationToken5;
+                this.cancellationToken = cancellationToken;
             }
 
             public override TaskBuilder.Step<Unit> Invoke(Unit unitVar)
@@ -1247,7 +1247,7 @@ namespace AgensGraphHelpers
                 // step whether the command succeeds or fails.
                 return TaskBuilder.@using<NpgsqlConnection, Unit>(
                     ConnectionUtils.openConnection(this.@this.connectionString),
-                    new ExecuteCommandStep(this.cancellationToken5, commandText));
+                    new ExecuteCommandStep(this.cancellationToken, commandText));
             }
         }
 

@@ -75,11 +75,11 @@ namespace AgensGraphHelpers
             {
             }
 
-            public override FSharpAsync<IEnumerable<T>> Invoke(FSharp.Data.AgensGraph.Rows<T> _arg2)
+            public override FSharpAsync<IEnumerable<T>> Invoke(FSharp.Data.AgensGraph.Rows<T> queryRows)
             {
                 // Rows<T> is handed on as the sequence itself, so no enumeration happens in this
                 // step.
-                IEnumerable<T> rows = _arg2;
+                IEnumerable<T> rows = queryRows;
                 return AsyncPrimitives.MakeAsync<IEnumerable<T>>(new SuccessReturn<T>(rows));
             }
         }
@@ -126,7 +126,7 @@ namespace AgensGraphHelpers
                 this.ActiveConnection = activeConnection;
             }
 
-            public override FSharpAsync<IEnumerable<T>> Invoke(Unit _arg1)
+            public override FSharpAsync<IEnumerable<T>> Invoke(Unit unitVar)
             {
                 FSharpAsync<FSharp.Data.AgensGraph.Rows<T>> query = ActiveConnection.AsyncExecute<FSharp.Data.AgensGraph.Rows<T>>(Executor.text, Executor.parameters, FSharpOption<FSharp.Data.AgensGraph.TypeConverterConfiguration>.Some(Executor.config));
                 FSharpFunc<FSharp.Data.AgensGraph.Rows<T>, FSharpAsync<IEnumerable<T>>> continuation = new RowsToAsync<T>();
@@ -216,9 +216,9 @@ namespace AgensGraphHelpers
             {
             }
 
-            public override FSharp.Control.Tasks.TaskBuilder.Step<IEnumerable<T>> Invoke(FSharp.Data.AgensGraph.Rows<T> _arg4)
+            public override FSharp.Control.Tasks.TaskBuilder.Step<IEnumerable<T>> Invoke(FSharp.Data.AgensGraph.Rows<T> rows)
             {
-                return FSharp.Control.Tasks.TaskBuilder.Step<IEnumerable<T>>.NewReturn(_arg4);
+                return FSharp.Control.Tasks.TaskBuilder.Step<IEnumerable<T>>.NewReturn(rows);
             }
         }
 
@@ -240,7 +240,7 @@ namespace AgensGraphHelpers
                 this.ActiveConnection = activeConnection;
             }
 
-            public override FSharp.Control.Tasks.TaskBuilder.Step<IEnumerable<T>> Invoke(Unit _arg3)
+            public override FSharp.Control.Tasks.TaskBuilder.Step<IEnumerable<T>> Invoke(Unit unitVar)
             {
                 // Only this query receives the caller's cancellation token.
                 Task<FSharp.Data.AgensGraph.Rows<T>> query = ActiveConnection.ExecuteAsync<FSharp.Data.AgensGraph.Rows<T>>(Executor.text, Executor.parameters, FSharpOption<FSharp.Data.AgensGraph.TypeConverterConfiguration>.Some(Executor.config), cancellationToken);

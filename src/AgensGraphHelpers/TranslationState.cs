@@ -70,40 +70,37 @@ namespace AgensGraphHelpers
 		/// SourceContainer of the same case whose item1 matches under comp and whose _optional flag
 		/// is equal.
 		/// </summary>
-		internal static bool SourceContainerEquals(SourceContainer @this, object obj, IEqualityComparer comp, Unit unitVar0)
+		internal static bool SourceContainerEquals(SourceContainer @this, object obj, IEqualityComparer comp, Unit unitVar)
 		{
-			if (obj is SourceContainer sourceContainer)
+			if (obj is SourceContainer other)
 			{
-				SourceContainer sourceContainer2 = @this;
 				// Each case gets a tag (vertex 0, edge 1, variable-length 2) so two different
 				// cases are rejected before either side is cast.
-				int num = ((sourceContainer2 is SourceContainer.VleSource) ? 2 : ((sourceContainer2 is SourceContainer.EdgeSource) ? 1 : 0));
-				SourceContainer sourceContainer3 = sourceContainer;
-				int num2 = ((sourceContainer3 is SourceContainer.VleSource) ? 2 : ((sourceContainer3 is SourceContainer.EdgeSource) ? 1 : 0));
-				if (num == num2)
+				int thisTag = ((@this is SourceContainer.VleSource) ? 2 : ((@this is SourceContainer.EdgeSource) ? 1 : 0));
+				int otherTag = ((other is SourceContainer.VleSource) ? 2 : ((other is SourceContainer.EdgeSource) ? 1 : 0));
+				if (thisTag == otherTag)
 				{
-					SourceContainer sourceContainer4 = @this;
 					// The tags are equal here, so casting obj to this instance's case cannot fail.
-					if (!(sourceContainer4 is SourceContainer.VertexSource))
+					if (!(@this is SourceContainer.VertexSource))
 					{
-						if (sourceContainer4 is SourceContainer.EdgeSource)
+						if (@this is SourceContainer.EdgeSource)
 						{
 							SourceContainer.EdgeSource edgeSource = (SourceContainer.EdgeSource)@this;
-							SourceContainer.EdgeSource edgeSource2 = (SourceContainer.EdgeSource)sourceContainer;
-							return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, edgeSource.item1, edgeSource2.item1) && edgeSource._optional == edgeSource2._optional;
+							SourceContainer.EdgeSource otherEdgeSource = (SourceContainer.EdgeSource)other;
+							return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, edgeSource.item1, otherEdgeSource.item1) && edgeSource._optional == otherEdgeSource._optional;
 						}
-						if (sourceContainer4 is SourceContainer.VleSource)
+						if (@this is SourceContainer.VleSource)
 						{
 							SourceContainer.VleSource vleSource = (SourceContainer.VleSource)@this;
-							SourceContainer.VleSource vleSource2 = (SourceContainer.VleSource)sourceContainer;
-							return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, vleSource.item1, vleSource2.item1) && vleSource._optional == vleSource2._optional;
+							SourceContainer.VleSource otherVleSource = (SourceContainer.VleSource)other;
+							return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, vleSource.item1, otherVleSource.item1) && vleSource._optional == otherVleSource._optional;
 						}
 					}
 					// Reached only for the vertex case; any case that is neither edge nor
 					// variable-length gets tag 0 and also lands here, where the cast would throw.
 					SourceContainer.VertexSource vertexSource = (SourceContainer.VertexSource)@this;
-					SourceContainer.VertexSource vertexSource2 = (SourceContainer.VertexSource)sourceContainer;
-					return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, vertexSource.item1, vertexSource2.item1) && vertexSource._optional == vertexSource2._optional;
+					SourceContainer.VertexSource otherVertexSource = (SourceContainer.VertexSource)other;
+					return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, vertexSource.item1, otherVertexSource.item1) && vertexSource._optional == otherVertexSource._optional;
 				}
 				return false;
 			}

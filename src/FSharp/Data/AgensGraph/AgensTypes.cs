@@ -244,18 +244,18 @@ namespace FSharp.Data.AgensGraph
             {
                 if ((object)obj != null)
                 {
-                    int num = Tag;
-                    int num2 = obj.Tag;
-                    if (num == num2)
+                    int thisTag = Tag;
+                    int otherTag = obj.Tag;
+                    if (thisTag == otherTag)
                     {
                         if (this is Range)
                         {
                             Range range = (Range)this;
-                            Range range2 = (Range)obj;
+                            Range otherRange = (Range)obj;
                             // Ranges order by min first and look at max only on a tie. F# option
                             // comparison puts None, stored as null, before any Some, so an open
                             // lower bound sorts before every bounded one.
-                            int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, range._min, range2._min);
+                            int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, range._min, otherRange._min);
                             if (num3 < 0)
                             {
                                 return num3;
@@ -264,16 +264,16 @@ namespace FSharp.Data.AgensGraph
                             {
                                 return num3;
                             }
-                            return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, range._max, range2._max);
+                            return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, range._max, otherRange._max);
                         }
                         Exact exact = (Exact)this;
-                        Exact exact2 = (Exact)obj;
-                        return ((global::System.Collections.IComparer)LanguagePrimitives.GenericComparer).Compare(exact._hops, exact2._hops);
+                        Exact otherExact = (Exact)obj;
+                        return ((global::System.Collections.IComparer)LanguagePrimitives.GenericComparer).Compare(exact._hops, otherExact._hops);
                     }
                     // Different cases are ordered by tag alone, so every Range sorts before every
                     // Exact, whatever the bounds or hops. Tags are only 0 and 1, so this
                     // difference is always -1 or 1.
-                    return num - num2;
+                    return thisTag - otherTag;
                 }
                 return 1;
             }
@@ -301,14 +301,14 @@ namespace FSharp.Data.AgensGraph
                 if ((object)edgeRange != null)
                 {
                     int tag = Tag;
-                    int tag2 = edgeRange.Tag;
-                    if (tag == tag2)
+                    int otherTag = edgeRange.Tag;
+                    if (tag == otherTag)
                     {
                         if (this is Range)
                         {
                             Range range = (Range)this;
-                            Range range2 = (Range)edgeRange;
-                            int num = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, range._min, range2._min);
+                            Range otherRange = (Range)edgeRange;
+                            int num = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, range._min, otherRange._min);
                             if (num < 0)
                             {
                                 return num;
@@ -317,19 +317,19 @@ namespace FSharp.Data.AgensGraph
                             {
                                 return num;
                             }
-                            return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, range._max, range2._max);
+                            return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, range._max, otherRange._max);
                         }
                         Exact exact = (Exact)this;
-                        Exact exact2 = (Exact)edgeRange;
+                        Exact otherExact = (Exact)edgeRange;
                         // The comparer is not consulted for hops. Plain int order gives -1, 0 or
                         // 1, the same order as the typed overload.
-                        if (exact._hops < exact2._hops)
+                        if (exact._hops < otherExact._hops)
                         {
                             return -1;
                         }
-                        return exact._hops > exact2._hops ? 1 : 0;
+                        return exact._hops > otherExact._hops ? 1 : 0;
                     }
-                    return tag - tag2;
+                    return tag - otherTag;
                 }
                 return 1;
             }
@@ -386,23 +386,23 @@ namespace FSharp.Data.AgensGraph
                 if (edgeRange != null)
                 {
                     int tag = Tag;
-                    int tag2 = edgeRange.Tag;
-                    if (tag == tag2)
+                    int otherTag = edgeRange.Tag;
+                    if (tag == otherTag)
                     {
                         if (this is Range)
                         {
                             Range range = (Range)this;
-                            Range range2 = (Range)edgeRange;
+                            Range otherRange = (Range)edgeRange;
                             // Max is compared only when min is equal.
-                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, range._min, range2._min))
+                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, range._min, otherRange._min))
                             {
-                                return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, range._max, range2._max);
+                                return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, range._max, otherRange._max);
                             }
                             return false;
                         }
                         Exact exact = (Exact)this;
-                        Exact exact2 = (Exact)edgeRange;
-                        return exact._hops == exact2._hops;
+                        Exact otherExact = (Exact)edgeRange;
+                        return exact._hops == otherExact._hops;
                     }
                     return false;
                 }
@@ -417,23 +417,23 @@ namespace FSharp.Data.AgensGraph
             {
                 if ((object)obj != null)
                 {
-                    int num = Tag;
-                    int num2 = obj.Tag;
-                    if (num == num2)
+                    int thisTag = Tag;
+                    int otherTag = obj.Tag;
+                    if (thisTag == otherTag)
                     {
                         if (this is Range)
                         {
                             Range range = (Range)this;
-                            Range range2 = (Range)obj;
-                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(range._min, range2._min))
+                            Range otherRange = (Range)obj;
+                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(range._min, otherRange._min))
                             {
-                                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(range._max, range2._max);
+                                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(range._max, otherRange._max);
                             }
                             return false;
                         }
                         Exact exact = (Exact)this;
-                        Exact exact2 = (Exact)obj;
-                        return exact._hops == exact2._hops;
+                        Exact otherExact = (Exact)obj;
+                        return exact._hops == otherExact._hops;
                     }
                     return false;
                 }

@@ -320,7 +320,7 @@ namespace FSharp.Data.AgensGraph
                 this.awaiter = awaiter;
             }
 
-            public override global::FSharp.Control.Tasks.TaskBuilder.Step<global::Npgsql.NpgsqlConnection> Invoke(global::Microsoft.FSharp.Core.Unit unitVar0)
+            public override global::FSharp.Control.Tasks.TaskBuilder.Step<global::Npgsql.NpgsqlConnection> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
                 // Rethrows any open failure or cancellation, so MapGraphTypes only ever sees a
                 // connection whose open succeeded.
@@ -517,31 +517,31 @@ namespace FSharp.Data.AgensGraph
         internal sealed class ReturnComputationStep : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader> computation2;
+            public global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader> computation;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ReturnComputationStep(global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader> computation2)
+            internal ReturnComputationStep(global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader> computation)
             {
-                this.computation2 = computation2;
+                this.computation = computation;
             }
 
-            public override global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader> Invoke(global::Microsoft.FSharp.Core.Unit unitVar0) => this.computation2;
+            public override global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) => this.computation;
         }
 
         [global::System.Serializable()]
         internal sealed class BindReaderParts : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Npgsql.NpgsqlDataReader>, global::Microsoft.FSharp.Control.AsyncReturn>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation1;
+            public global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader>> part2;
+            public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader>> binder;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal BindReaderParts(global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation1, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader>> part2)
+            internal BindReaderParts(global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader>> binder)
             {
-                this.computation1 = computation1;
-                this.part2 = part2;
+                this.computation = computation;
+                this.binder = binder;
             }
 
-            public override global::Microsoft.FSharp.Control.AsyncReturn Invoke(global::Microsoft.FSharp.Control.AsyncActivation<global::Npgsql.NpgsqlDataReader> ctxt) => global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Npgsql.NpgsqlDataReader, global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation1, this.part2);
+            public override global::Microsoft.FSharp.Control.AsyncReturn Invoke(global::Microsoft.FSharp.Control.AsyncActivation<global::Npgsql.NpgsqlDataReader> ctxt) => global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Npgsql.NpgsqlDataReader, global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, this.binder);
         }
 
         /// <summary>
@@ -560,12 +560,12 @@ namespace FSharp.Data.AgensGraph
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader> Invoke(global::Npgsql.NpgsqlCommand command)
             {
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> part1 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.For<TParameter>(this.parameters, new AddParameterAsync<TParameter>(command));
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> addParameters = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.For<TParameter>(this.parameters, new AddParameterAsync<TParameter>(command));
                 // Delay keeps the execute from starting when this is built. It starts only after
-                // part1 has finished.
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader> part2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Npgsql.NpgsqlDataReader>(new ExecuteReaderStep(command));
-                global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader>> binder = new ReturnComputationStep(part2);
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Npgsql.NpgsqlDataReader>(new BindReaderParts(part1, binder));
+                // addParameters has finished.
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader> executeReader = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Npgsql.NpgsqlDataReader>(new ExecuteReaderStep(command));
+                global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Npgsql.NpgsqlDataReader>> binder = new ReturnComputationStep(executeReader);
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Npgsql.NpgsqlDataReader>(new BindReaderParts(addParameters, binder));
             }
         }
 
@@ -631,20 +631,20 @@ namespace FSharp.Data.AgensGraph
         [global::System.Serializable()]
         internal sealed class ExecuteReaderTask : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::FSharp.Control.Tasks.TaskBuilder.Step<global::Npgsql.NpgsqlDataReader>>
         {
-            public global::System.Threading.CancellationToken cancellationToken2;
+            public global::System.Threading.CancellationToken cancellationToken;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public global::Npgsql.NpgsqlCommand command;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             internal ExecuteReaderTask(global::System.Threading.CancellationToken cancellationToken, global::Npgsql.NpgsqlCommand command)
             {
-                cancellationToken2 = cancellationToken;
+                this.cancellationToken = cancellationToken;
                 this.command = command;
             }
 
             /// <summary>
             /// The token was resolved when this step was built and does not change afterwards.
             /// </summary>
-            public override global::FSharp.Control.Tasks.TaskBuilder.Step<global::Npgsql.NpgsqlDataReader> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) => global::FSharp.Control.Tasks.TaskBuilder.bindTask<global::Npgsql.NpgsqlDataReader, global::Npgsql.NpgsqlDataReader>(command.ExecuteReaderAsync(this.cancellationToken2), new ReturnReaderStep());
+            public override global::FSharp.Control.Tasks.TaskBuilder.Step<global::Npgsql.NpgsqlDataReader> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) => global::FSharp.Control.Tasks.TaskBuilder.bindTask<global::Npgsql.NpgsqlDataReader, global::Npgsql.NpgsqlDataReader>(command.ExecuteReaderAsync(this.cancellationToken), new ReturnReaderStep());
         }
 
         /// <summary>
@@ -655,19 +655,19 @@ namespace FSharp.Data.AgensGraph
         internal sealed class AddParametersTask<TParameter> : global::Microsoft.FSharp.Core.FSharpFunc<global::Npgsql.NpgsqlCommand, global::FSharp.Control.Tasks.TaskBuilder.Step<global::Npgsql.NpgsqlDataReader>> where TParameter : global::Npgsql.NpgsqlParameter
         {
             public global::System.Collections.Generic.IEnumerable<TParameter> parameters;
-            public global::System.Threading.CancellationToken cancellationToken3;
+            public global::System.Threading.CancellationToken cancellationToken;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             internal AddParametersTask(global::System.Collections.Generic.IEnumerable<TParameter> parameters, global::System.Threading.CancellationToken cancellationToken)
             {
                 this.parameters = parameters;
-                cancellationToken3 = cancellationToken;
+                this.cancellationToken = cancellationToken;
             }
 
             public override global::FSharp.Control.Tasks.TaskBuilder.Step<global::Npgsql.NpgsqlDataReader> Invoke(global::Npgsql.NpgsqlCommand command)
             {
-                global::FSharp.Control.Tasks.TaskBuilder.Step<global::Microsoft.FSharp.Core.Unit> part1 = global::FSharp.Control.Tasks.TaskBuilder.forLoop<TParameter>(this.parameters, new AddParameterStep<TParameter>(command));
-                global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::FSharp.Control.Tasks.TaskBuilder.Step<global::Npgsql.NpgsqlDataReader>> part2 = new ExecuteReaderTask(this.cancellationToken3, command);
-                return global::FSharp.Control.Tasks.TaskBuilder.combine<global::Npgsql.NpgsqlDataReader>(part1, part2);
+                global::FSharp.Control.Tasks.TaskBuilder.Step<global::Microsoft.FSharp.Core.Unit> addParameters = global::FSharp.Control.Tasks.TaskBuilder.forLoop<TParameter>(this.parameters, new AddParameterStep<TParameter>(command));
+                global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::FSharp.Control.Tasks.TaskBuilder.Step<global::Npgsql.NpgsqlDataReader>> executeReader = new ExecuteReaderTask(this.cancellationToken, command);
+                return global::FSharp.Control.Tasks.TaskBuilder.combine<global::Npgsql.NpgsqlDataReader>(addParameters, executeReader);
             }
         }
 
@@ -760,9 +760,9 @@ namespace FSharp.Data.AgensGraph
 
             public override global::FSharp.Control.Tasks.TaskBuilder.Step<int> Invoke(global::Npgsql.NpgsqlCommand command)
             {
-                global::FSharp.Control.Tasks.TaskBuilder.Step<global::Microsoft.FSharp.Core.Unit> part1 = global::FSharp.Control.Tasks.TaskBuilder.forLoop<TParameter>(this.parameters, new AddParameterTaskStep<TParameter>(command));
-                global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::FSharp.Control.Tasks.TaskBuilder.Step<int>> part2 = new ExecuteNonQueryStep(this.cancellationToken, command);
-                return global::FSharp.Control.Tasks.TaskBuilder.combine<int>(part1, part2);
+                global::FSharp.Control.Tasks.TaskBuilder.Step<global::Microsoft.FSharp.Core.Unit> addParameters = global::FSharp.Control.Tasks.TaskBuilder.forLoop<TParameter>(this.parameters, new AddParameterTaskStep<TParameter>(command));
+                global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::FSharp.Control.Tasks.TaskBuilder.Step<int>> executeNonQuery = new ExecuteNonQueryStep(this.cancellationToken, command);
+                return global::FSharp.Control.Tasks.TaskBuilder.combine<int>(addParameters, executeNonQuery);
             }
         }
 

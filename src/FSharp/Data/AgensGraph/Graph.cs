@@ -166,13 +166,13 @@
 						{
 							if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<FSharpVar, FSharpExpr>>(comp, this.exprMap, transContext.exprMap))
 							{
-								FSharpList<FSharpVar> fSharpList = this.varList;
-								FSharpList<FSharpVar> fSharpList2 = transContext.varList;
-								if (fSharpList.Equals(fSharpList2, comp))
+								FSharpList<FSharpVar> thisList = this.varList;
+								FSharpList<FSharpVar> otherList = transContext.varList;
+								if (thisList.Equals(otherList, comp))
 								{
-									fSharpList = this.intoVarList;
-									fSharpList2 = transContext.intoVarList;
-									if (fSharpList.Equals(fSharpList2, comp))
+									thisList = this.intoVarList;
+									otherList = transContext.intoVarList;
+									if (thisList.Equals(otherList, comp))
 									{
 										return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<Graph>>(comp, this.optionalGraphHint, transContext.optionalGraphHint) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, Tuple<Type, Object>>>(comp, this.parameterMap, transContext.parameterMap);
 									}
@@ -452,21 +452,21 @@
 							{
 								if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<Graph>>(comp, this.optionalGraph, environment.optionalGraph))
 								{
-									FSharpList<Query> fSharpList = this.queryList;
-									FSharpList<Query> fSharpList2 = environment.queryList;
-									if (fSharpList.Equals(fSharpList2, comp))
+									FSharpList<Query> thisQueries = this.queryList;
+									FSharpList<Query> otherQueries = environment.queryList;
+									if (thisQueries.Equals(otherQueries, comp))
 									{
-										IntermQuery intermQuery = this.intermQuery;
-										IntermQuery intermQuery2 = environment.intermQuery;
-										if (intermQuery.Equals(intermQuery2, comp))
+										IntermQuery thisIntermQuery = this.intermQuery;
+										IntermQuery otherIntermQuery = environment.intermQuery;
+										if (thisIntermQuery.Equals(otherIntermQuery, comp))
 										{
-											ReadBehaviour readBehaviour = this.readMode;
-											ReadBehaviour readBehaviour2 = environment.readMode;
-											if (readBehaviour.Equals(readBehaviour2, comp))
+											ReadBehaviour thisReadMode = this.readMode;
+											ReadBehaviour otherReadMode = environment.readMode;
+											if (thisReadMode.Equals(otherReadMode, comp))
 											{
-												FSharpList<Tuple<AstNode, Variable>> projectionList = this.projectionPairs;
-												FSharpList<Tuple<AstNode, Variable>> projectionList2 = environment.projectionPairs;
-												if (projectionList.Equals(projectionList2, comp))
+												FSharpList<Tuple<AstNode, Variable>> thisProjections = this.projectionPairs;
+												FSharpList<Tuple<AstNode, Variable>> otherProjections = environment.projectionPairs;
+												if (thisProjections.Equals(otherProjections, comp))
 												{
 													if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<FSharpVar, AstNode>>(comp, this.patternRecordMap, environment.patternRecordMap))
 													{

@@ -195,23 +195,23 @@ namespace FSharp.Data.AgensGraph
             return this is GraphLabelRegistration<T>._Unknown ? 2 : (this is GraphLabelRegistration<T>.LabelOnly ? 1 : 0);
           else
           {
-            int num1 = 1;
+            int seed = 1;
             // For LabelOnly the seed is its tag 1, so the mix term is (1 << 6) + (1 >> 2) = 64 and
             // the hash is -1640531527 + item hash + 64. The sums wrap on overflow in the default
             // unchecked context.
-            return -1640531527 + (((GraphLabelRegistration<T>.LabelOnly) this).item.GetHashCode(comp) + ((num1 << 6) + (num1 >> 2)));
+            return -1640531527 + (((GraphLabelRegistration<T>.LabelOnly) this).item.GetHashCode(comp) + ((seed << 6) + (seed >> 2)));
           }
         }
         else
         {
           GraphLabelRegistration<T>.LabelAndTypeConfiguration andTypeConfiguration = (GraphLabelRegistration<T>.LabelAndTypeConfiguration) this;
-          int num1 = 0;
-          // The seed for this case is its tag 0, so the mix term is 0 and num2 is just -1640531527
+          int seed = 0;
+          // The seed for this case is its tag 0, so the mix term is 0 and labelHash is just -1640531527
           // plus the label hash.
-          int num2 = -1640531527 + (andTypeConfiguration.item2.GetHashCode(comp) + ((num1 << 6) + (num1 >> 2)));
+          int labelHash = -1640531527 + (andTypeConfiguration.item2.GetHashCode(comp) + ((seed << 6) + (seed >> 2)));
           // item1 is folded in after item2, so swapping the fields changes the hash. Both fields
           // use the same comparer.
-          return -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<T>(comp, andTypeConfiguration.item1) + ((num2 << 6) + (num2 >> 2)));
+          return -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<T>(comp, andTypeConfiguration.item1) + ((labelHash << 6) + (labelHash >> 2)));
         }
       }
       else

@@ -26,15 +26,15 @@ namespace FSharp.Data.AgensGraph
             {
                 return null;
             }
-            var item = tuple.Value.Item3.TailOrNull;
+            var tail = tuple.Value.Item3.TailOrNull;
             // A third argument rejects the call, so only true two-operand operator calls get
             // through. The name comparison is exact and case-sensitive.
-            if ((item.TailOrNull.TailOrNull != null) || !string.Equals(tuple.Value.Item2.Name, name))
+            if ((tail.TailOrNull.TailOrNull != null) || !string.Equals(tuple.Value.Item2.Name, name))
             {
                 return null;
             }
             // The operands are returned in call order: the first argument, then the second.
-            return FSharpOption<Tuple<a, FSharpExpr, FSharpExpr>>.Some(new Tuple<a, FSharpExpr, FSharpExpr>(o, tuple.Value.Item3.Head, item.Head));
+            return FSharpOption<Tuple<a, FSharpExpr, FSharpExpr>>.Some(new Tuple<a, FSharpExpr, FSharpExpr>(o, tuple.Value.Item3.Head, tail.Head));
         }
 
         /// <summary>
@@ -47,54 +47,54 @@ namespace FSharp.Data.AgensGraph
             Tuple<PathOperator, FSharpExpr, FSharpExpr> tuple;
             // The names are compared exactly, so "op_MinusMinus" never matches the longer
             // "op_MinusMinusGreater". The order of tries affects speed only, not the result.
-            var some = TryMatchInfixCall<PathOperator>("op_MinusMinusGreater", PathOperator.RightArrow, expr);
-            if (some != null)
+            var rightArrow = TryMatchInfixCall<PathOperator>("op_MinusMinusGreater", PathOperator.RightArrow, expr);
+            if (rightArrow != null)
             {
-                tuple = some.Value;
+                tuple = rightArrow.Value;
             }
             else
             {
-                var option2 = TryMatchInfixCall<PathOperator>("op_LessMinusMinus", PathOperator.LeftArrow, expr);
-                if (option2 != null)
+                var leftArrow = TryMatchInfixCall<PathOperator>("op_LessMinusMinus", PathOperator.LeftArrow, expr);
+                if (leftArrow != null)
                 {
-                    tuple = option2.Value;
+                    tuple = leftArrow.Value;
                 }
                 else
                 {
-                    var option3 = TryMatchInfixCall<PathOperator>("op_MinusMinus", PathOperator.Undirected, expr);
-                    if (option3 != null)
+                    var undirected = TryMatchInfixCall<PathOperator>("op_MinusMinus", PathOperator.Undirected, expr);
+                    if (undirected != null)
                     {
-                        tuple = option3.Value;
+                        tuple = undirected.Value;
                     }
                     else
                     {
-                        var option4 = TryMatchInfixCall<PathOperator>("op_BarMinus", PathOperator.LeftBar, expr);
-                        if (option4 != null)
+                        var leftBar = TryMatchInfixCall<PathOperator>("op_BarMinus", PathOperator.LeftBar, expr);
+                        if (leftBar != null)
                         {
-                            tuple = option4.Value;
+                            tuple = leftBar.Value;
                         }
                         else
                         {
-                            var option5 = TryMatchInfixCall<PathOperator>("op_LessMinusBar", PathOperator.LeftArrowBar, expr);
-                            if (option5 != null)
+                            var leftArrowBar = TryMatchInfixCall<PathOperator>("op_LessMinusBar", PathOperator.LeftArrowBar, expr);
+                            if (leftArrowBar != null)
                             {
-                                tuple = option5.Value;
+                                tuple = leftArrowBar.Value;
                             }
                             else
                             {
-                                var option6 = TryMatchInfixCall<PathOperator>("op_MinusBar", PathOperator.RightBar, expr);
-                                if (option6 != null)
+                                var rightBar = TryMatchInfixCall<PathOperator>("op_MinusBar", PathOperator.RightBar, expr);
+                                if (rightBar != null)
                                 {
-                                    tuple = option6.Value;
+                                    tuple = rightBar.Value;
                                 }
                                 else
                                 {
-                                    var option7 = TryMatchInfixCall<PathOperator>("op_BarMinusGreater", PathOperator.RightArrowBar, expr);
-                                    if (option7 == null)
+                                    var rightArrowBar = TryMatchInfixCall<PathOperator>("op_BarMinusGreater", PathOperator.RightArrowBar, expr);
+                                    if (rightArrowBar == null)
                                     {
                                         return null;
                                     }
-                                    tuple = option7.Value;
+                                    tuple = rightArrowBar.Value;
                                 }
                             }
                         }
@@ -205,11 +205,11 @@ namespace FSharp.Data.AgensGraph
                 {
                     return 1;
                 }
-                var num = this._tag;
-                var num2 = obj._tag;
-                if (num != num2)
+                var thisTag = this._tag;
+                var otherTag = obj._tag;
+                if (thisTag != otherTag)
                 {
-                    return (num - num2);
+                    return (thisTag - otherTag);
                 }
                 return 0;
             }
@@ -240,11 +240,11 @@ namespace FSharp.Data.AgensGraph
                 {
                     return 1;
                 }
-                var num = this._tag;
-                var num2 = other._tag;
-                if (num != num2)
+                var thisTag = this._tag;
+                var otherTag = other._tag;
+                if (thisTag != otherTag)
                 {
-                    return (num - num2);
+                    return (thisTag - otherTag);
                 }
                 return 0;
             }
@@ -271,14 +271,14 @@ namespace FSharp.Data.AgensGraph
                     return (obj == null);
                 }
                 // Any object that is not a PathOperator compares unequal instead of throwing.
-                var converter = obj as PathOperator;
-                if (converter == null)
+                var otherOperator = obj as PathOperator;
+                if (otherOperator == null)
                 {
                     return false;
                 }
-                var num = this._tag;
-                var num2 = converter._tag;
-                return (num == num2);
+                var thisTag = this._tag;
+                var otherTag = otherOperator._tag;
+                return (thisTag == otherTag);
             }
 
             public bool Equals(PathOperator obj)
@@ -291,9 +291,9 @@ namespace FSharp.Data.AgensGraph
                 {
                     return false;
                 }
-                var num = this._tag;
-                var num2 = obj._tag;
-                return (num == num2);
+                var thisTag = this._tag;
+                var otherTag = obj._tag;
+                return (thisTag == otherTag);
             }
 
             public override bool Equals(object obj)

@@ -253,9 +253,9 @@ namespace FSharp.Data.AgensGraph
         /// body of the outer lambda is inspected. A lambda with two curried parameters has another
         /// lambda as its body, so it fails. Any other shape also fails.
         /// </summary>
-        public static MethodInfo getMethodInfo(FSharpExpr _arg1)
+        public static MethodInfo getMethodInfo(FSharpExpr expr)
         {
-            FSharpOption<Tuple<FSharpVar,FSharpExpr>> matchValue = PatternsModule.LambdaPattern(_arg1);
+            FSharpOption<Tuple<FSharpVar,FSharpExpr>> matchValue = PatternsModule.LambdaPattern(expr);
             if (matchValue != null)
             {
                 FSharpOption<Tuple<FSharpOption<FSharpExpr>, MethodInfo, FSharpList<FSharpExpr>>> matchValue_1;
@@ -268,7 +268,7 @@ namespace FSharp.Data.AgensGraph
             // failwithf throws with "Expected Lambda" followed by the printed expression. The
             // MethodInfo return type only satisfies the signature, since no value is ever returned
             // here.
-            return PrintfModule.PrintFormatToStringThenFail<FSharpFunc<FSharpExpr, MethodInfo>, MethodInfo>(new PrintfFormat<FSharpFunc<FSharpExpr, MethodInfo>, Unit, string, MethodInfo, FSharpExpr>("Expected Lambda %A")).Invoke(_arg1);
+            return PrintfModule.PrintFormatToStringThenFail<FSharpFunc<FSharpExpr, MethodInfo>, MethodInfo>(new PrintfFormat<FSharpFunc<FSharpExpr, MethodInfo>, Unit, string, MethodInfo, FSharpExpr>("Expected Lambda %A")).Invoke(expr);
         }
         /// <summary>
         /// Returns the open generic definition, so calls with any type arguments can be compared
@@ -373,10 +373,10 @@ namespace FSharp.Data.AgensGraph
         /// arguments, so neither matches.
         /// </summary>
         [SpecialName]
-        public static FSharpOption<FSharpExpr> TryGetTrimStartArgument(FSharpExpr _arg1)
+        public static FSharpOption<FSharpExpr> TryGetTrimStartArgument(FSharpExpr expr)
         {
             FSharpOption<Tuple<FSharpOption<FSharpExpr>, MethodInfo, FSharpList<FSharpExpr>>> patternInput;
-            if ((patternInput = (PatternsModule.CallPattern(_arg1))) != null)
+            if ((patternInput = (PatternsModule.CallPattern(expr))) != null)
             {
                 if (patternInput.Value.Item1 != null)
                 {
@@ -404,10 +404,10 @@ namespace FSharp.Data.AgensGraph
         /// Same rules as TryGetTrimStartArgument, but checked against trimEndInfo.
         /// </summary>
         [SpecialName]
-        public static FSharpOption<FSharpExpr> TryGetTrimEndArgument(FSharpExpr _arg1)
+        public static FSharpOption<FSharpExpr> TryGetTrimEndArgument(FSharpExpr expr)
         {
             FSharpOption<Tuple<FSharpOption<FSharpExpr>, MethodInfo, FSharpList<FSharpExpr>>> patternInput;
-            if ((patternInput = (PatternsModule.CallPattern(_arg1))) != null)
+            if ((patternInput = (PatternsModule.CallPattern(expr))) != null)
             {
                 if (patternInput.Value.Item1 != null)
                 {
@@ -457,19 +457,19 @@ namespace FSharp.Data.AgensGraph
         /// nothing, and callers pass null for it.
         /// </summary>
         [SpecialName]
-        internal static FSharpOption<FSharpExpr> TryGetVerticesCall(FSharpExpr _arg1, Unit unitVar)
+        internal static FSharpOption<FSharpExpr> TryGetVerticesCall(FSharpExpr expr, Unit unitVar)
         {
             // The template is rebuilt from its serialized form every time this method runs.
             // SpecificCallPattern then compares the called method through its generic definition,
             // so any instantiation of the same method matches.
-            FSharpOption<Tuple<FSharpOption<FSharpExpr>, FSharpList<Type>, FSharpList<FSharpExpr>>> patternInput = DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(Path), typeof(QueryOperators), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 4, 112, 97, 116, 104, 1, 1, 48, 1, 0, 1, 1, 49, 1, 8, 118, 101, 114, 116, 105, 99, 101, 115, 1, 1, 50, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 189, 5, 2, 0, 1, 2, 1, 2, 0, 0, 0, 1, 3, 2, 4, 0, 0, 1, 1, 0, 0, 1, 0, 8, 1, 1, 2, 5, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 0, 1, 0, 12, 9, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 20, 129, 43, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 129, 43, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 35, 1, 1, 2, 8, 2, 0, 0, 0, 0, 0, 0 })).Invoke(_arg1);
+            FSharpOption<Tuple<FSharpOption<FSharpExpr>, FSharpList<Type>, FSharpList<FSharpExpr>>> patternInput = DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(Path), typeof(QueryOperators), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 4, 112, 97, 116, 104, 1, 1, 48, 1, 0, 1, 1, 49, 1, 8, 118, 101, 114, 116, 105, 99, 101, 115, 1, 1, 50, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 189, 5, 2, 0, 1, 2, 1, 2, 0, 0, 0, 1, 3, 2, 4, 0, 0, 1, 1, 0, 0, 1, 0, 8, 1, 1, 2, 5, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 0, 1, 0, 12, 9, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 20, 129, 43, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 129, 43, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 35, 1, 1, 2, 8, 2, 0, 0, 0, 0, 0, 0 })).Invoke(expr);
             if (patternInput != null && !(patternInput.Value.Item3.IsEmpty) && patternInput.Value.Item3.Tail.IsEmpty)
             {
                 return FSharpOption<FSharpExpr>.Some(patternInput.Value.Item3.Head);
             }
             // The second template is tried only when the first gives no match or the argument
             // count is wrong.
-            FSharpOption<Tuple<FSharpOption<FSharpExpr>, FSharpList<Type>, FSharpList<FSharpExpr>>> patternInput_1 = DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(FSharpOption<>), typeof(Path), typeof(QueryOperators), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 4, 112, 97, 116, 104, 1, 1, 48, 1, 0, 1, 1, 49, 1, 1, 50, 1, 17, 118, 101, 114, 116, 105, 99, 101, 115, 79, 114, 68, 101, 102, 97, 117, 108, 116, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 1, 54, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 195, 5, 2, 0, 1, 2, 1, 2, 1, 1, 2, 3, 2, 0, 0, 0, 0, 1, 4, 2, 5, 0, 0, 1, 1, 0, 0, 1, 0, 8, 1, 1, 2, 6, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 8, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 7, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 8, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 12, 11, 1, 1, 2, 7, 2, 0, 0, 0, 1, 0, 20, 129, 44, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 129, 44, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 44, 1, 1, 2, 9, 2, 0, 0, 0, 0, 0, 0 })).Invoke(_arg1);
+            FSharpOption<Tuple<FSharpOption<FSharpExpr>, FSharpList<Type>, FSharpList<FSharpExpr>>> patternInput_1 = DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(FSharpOption<>), typeof(Path), typeof(QueryOperators), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 4, 112, 97, 116, 104, 1, 1, 48, 1, 0, 1, 1, 49, 1, 1, 50, 1, 17, 118, 101, 114, 116, 105, 99, 101, 115, 79, 114, 68, 101, 102, 97, 117, 108, 116, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 1, 54, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 195, 5, 2, 0, 1, 2, 1, 2, 1, 1, 2, 3, 2, 0, 0, 0, 0, 1, 4, 2, 5, 0, 0, 1, 1, 0, 0, 1, 0, 8, 1, 1, 2, 6, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 8, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 7, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 8, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 12, 11, 1, 1, 2, 7, 2, 0, 0, 0, 1, 0, 20, 129, 44, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 129, 44, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 44, 1, 1, 2, 9, 2, 0, 0, 0, 0, 0, 0 })).Invoke(expr);
             if (patternInput_1 != null && !(patternInput_1.Value.Item3.IsEmpty) && patternInput_1.Value.Item3.Tail.IsEmpty)
             {
                 return FSharpOption<FSharpExpr>.Some(patternInput_1.Value.Item3.Head);
@@ -482,10 +482,10 @@ namespace FSharp.Data.AgensGraph
         /// of other properties, falls through to TryGetVerticesCall.
         /// </summary>
         [SpecialName]
-        public static FSharpOption<FSharpExpr> TryGetVerticesProperty(FSharpExpr _arg1)
+        public static FSharpOption<FSharpExpr> TryGetVerticesProperty(FSharpExpr expr)
         {
             FSharpOption<Tuple<FSharpOption<FSharpExpr>, PropertyInfo, FSharpList<FSharpExpr>>> patternInput;
-            if ((patternInput = (PatternsModule.PropertyGetPattern(_arg1))) != null)
+            if ((patternInput = (PatternsModule.PropertyGetPattern(expr))) != null)
             {
                 if (patternInput.Value.Item1 != null)
                 {
@@ -496,17 +496,17 @@ namespace FSharp.Data.AgensGraph
                     }
                     else
                     {
-                        return TryGetVerticesCall(_arg1, null);
+                        return TryGetVerticesCall(expr, null);
                     }
                 }
                 else
                 {
-                    return TryGetVerticesCall(_arg1, null);
+                    return TryGetVerticesCall(expr, null);
                 }
             }
             else
             {
-                return TryGetVerticesCall(_arg1, null);
+                return TryGetVerticesCall(expr, null);
             }
         }
         /// <summary>
@@ -514,16 +514,16 @@ namespace FSharp.Data.AgensGraph
         /// of exactly one argument.
         /// </summary>
         [SpecialName]
-        internal static FSharpOption<FSharpExpr> TryGetEdgesCall(FSharpExpr _arg1, Unit unitVar)
+        internal static FSharpOption<FSharpExpr> TryGetEdgesCall(FSharpExpr expr, Unit unitVar)
         {
             // This template is also rebuilt on every call, so its cost is paid each time the
             // pattern is checked.
-            FSharpOption<Tuple<FSharpOption<FSharpExpr>, FSharpList<Type>, FSharpList<FSharpExpr>>> patternInput = DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(Path), typeof(QueryOperators), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 4, 112, 97, 116, 104, 1, 1, 48, 1, 0, 1, 1, 49, 1, 5, 101, 100, 103, 101, 115, 1, 1, 50, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 189, 5, 2, 0, 1, 2, 1, 2, 0, 0, 0, 1, 3, 2, 4, 0, 0, 1, 1, 0, 0, 1, 0, 8, 1, 1, 2, 5, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 0, 1, 0, 12, 9, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 20, 129, 52, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 129, 52, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 32, 1, 1, 2, 8, 2, 0, 0, 0, 0, 0, 0 })).Invoke(_arg1);
+            FSharpOption<Tuple<FSharpOption<FSharpExpr>, FSharpList<Type>, FSharpList<FSharpExpr>>> patternInput = DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(Path), typeof(QueryOperators), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 4, 112, 97, 116, 104, 1, 1, 48, 1, 0, 1, 1, 49, 1, 5, 101, 100, 103, 101, 115, 1, 1, 50, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 189, 5, 2, 0, 1, 2, 1, 2, 0, 0, 0, 1, 3, 2, 4, 0, 0, 1, 1, 0, 0, 1, 0, 8, 1, 1, 2, 5, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 0, 1, 0, 12, 9, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 20, 129, 52, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 129, 52, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 32, 1, 1, 2, 8, 2, 0, 0, 0, 0, 0, 0 })).Invoke(expr);
             if (patternInput != null && !(patternInput.Value.Item3.IsEmpty) && patternInput.Value.Item3.Tail.IsEmpty)
             {
                 return FSharpOption<FSharpExpr>.Some(patternInput.Value.Item3.Head);
             }
-            FSharpOption<Tuple<FSharpOption<FSharpExpr>, FSharpList<Type>, FSharpList<FSharpExpr>>> patternInput_1 = DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(FSharpOption<>), typeof(Path), typeof(QueryOperators), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 4, 112, 97, 116, 104, 1, 1, 48, 1, 0, 1, 1, 49, 1, 1, 50, 1, 14, 101, 100, 103, 101, 115, 79, 114, 68, 101, 102, 97, 117, 108, 116, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 1, 54, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 195, 5, 2, 0, 1, 2, 1, 2, 1, 1, 2, 3, 2, 0, 0, 0, 0, 1, 4, 2, 5, 0, 0, 1, 1, 0, 0, 1, 0, 8, 1, 1, 2, 6, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 8, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 7, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 8, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 12, 11, 1, 1, 2, 7, 2, 0, 0, 0, 1, 0, 20, 129, 53, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 129, 53, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 41, 1, 1, 2, 9, 2, 0, 0, 0, 0, 0, 0 })).Invoke(_arg1);
+            FSharpOption<Tuple<FSharpOption<FSharpExpr>, FSharpList<Type>, FSharpList<FSharpExpr>>> patternInput_1 = DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(FSharpOption<>), typeof(Path), typeof(QueryOperators), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 4, 112, 97, 116, 104, 1, 1, 48, 1, 0, 1, 1, 49, 1, 1, 50, 1, 14, 101, 100, 103, 101, 115, 79, 114, 68, 101, 102, 97, 117, 108, 116, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 1, 54, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 195, 5, 2, 0, 1, 2, 1, 2, 1, 1, 2, 3, 2, 0, 0, 0, 0, 1, 4, 2, 5, 0, 0, 1, 1, 0, 0, 1, 0, 8, 1, 1, 2, 6, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 8, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 7, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 8, 2, 1, 1, 2, 7, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 12, 11, 1, 1, 2, 7, 2, 0, 0, 0, 1, 0, 20, 129, 53, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 129, 53, 1, 1, 2, 9, 2, 0, 0, 0, 1, 0, 20, 41, 1, 1, 2, 9, 2, 0, 0, 0, 0, 0, 0 })).Invoke(expr);
             if (patternInput_1 != null && !(patternInput_1.Value.Item3.IsEmpty) && patternInput_1.Value.Item3.Tail.IsEmpty)
             {
                 return FSharpOption<FSharpExpr>.Some(patternInput_1.Value.Item3.Head);
@@ -535,10 +535,10 @@ namespace FSharp.Data.AgensGraph
         /// expression, and anything else is passed to TryGetEdgesCall.
         /// </summary>
         [SpecialName]
-        public static FSharpOption<FSharpExpr> TryGetEdgesProperty(FSharpExpr _arg1)
+        public static FSharpOption<FSharpExpr> TryGetEdgesProperty(FSharpExpr expr)
         {
             FSharpOption<Tuple<FSharpOption<FSharpExpr>, PropertyInfo, FSharpList<FSharpExpr>>> patternInput;
-            if ((patternInput = (PatternsModule.PropertyGetPattern(_arg1))) != null)
+            if ((patternInput = (PatternsModule.PropertyGetPattern(expr))) != null)
             {
                 if (patternInput.Value.Item1 != null)
                 {
@@ -549,17 +549,17 @@ namespace FSharp.Data.AgensGraph
                     }
                     else
                     {
-                        return TryGetEdgesCall(_arg1, null);
+                        return TryGetEdgesCall(expr, null);
                     }
                 }
                 else
                 {
-                    return TryGetEdgesCall(_arg1, null);
+                    return TryGetEdgesCall(expr, null);
                 }
             }
             else
             {
-                return TryGetEdgesCall(_arg1, null);
+                return TryGetEdgesCall(expr, null);
             }
         }
         /// <summary>
@@ -586,10 +586,10 @@ namespace FSharp.Data.AgensGraph
         /// match carries no data, so success is Some of unit, which is represented as Some(null).
         /// </summary>
         [SpecialName]
-        public static FSharpOption<Unit> TryGetNow(FSharpExpr _arg1)
+        public static FSharpOption<Unit> TryGetNow(FSharpExpr expr)
         {
             FSharpOption<Tuple<FSharpOption<FSharpExpr>, PropertyInfo, FSharpList<FSharpExpr>>> patternInput;
-            if ((patternInput = (PatternsModule.PropertyGetPattern(_arg1))) != null)
+            if ((patternInput = (PatternsModule.PropertyGetPattern(expr))) != null)
             {
                 if (patternInput.Value.Item3.IsEmpty && LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<PropertyInfo>(patternInput.Value.Item2, nowInfo))
                 {
@@ -609,10 +609,10 @@ namespace FSharp.Data.AgensGraph
         /// Same rules as TryGetNow, applied to utcNowInfo.
         /// </summary>
         [SpecialName]
-        public static FSharpOption<Unit> TryGetUtcNow(FSharpExpr _arg1)
+        public static FSharpOption<Unit> TryGetUtcNow(FSharpExpr expr)
         {
             FSharpOption<Tuple<FSharpOption<FSharpExpr>, PropertyInfo, FSharpList<FSharpExpr>>> patternInput;
-            if ((patternInput = (PatternsModule.PropertyGetPattern(_arg1))) != null)
+            if ((patternInput = (PatternsModule.PropertyGetPattern(expr))) != null)
             {
                 if (patternInput.Value.Item3.IsEmpty && LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<PropertyInfo>(patternInput.Value.Item2, utcNowInfo))
                 {
@@ -633,10 +633,10 @@ namespace FSharp.Data.AgensGraph
         /// success carries no data.
         /// </summary>
         [SpecialName]
-        public static FSharpOption<Unit> TryGetNewGuid(FSharpExpr _arg1)
+        public static FSharpOption<Unit> TryGetNewGuid(FSharpExpr expr)
         {
             FSharpOption<Tuple<FSharpOption<FSharpExpr>, FSharpList<Type>, FSharpList<FSharpExpr>>> patternInput;
-            if ((patternInput = (DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(Unit), typeof(Guid), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 7, 117, 110, 105, 116, 86, 97, 114, 1, 1, 48, 1, 0, 1, 1, 49, 1, 7, 78, 101, 119, 71, 117, 105, 100, 1, 1, 50, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 192, 5, 2, 0, 1, 2, 1, 2, 0, 0, 0, 31, 3, 2, 0, 1, 2, 3, 2, 0, 4, 0, 0, 0, 1, 0, 8, 1, 1, 2, 5, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 0, 1, 0, 12, 9, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 20, 129, 71, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 129, 71, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 39, 1, 1, 2, 8, 2, 0, 0, 0, 0, 0, 0 })).Invoke(_arg1))) != null)
+            if ((patternInput = (DerivedPatternsModule.SpecificCallPattern(FSharpExpr.Deserialize40(typeof(ReflectionCache), new Type[] { typeof(Unit), typeof(Guid), typeof(Tuple<, >), typeof(string), typeof(Tuple<, , , , >), typeof(int) }, new Type[0], new FSharpExpr[0], new byte[] { 1, 7, 117, 110, 105, 116, 86, 97, 114, 1, 1, 48, 1, 0, 1, 1, 49, 1, 7, 78, 101, 119, 71, 117, 105, 100, 1, 1, 50, 1, 1, 51, 1, 1, 52, 1, 1, 53, 1, 10, 68, 101, 98, 117, 103, 82, 97, 110, 103, 101, 1, 84, 47, 85, 115, 101, 114, 115, 47, 117, 115, 101, 114, 49, 47, 119, 111, 114, 107, 47, 111, 115, 115, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 115, 114, 99, 47, 70, 83, 104, 97, 114, 112, 46, 68, 97, 116, 97, 46, 65, 103, 101, 110, 115, 71, 114, 97, 112, 104, 47, 79, 112, 101, 114, 97, 116, 111, 114, 115, 46, 102, 115, 0, 128, 192, 5, 2, 0, 1, 2, 1, 2, 0, 0, 0, 31, 3, 2, 0, 1, 2, 3, 2, 0, 4, 0, 0, 0, 1, 0, 8, 1, 1, 2, 5, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 0, 1, 0, 12, 9, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 8, 1, 1, 2, 7, 2, 1, 1, 2, 6, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 12, 10, 1, 1, 2, 6, 2, 0, 0, 0, 1, 0, 20, 129, 71, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 27, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 129, 71, 1, 1, 2, 8, 2, 0, 0, 0, 1, 0, 20, 39, 1, 1, 2, 8, 2, 0, 0, 0, 0, 0, 0 })).Invoke(expr))) != null)
             {
                 return FSharpOption<Unit>.Some(null);
             }
@@ -661,10 +661,10 @@ namespace FSharp.Data.AgensGraph
         /// expression gives None.
         /// </summary>
         [SpecialName]
-        public static FSharpOption<Unit> TryGetGuidField(FSharpExpr _arg1)
+        public static FSharpOption<Unit> TryGetGuidField(FSharpExpr expr)
         {
             FSharpOption<Tuple<FSharpOption<FSharpExpr>, FieldInfo>> matchValue;
-            if ((matchValue = (PatternsModule.FieldGetPattern(_arg1))) != null)
+            if ((matchValue = (PatternsModule.FieldGetPattern(expr))) != null)
             {
                 if (matchValue.Value.Item1 == null && LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FieldInfo>(matchValue.Value.Item2, guidInfo))
                 {
@@ -724,10 +724,10 @@ namespace FSharp.Data.AgensGraph
         /// string test and gives None.
         /// </summary>
         [SpecialName]
-        public static FSharpOption<string> TryGetParameterName(FSharpExpr _arg1)
+        public static FSharpOption<string> TryGetParameterName(FSharpExpr expr)
         {
             FSharpOption<Tuple<FSharpOption<FSharpExpr>, MethodInfo, FSharpList<FSharpExpr>>> patternInput;
-            if ((patternInput = (PatternsModule.CallPattern(_arg1))) != null)
+            if ((patternInput = (PatternsModule.CallPattern(expr))) != null)
             {
                 if (patternInput.Value.Item1 == null)
                 {
@@ -817,9 +817,9 @@ namespace FSharp.Data.AgensGraph
             internal MethodInfoSelector()
             {
             }
-            public override MethodInfo Invoke(FSharpExpr _arg1)
+            public override MethodInfo Invoke(FSharpExpr expr)
             {
-                return QueryOperators.getMethodInfo(_arg1);
+                return QueryOperators.getMethodInfo(expr);
             }
         }
         /// <summary>
