@@ -68,7 +68,7 @@ namespace AgensGraphHelpers {
       FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
       // An Int64 is taken here only when it is at most Int32.MaxValue (2147483647). A larger value
       // skips this branch and goes on to the checks below.
-      if (int64Match != null && int64Match.Value <= 2147483647L) {
+      if (int64Match != null && int64Match.Value <= int.MaxValue) {
         return TypeHelpers.changeType<long, int>(int64Match.Value);
       }
       FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.MatchByte(value);
@@ -115,7 +115,7 @@ namespace AgensGraphHelpers {
       FSharpOption<long> int64Match = DbValuePatterns.DbValue.MatchLong(value);
       // The bound tested here is Int32.MaxValue, not Int16.MaxValue. Any range check for short is
       // left to changeType.
-      if (int64Match != null && int64Match.Value <= 2147483647L) {
+      if (int64Match != null && int64Match.Value <= int.MaxValue) {
         return TypeHelpers.changeType<long, short>(int64Match.Value);
       }
       FSharpOption<byte> byteMatch = DbValuePatterns.DbValue.MatchByte(value);
