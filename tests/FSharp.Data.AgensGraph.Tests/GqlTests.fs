@@ -108,6 +108,7 @@ let ``aggregates grouped by a vertex, and over all rows`` () =
     Assert.Equal<(string * int * string list) list>([ "Alice", 2, [ "Bob"; "Dave" ]; "Bob", 1, [ "Carol" ] ], List.sortBy (fun (n, _, _) -> n) rows)
     let average = gql { for p in people do select (avg (float p.Properties.Age)) } |> Seq.exactlyOne
     Assert.Equal(30.25, average, 6)
+    Assert.Equal(121, gql { for p in people do select (sumOptional (Some p.Properties.Age)) } |> Seq.exactlyOne)
 
 [<Fact>]
 let ``exists in a where, label of a vertex, and an optional match that finds nothing`` () =

@@ -2,7 +2,7 @@ using System;
 
 namespace FSharp.Data.AgensGraph
 {
-    internal static class ParameterExtensions
+    public static partial class ParameterExtensions
     {
         /// <summary>
         /// Stands for a database null: the value is always DBNull, so the given type name is its

@@ -9,7 +9,7 @@ namespace FSharp.Data.AgensGraph
     // module AgensGraph.ParameterExtensions
     [AutoOpen]
     [CompilationMapping(SourceConstructFlags.Module)]
-    public static class ParameterExtensions
+    public static partial class ParameterExtensions
     {
         /// <summary>
         /// Maps a boxed value to the surrogate case for its exact runtime type. A null value

@@ -150,7 +150,7 @@ namespace FSharp.Data.AgensGraph
         {
             throw new System.InvalidOperationException("Query expression methods can not be called directly");
         }
-        public static Value sumOptional<Value>(FSharpOption<FSharpOption<Value>> value)
+        public static Value sumOptional<Value>(FSharpOption<Value> value)
         {
             throw new System.InvalidOperationException("Query expression methods can not be called directly");
         }
